@@ -1,0 +1,6 @@
+public class SoloWaterJumpCommand : WaterJumpCommand {
+    public override void Execute(PlayerData player) {
+        // Solo input adds nothing beyond the shared water jump.
+        ApplyJumpForce(player);
+    }
+}
