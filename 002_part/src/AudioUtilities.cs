@@ -14,7 +14,7 @@ public static class AudioUtilities
     /// <param name="is3D">Whether the clip is played with full spatial blend.</param>
     /// <param name="loop">Whether the clip loops.</param>
     /// <returns>The playing AudioSource, or null if nothing was played.</returns>
-    public static AudioSource PlayClipAtPoint(AudioClip clip, Vector3 position, float volume, bool is3D, bool loop = false)
+    public static AudioSource PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f, bool is3D = false, bool loop = false)
     {
         //create a new gameobject and adjust the position
         if(clip == null)

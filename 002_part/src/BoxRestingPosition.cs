@@ -80,7 +80,7 @@ public class BoxRestingPosition : MonoBehaviour {
     }
 
     private void KillPlayersInRestingBounds() {
-        List<PlayerData> players = PlayerInfo.Instance.Players;
+        IList<PlayerData> players = PlayerInfo.Instance.Players;
         for (int i = 0; i < players.Count; i++) {
             if (restingBounds.Contains(players[i].Transform.position)) {
                 players[i].GameplayData.KillPlayer();

@@ -54,7 +54,7 @@ public class ButtonPromptsManager : MonoBehaviour
 
         // Keyboard wins when the player is set to keyboard or no gamepad device exists. The device
         // name is read only after this check, so it is never read from a null device.
-        if ((!isMenuScene && playerOne.MovementData.CurrentInputSource == InputSource.Keyboard) || 
+        if ((!isMenuScene && playerOne.MovementData.CurrentInputSource == InputSourceType.Keyboard) || 
             playerOneGamepad == null || playerOneGamepad.InputDevice == null)
 		{
 			UpdateButtonPrompts(ButtonPromptType.Keyboard);
@@ -72,7 +72,7 @@ public class ButtonPromptsManager : MonoBehaviour
         }
 
         //determine player two's input source
-        if ((!isMenuScene && playerTwo.MovementData.CurrentInputSource == InputSource.Keyboard) ||
+        if ((!isMenuScene && playerTwo.MovementData.CurrentInputSource == InputSourceType.Keyboard) ||
             playerTwoGamepad == null || playerTwoGamepad.InputDevice == null)
         {
             player2 = ButtonPromptType.Keyboard;

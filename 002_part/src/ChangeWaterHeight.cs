@@ -1,4 +1,4 @@
-using CollisionHandler;
+using static CollisionHandler;
 using System;
 using UnityEngine;
 

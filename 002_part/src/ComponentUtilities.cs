@@ -69,4 +69,13 @@ public class ComponentUtilities
             eventInfo.AddEventHandler(item, del);
         }
     }
+
+    /// <summary>
+    /// Finds every component of the given type in the active scene, inactive objects included.
+    /// </summary>
+    public static T[] FindComponentsInScene<T>() where T : Component
+    {
+        return UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects()
+            .SelectMany(root => root.GetComponentsInChildren<T>(true)).ToArray();
+    }
 }

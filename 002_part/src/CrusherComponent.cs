@@ -1,5 +1,4 @@
 using System.Collections;
-using DaltaFen.BroadcasterPattern;
 using DaltaFen.Helper;
 using UnityEngine;
 

@@ -16,7 +16,7 @@ public class DisableCollisionZone : MonoBehaviour
 	{
 		Zone component = GetComponent<Zone>();
 		// Each entry disables collisions and restarts the disableTime countdown.
-		component.ZoneEntered.AddListener(delegate
+		component.ZoneEntered.AddListener(delegate()
 		{
 			PlayerInfo.Instance.PlayerCollisionsDisabled = true;
 			reenableCollisions = false;

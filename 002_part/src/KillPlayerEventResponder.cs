@@ -1,5 +1,5 @@
 using System;
-using CollisionHandler;
+using static CollisionHandler;
 using UnityEngine;
 
 [LinkedDocumentation ("https://wiki.example/wiki/display/DEV/Kill+The+Player")]

@@ -204,7 +204,7 @@ public class MovingVine : MonoBehaviour
 
         player.PhysicsData.AddForce(direction * playerBoost, ForceMode2D.Impulse);
 
-        if (disableCollision) PlayerInfo.Instance.TemporarilyDisablePlayerCollisions();
+        if (disableCollision) PlayerInfo.Instance.TemporarilyDisablePlayerCollisions(0.2f);
     }
     
     private void CheckMoveWaitBothPlayers(bool justSplit = false)

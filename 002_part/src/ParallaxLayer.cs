@@ -1,4 +1,3 @@
-using LinkedDocumentation;
 using UnityEngine;
 
 /// <summary>

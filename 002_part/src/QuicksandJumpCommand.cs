@@ -6,8 +6,8 @@ public abstract class QuicksandJumpCommand : MovementCommand {
     }
 
     protected void ApplyJumpForce(PlayerData playerData) {
-        // Jumps to a fixed velocity with physicsAffected off.
-        playerData.MovementData.JumpController.JumpAbsolute(playerData.MovementData.MovementParameters.standardMovement.QuicksandJumpVelocity, physicsAffected: false);
+        // Jumps to a fixed velocity without raising the jump event.
+        playerData.MovementData.JumpController.JumpAbsolute(playerData.MovementData.MovementParameters.standardMovement.QuicksandJumpVelocity, triggerJumpEvent: false);
         playerData.GameplayData.PlayerEvents.OnQuicksandStruggle();
     }
 }

@@ -289,7 +289,7 @@ public class ReactiveFoliage : MonoBehaviour
             // Vibrates on about 20% of entries (VIBRATION_CHANCE).
             if (Random.value < 0.2f)
             {
-                SwitchVibrationController.Instance.AddEvent(SwitchVibrationEvent.Create(0.2f, 0f, 0.2f, SwitchVibrationEvent.DropoffType.Linear, emitVisualEvent: true));
+                SwitchVibrationController.Instance.AddEvent(SwitchVibrationEvent.Create(0.2f, 0f, 0.2f, SwitchVibrationEvent.DropoffType.Linear));
             }
             // Only one player is tracked, and a later entry replaces the earlier one.
             currentlyCollidingPlayer = col.gameObject;

@@ -41,7 +41,7 @@ public class ShapeEffects : MonoBehaviour
         waterExpand = JellyShapeForceData.CreateUniform(waterExpandStrength);
         waterShrink = JellyShapeForceData.CreateUniform(-waterShrinkStrength);
         playerData = PlayerInfo.Instance.GetPlayerData(base.gameObject);
-        playerData.MovementData.MovementEvents.TrampolinedUpon.AddListener(delegate
+        playerData.MovementData.MovementEvents.TrampolinedUpon.AddListener(delegate()
         {
             // The impulse pushes the top point down at full strength and the two top corners at a
             // third less. For example, bounceForce 3 gives 3 at the top and 2 at each corner.
@@ -49,7 +49,7 @@ public class ShapeEffects : MonoBehaviour
             playerData.GraphicsData.JellySprite.JellySpritePoints.TopLeft.Body2D.AddForce(new Vector2(0f, (0f - bounceForce) / 1.5f), ForceMode2D.Impulse);
             playerData.GraphicsData.JellySprite.JellySpritePoints.TopRight.Body2D.AddForce(new Vector2(0f, (0f - bounceForce) / 1.5f), ForceMode2D.Impulse);
         });
-        playerData.MovementData.TrampolineController.TrampolineActivated.AddListener(delegate
+        playerData.MovementData.TrampolineController.TrampolineActivated.AddListener(delegate()
         {
             // Joints stay softer and heavily damped while the trampoline is active. Both values
             // are set before the single UpdateJoints call.
@@ -59,7 +59,7 @@ public class ShapeEffects : MonoBehaviour
             // This is the start time for the force ramp in ApplyTrampolineForce.
             trampolineActivateTime = Time.time;
         });
-        playerData.MovementData.TrampolineController.TrampolineDeactivated.AddListener(delegate
+        playerData.MovementData.TrampolineController.TrampolineDeactivated.AddListener(delegate()
         {
             // Restores stiffness 2.5 with no damping.
             playerData.GraphicsData.JellySprite.JellySprite.m_Stiffness = 2.5f;

@@ -472,7 +472,7 @@ public class SlingshotController
 
         FullyExtended = false;
 
-        currentPodium.CollisionDisabler.DisableCollider();
+        currentPodium.CollisionDisabler.DisableCollider(trigger.ForceIsolationTime);
         // Releasing calls DeregisterSlingshotPodium, which sets the state to Inactive and clears
         // the podium.
         currentPodium.ReleasePlayer();

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using CollisionHandler;
+using static CollisionHandler;
 
 [Serializable]
 public class SpawnParticleEffectAtVectorEventResponder : EventResponder {

@@ -42,7 +42,7 @@ public class SpeedLimiter
 		// Both events use the 1 s slingshot window. FlingController.PlayerFlung below uses the
 		// separate 0.5 s fling window.
 		player.MovementData.MovementEvents.PlayerFlinged.AddListener(OnPlayerSlingshot);
-		player.MovementData.GroundDetector.HitGroundEvent.AddListener(delegate
+		player.MovementData.GroundDetector.HitGroundEvent.AddListener(delegate()
 		{
 			playerRecentlySlingshot = false;
 		});

@@ -19,7 +19,7 @@ public class SwingController : MonoBehaviour
 		player = PlayerInfo.Instance.GetPlayerData(base.gameObject);
 		otherPlayerData = PlayerInfo.Instance.GetOtherPlayerData(player);
 		parameters = player.MovementData.MovementParameters.swing;
-		player.MovementData.FlingController.PlayerFlung.AddListener(delegate
+		player.MovementData.FlingController.PlayerFlung.AddListener(delegate()
 		{
 			if (player.State.MergedToOtherPlayer)
 			{

@@ -1,4 +1,3 @@
-using Framework.Functional;
 using DaltaFen.Extensions;
 using UnityEngine;
 

@@ -217,7 +217,7 @@ public class SwitchButtonPrompts : MonoBehaviour
         
         Sprite playerOneSprite;
         // The keyboard sprite is used when keyboard is chosen or no device is attached.
-        if (PlayerInfo.Instance.PlayerOneData.MovementData.CurrentInputSource == CharacterData.InputSource.Keyboard
+        if (PlayerInfo.Instance.PlayerOneData.MovementData.CurrentInputSource == InputSourceType.Keyboard
         || InputHandler.PlayerOneInputSource.InputDevice == null)
         {
             playerOneSprite = action.PlayerOneKeyboard;
@@ -237,7 +237,7 @@ public class SwitchButtonPrompts : MonoBehaviour
         }
         
         Sprite playerTwoSprite;
-        if (PlayerInfo.Instance.PlayerTwoData.MovementData.CurrentInputSource == CharacterData.InputSource.Keyboard
+        if (PlayerInfo.Instance.PlayerTwoData.MovementData.CurrentInputSource == InputSourceType.Keyboard
         || InputHandler.PlayerTwoInputSource.InputDevice == null)
         {
             playerTwoSprite = action.PlayerTwoKeyboard;

@@ -110,7 +110,7 @@ public class SwitchVibrationEvent
         return e;
     }
 
-    public static SwitchVibrationEvent Create(float lowAmplitude, float highAmplitude, bool random, Func<bool> completeCondition, SwitchVibrationEvent followEvent = null)
+    public static SwitchVibrationEvent Create(float lowAmplitude, float highAmplitude, bool random = false, Func<bool> completeCondition = null, SwitchVibrationEvent followEvent = null)
     {
         SwitchVibrationEvent e = eventRecycler.GetNew();
 

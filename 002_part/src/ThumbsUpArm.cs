@@ -117,7 +117,7 @@ public class ThumbsUpArm : MonoBehaviour
         player = PlayerInfo.Instance.GetPlayerData(base.gameObject);
         otherPlayer = PlayerInfo.Instance.GetOtherPlayerData(player);
         CreateArmGameobject();
-        player.GameplayData.PlayerKilled.AddListener(delegate
+        player.GameplayData.PlayerKilled.AddListener(delegate()
         {
             ImmediatlyRetractThumbsUp();
         });

@@ -42,7 +42,7 @@ public class WalkingEffectsController
 	public WalkingEffectsController(PlayerData playerData)
 	{
 		this.playerData = playerData;
-		playerData.MovementData.GroundDetector.HitGroundEvent.AddListener(delegate
+		playerData.MovementData.GroundDetector.HitGroundEvent.AddListener(delegate()
 		{
 			WalkingJumpActive = false;
 		});

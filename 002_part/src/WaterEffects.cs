@@ -245,7 +245,7 @@ public class WaterEffects : MonoBehaviour
 			zone = GetComponent<Zone>();
 			waterZone = GetComponent<WaterZone>();
 		}
-		meshFilter = GetComponent<MeshFilter>();
+		this.meshFilter = GetComponent<MeshFilter>();
 		renderer = GetComponent<MeshRenderer>();
 		MeshFilter meshFilter = this.meshFilter;
 		Mesh mesh;

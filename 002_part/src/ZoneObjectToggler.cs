@@ -1,4 +1,3 @@
-using Framework.Functional;
 using System.Collections.Generic;
 using UnityEngine;
 
