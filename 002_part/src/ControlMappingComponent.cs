@@ -29,6 +29,8 @@ public class ControlMappingComponent : MonoBehaviour
 	InputMethod down;
 	InputMethod left;
 	InputMethod right;
+	InputMethod jumpKeyboard;
+	InputMethod trampolineKeyboard;
 	InputMethod merge1;
 	InputMethod thumbsUpKeyboard;
 	InputMethod thumbsDownKeyboard;
@@ -84,6 +86,10 @@ public class ControlMappingComponent : MonoBehaviour
 
 		right = InputHandler.FindInputMethod("Keyboard", bindings.GetBinding(PlayerIndex, KeyBindingValues.Right));
 
+		jumpKeyboard = InputHandler.FindInputMethod("Keyboard", bindings.GetBinding(PlayerIndex, KeyBindingValues.Jump));
+
+		trampolineKeyboard = InputHandler.FindInputMethod("Keyboard", bindings.GetBinding(PlayerIndex, KeyBindingValues.Trampoline));
+
 		merge1 = InputHandler.FindInputMethod("Keyboard", bindings.GetBinding(PlayerIndex, KeyBindingValues.Merge));
 		thumbsUpKeyboard = InputHandler.FindInputMethod("Keyboard", bindings.GetBinding(PlayerIndex, KeyBindingValues.ThumbsUp));
 
@@ -113,9 +119,9 @@ public class ControlMappingComponent : MonoBehaviour
 
 	private void MapStandardControlScheme()
 	{
-		// Reuses the keyboard down key and the right trigger. Once it is unlocked, the down key
-		// drives both Trampoline and the negative half of Vertical.
-		Ability trampolineAbility = new Ability(new ControlAction("Trampoline", InputMethodType.Button), new List<InputAssignment> { new DirectInputAssignment(keyboardInputSource, down), new DirectInputAssignment(gamePadInputSource, rightTrigger) }); //standard trampoline mapping
+		// Uses the keyboard trampoline key and the right trigger. By default the trampoline key is
+		// the down key, which also drives the negative half of Vertical.
+		Ability trampolineAbility = new Ability(new ControlAction("Trampoline", InputMethodType.Button), new List<InputAssignment> { new DirectInputAssignment(keyboardInputSource, trampolineKeyboard), new DirectInputAssignment(gamePadInputSource, rightTrigger) }); //standard trampoline mapping
 		lockedAbilities.Add(Ability.Name.Trampoline, trampolineAbility);
 
 
@@ -146,8 +152,8 @@ public class ControlMappingComponent : MonoBehaviour
 		//Basic gameplay controls
 		ControlAction jump = new ControlAction("Jump", InputMethodType.Button);
 		controlMapping.AddAction(jump);
-		// The up key also drives the positive half of Vertical, so one press both jumps and moves.
-		controlMapping.AddInputAssignment(jump, new DirectInputAssignment(keyboardInputSource, up));
+		// By default the jump key is the up key, which also drives the positive half of Vertical.
+		controlMapping.AddInputAssignment(jump, new DirectInputAssignment(keyboardInputSource, jumpKeyboard));
 		controlMapping.AddInputAssignment(jump, new DirectInputAssignment(gamePadInputSource, a));
 
 		ControlAction cancel = new ControlAction("Cancel", InputMethodType.Button);

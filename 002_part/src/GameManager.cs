@@ -154,6 +154,7 @@ public class GameManager : MonoBehaviour
         }
 
         LogAnalyticsEvents();
+        InitLogging();
     }
 
     private void InitHUDObjects()

@@ -350,6 +350,14 @@ public class InputHandler
         AddInputSource(PlayerOneInputSource);
         AddInputSource(PlayerTwoInputSource);
         AddInputSource(new KeyboardInputSource());
+
+        if (Application.platform == RuntimePlatform.Switch)
+        {
+            PlayerOneSwitchInputSource = new SwitchControllerInputSource(true);
+            PlayerTwoSwitchInputSource = new SwitchControllerInputSource(false);
+            AddInputSource(PlayerOneSwitchInputSource);
+            AddInputSource(PlayerTwoSwitchInputSource);
+        }
     }
 
     /// <summary>

@@ -331,10 +331,10 @@ public class OverworldLevelManager : MonoBehaviour
                     fogType = OverworldLevelSelector.FogType.None;
                 }
 
-                // A level normally needs all three secrets. "2.8" and "1.10" need only one.
+                // A level normally needs all three secrets. The world finales "1.10", "2.8" and "3.10" need only one.
                 bool hasSecrets = SaveSystem.Instance.GetLevelSecretsCollected(levelIndex) >= 3;
 
-                if(name == "2.8" || name == "1.10")
+                if(name == "2.8" || name == "1.10" || name == "3.10")
                 {
                     hasSecrets = SaveSystem.Instance.GetLevelSecretsCollected(levelIndex) >= 1;
                 }

@@ -12,13 +12,13 @@ public class OverworldMiniLevelButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Hides the button unless at least one of global levels 0–17 has 3 or more secrets. Higher
-    /// indices are not checked.
+    /// Hides the button unless at least one of global levels 0–26, those that unlock a mini level,
+    /// has 3 or more secrets.
     /// </summary>
     public void Init()
     {
         bool miniLevelUnlocked = false;
-        for (int i = 0; i < 18; i++)
+        for (int i = 0; i < 27; i++)
         {
             if (SaveSystem.Instance.GetLevelSecretsCollected(i) >= 3)
             {

@@ -122,9 +122,9 @@ public class PauseMenuController : MonoBehaviour
         canvas = transform.GetChild(0).GetComponent<Canvas>();
 
         // Seed collectables are shown only in regular indexed levels outside time trials and mini
-        // levels, and never in 1.10 or 2.8. Indices 10 to 17 use world 2 sprites and 18 and above
+        // levels, and never in 1.10, 2.8 or 3.10. Indices 10 to 17 use world 2 sprites and 18 and above
         // use world 3. Lower indices keep the sprites from the scene.
-        if (!(PersistantSceneData.Instance.IsTimeTrial || PersistantSceneData.Instance.IsMiniLevel) && SaveSystem.Instance.ValidLevelIndex(SceneUtilities.CurrentSceneName) && SceneUtilities.CurrentSceneName != "1.10" && SceneUtilities.CurrentSceneName != "2.8")
+        if (!(PersistantSceneData.Instance.IsTimeTrial || PersistantSceneData.Instance.IsMiniLevel) && SaveSystem.Instance.ValidLevelIndex(SceneUtilities.CurrentSceneName) && SceneUtilities.CurrentSceneName != "1.10" && SceneUtilities.CurrentSceneName != "2.8" && SceneUtilities.CurrentSceneName != "3.10")
         {
             int currentIndex = SaveSystem.Instance.GetLevelIndex(SceneUtilities.CurrentSceneName);
             if (currentIndex >= 10 && currentIndex < 18)

@@ -79,11 +79,11 @@ public class PlayerScoreDisplay : MonoBehaviour {
 
     void Update()
     {
-        // Elapsed time is truncated to whole seconds. t.Minutes is only the minutes component, so
-        // 125.7 s shows "2:05" and 3700 s shows "1:40".
+        // Elapsed time is truncated to whole seconds, so 125.7 s shows "2:05" and 3700 s shows
+        // "61:40".
         var t = new System.TimeSpan(0, 0, (int)TimeTracker.Instance.TimeElapsed);
 
-        timeDisplay.text = string.Format("{0}:{1}", t.Minutes, t.Seconds.ToString().PadLeft(2, '0'));
+        timeDisplay.text = string.Format("{0}:{1}", (int)t.TotalMinutes, t.Seconds.ToString().PadLeft(2, '0'));
     }
 
     /// <summary>

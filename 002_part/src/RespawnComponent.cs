@@ -160,7 +160,7 @@ public class RespawnComponent : MonoBehaviour {
     }
 
     private void OnBlobTriggerEnter(BlobTriggerCollision collision) {
-        if(this.gameObject != RespawnSystem.Instance.CurrentRespawnPoint) {
+        if(this != RespawnSystem.Instance.CurrentRespawnPoint) {
             if(playerOneOnly && collision.PlayerData != PlayerInfo.Instance.PlayerOneData) {
                 return;
             } else if(playerTwoOnly && collision.PlayerData != PlayerInfo.Instance.PlayerTwoData) {

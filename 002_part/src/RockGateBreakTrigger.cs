@@ -80,10 +80,10 @@ public class RockGateBreakTrigger : EventTrigger
 			originalPositions[pieceIndex] = pieces[pieceIndex].transform.localPosition;
 		}
 
-        // The cast truncates. For example, 10 pieces at 0.5 gives 5, and because the loop starts
-        // at 6, pieces 0 to 5 keep their sound trigger.
+        // The cast truncates. For example, 10 pieces at 0.5 gives 5, so pieces 0 to 4 keep their
+        // sound trigger.
         int numColliders = (int)(pieces.Length*piecesSoundsRatio);
-        for (int i = numColliders + 1; i < pieces.Length; ++i) {
+        for (int i = numColliders; i < pieces.Length; ++i) {
             SoundClipEventTrigger soundClipTrigger = pieces[i].GetComponent<SoundClipEventTrigger>();
             if (soundClipTrigger != null) {
                 Destroy(soundClipTrigger);

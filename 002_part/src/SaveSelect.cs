@@ -72,6 +72,11 @@ public class SaveSelect : MonoBehaviour {
 	{
 		assetBundleLoader = AssetBundleLoader.Instance;
 
+		if (!SaveSystem.Instance.Loaded)
+		{
+			SaveSystem.Instance.Load();
+		}
+
 		int currentSaveSlotIndex = SaveSystem.Instance.GetSaveProfileIndex();
 
 		// Assumes exactly three slots; SaveButtons and DeleteButtons need at least three entries

@@ -196,7 +196,7 @@ public class SaveSystem
     {
         get
         {
-            return TotalWorld2SeedsCollected == 24;
+            return TotalWorld2SeedsCollected == 21;
         }
     }
 
@@ -536,7 +536,7 @@ public class SaveSystem
 
     public int GetWorld1PercentageComplete()
     {
-        return GetWorldPercentageComplete(0, 9, 0, 8);
+        return GetWorldPercentageComplete(0, 9, 0, 9);
     }
 
     public int GetWorld2PercentageComplete()
@@ -546,7 +546,7 @@ public class SaveSystem
 
     public int GetWorld3PercentageComplete()
     {
-        return GetWorldPercentageComplete(18, 27, 17, 25);
+        return GetWorldPercentageComplete(18, 27, 16, 25);
     }
 
     private int GetWorldPercentageComplete(int startLevelIndex, int endLevelIndex, int minilevelStartIndex, int miniLevelEndIndex)
@@ -579,7 +579,7 @@ public class SaveSystem
         int minileveltimetrialscomplete = 0;
         int minilevelgoldscollected = 0;
         int j;
-        // The end index is exclusive, so world one reads mini levels 0 to 7 and divides by 8.
+        // The end index is exclusive, so world one reads mini levels 0 to 8 and divides by 9.
         for (j = minilevelStartIndex; j < miniLevelEndIndex; j++)
         {
             SaveMiniLevelData data = GetMiniLevelData(j);
@@ -963,17 +963,17 @@ public class SaveSystem
             }
             for (int j = 0; j < 18; j++)
             {
-                if (profile.LevelData[i] == null)
+                if (profile.LevelData[j] == null)
                 {
-                    throw new ArgumentException(string.Format("Level {0} data cannot be null", i + 1));
+                    throw new ArgumentException(string.Format("Level {0} data cannot be null", j + 1));
                 }
-                if (profile.LevelData[i].CompletionTime < 0f)
+                if (profile.LevelData[j].CompletionTime < 0f)
                 {
-                    throw new ArgumentException(string.Format("Level {0} completion time cannot be less then 0", i + 1));
+                    throw new ArgumentException(string.Format("Level {0} completion time cannot be less then 0", j + 1));
                 }
-                if (profile.LevelData[i].SecretsCollected < 0)
+                if (profile.LevelData[j].SecretsCollected < 0)
                 {
-                    throw new ArgumentException(string.Format("Level {0} secrets cannot be less then 0", i + 1));
+                    throw new ArgumentException(string.Format("Level {0} secrets cannot be less then 0", j + 1));
                 }
             }
         }

@@ -26,10 +26,10 @@ public class WaterPinDropController
 		}
 		if (PinDropActive)
 		{
-			// Leaving water ends the drop without broadcasting PinDropDeactivated.
+			// Leaving water ends the drop.
 			if (!player.State.InWater)
 			{
-				PinDropActive = false;
+				DeactivatePinDrop();
 			}
 			else
 			{
