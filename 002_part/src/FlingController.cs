@@ -57,12 +57,12 @@ public class FlingController {
     }
 
     public Vector2 GetCurrentFlingForce(bool immediate = false) {
-        if(playerData.MovementData.CurrentInputSource == CommandSource.Solo) {
+        if(playerData.MovementData.CurrentInputSource == InputSourceType.Keyboard) {
 
             if(immediate) {
                 return aimDirection * paramters.FlingForce;
             }
-            // Solo: a direction that changed less than 0.1 s ago is replaced by the previous one.
+            // Keyboard: a direction that changed less than 0.1 s ago is replaced by the previous one.
             // immediate skips this.
             return (Time.time - aimDirectionUpdateTime < AIM_DIRECTION_UPDATE_TIME ? prevAimDirection : aimDirection) * paramters.FlingForce;
         }
@@ -84,9 +84,9 @@ public class FlingController {
             CancelAiming();
         }
 
-        // Aim direction is only tracked for solo input. The change time feeds the 0.1 s rule in
+        // Aim direction is only tracked for keyboard input. The change time feeds the 0.1 s rule in
         // GetCurrentFlingForce.
-        if(playerData.MovementData.CurrentInputSource == CommandSource.Solo && FlingAiming) {
+        if(playerData.MovementData.CurrentInputSource == InputSourceType.Keyboard && FlingAiming) {
             
             Vector2 aimDir = playerData.MovementData.LastThumbDirection.normalized;
             if(aimDir != aimDirection) {

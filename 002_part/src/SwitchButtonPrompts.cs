@@ -174,9 +174,9 @@ public class SwitchButtonPrompts : MonoBehaviour
         bool isJoyCon = controller.Style == NpadStyle.JoyRight || controller.Style == NpadStyle.JoyLeft;
         if (isJoyCon)
         {
-            // IGNORE uses the default set. Any other value selects an alternate scheme keyed by
+            // Normal uses the default set. Any other value selects an alternate scheme keyed by
             // that remapping.
-            if (controller.TwoPlayerJoyConRemapping == SwitchControllerInputSource.JoyConRemapping.IGNORE)
+            if (controller.TwoPlayerJoyConRemapping == SwitchRemappingTwoPlayerJoycon.Normal)
             {
                 var joyConControlSet = controlPrompts.JoyConControls;
                 return joyConControlSet.GetSprite(action.Name);
@@ -189,7 +189,7 @@ public class SwitchButtonPrompts : MonoBehaviour
         }
         else //full controller
         {
-            if (controller.TwoPlayerFullRemapping == SwitchControllerInputSource.FullRemapping.IGNORE)
+            if (controller.TwoPlayerFullRemapping == SwitchRemappingTwoPlayerFull.RightStickJump)
             {
                 var fullControlSet = controlPrompts.SinglePlayerOneBlobControls;
                 return fullControlSet.GetSprite(action.Name);

@@ -179,7 +179,7 @@ public class SwitchControlDisplay : MonoBehaviour
             if (style == nn.hid.NpadStyle.JoyLeft || style == nn.hid.NpadStyle.JoyRight)
             {
                 //if they have instructed us to show joycon pairs do so.
-                if (source.TwoPlayerJoyConRemapping == JoyConPairRemapping.Normal)
+                if (source.TwoPlayerJoyConRemapping == SwitchRemappingTwoPlayerJoycon.Normal)
                 {
                     controls = controlPrompts.JoyConControls;
                 }
@@ -192,7 +192,7 @@ public class SwitchControlDisplay : MonoBehaviour
             {
                 // RightStickJump reuses the single-player one-blob set instead of an alternative
                 // scheme.
-                if (source.TwoPlayerFullRemapping == RemappingFull.RightStickJump)
+                if (source.TwoPlayerFullRemapping == SwitchRemappingTwoPlayerFull.RightStickJump)
                 {
                     controls = controlPrompts.SinglePlayerOneBlobControls;
                 }
