@@ -8,6 +8,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using File = System.IO.File;
 
 public class SaveSystem
 {
@@ -999,7 +1000,7 @@ public class SaveSystem
             SteamUtils steamUtils = SteamUtils.Instance;
             string folderPath = FolderPath;
             string savePath = SavePath;
-            new Thread(delegate
+            new Thread(delegate()
             {
                 // The lock keeps two background saves from writing the files at once. Serializing
                 // happens here, so edits made after Save returns may be included.
