@@ -1,0 +1,9 @@
+/// <summary>
+/// The game's three worlds.
+/// </summary>
+public enum World
+{
+    World1,
+    World2,
+    World3
+}
