@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DaltaFen.Helper;
+using DaltaFen.Extensions;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DaltaFen.Extensions;
 
 using System;
 using System.Collections;

@@ -32,6 +32,12 @@ public class PlaySceneTransitionAndLoadNewLevelEventResponder : EventResponder {
         }
     }
 
+    public override void HandleEvent (object sender, GenericEventArguments args) {
+        // The transition scene shows for LengthOfTransition seconds, then the next scene loads.
+        SceneUtilities.LoadNewScene (0f, 0f, TransitionSceneName);
+        LifetimeManager.Instance.DelayedCallback (LengthOfTransition, () => SceneUtilities.LoadNewScene (0f, 0f, NextSceneName));
+    }
+
     public override Type GetHandledType () {
         return typeof (GenericEventArguments);
     }

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using DaltaFen.Extensions;
 
 /// <summary>
 /// Places snow particles opposite a push direction and ramps their emission. If EnableEmission is

@@ -1,5 +1,6 @@
 using System.Collections;
 using DaltaFen;
+using DaltaFen.Extensions;
 using UnityEngine;
 
 /// <summary>

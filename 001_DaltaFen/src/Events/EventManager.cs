@@ -66,7 +66,7 @@ namespace DaltaFen.Events
                 {
                     // One handler is added per responder, so a responder listed twice runs twice
                     // each time the event fires.
-                    ReflectionUtilities.AddEventHandler(eventInfo, e.Component, new Action(responder.Action));
+                    ComponentUtilities.AddEventHandler(eventInfo, e.Component, new Action(responder.Action));
                 }
             }
         }

@@ -10,8 +10,7 @@ namespace DaltaFen.Recycling
    {
       private Stack<T> pendingObjects = new Stack<T>();
       /// <summary>
-      /// Holds every object ever allocated, whether in use or pooled. Release does not remove
-      /// objects from it.
+      /// Holds the objects handed out by GetNew and not yet released.
       /// </summary>
       private List<T> activeObjects = new List<T>();
       private int desiredMaxCapacity;
@@ -32,13 +31,14 @@ namespace DaltaFen.Recycling
          {
             result = AllocateNew();
             Activate(result);
-            activeObjects.Add(result);
          }
          else
          {
             result = pendingObjects.Pop();
             Activate(result);
          }
+
+         activeObjects.Add(result);
 
          return result;
       }
@@ -52,6 +52,7 @@ namespace DaltaFen.Recycling
       public void Release(T obj)
       {
          Deactivate(obj);
+         activeObjects.Remove(obj);
          pendingObjects.Push(obj);
          DestroyOverflowObjects();
       }

@@ -29,7 +29,7 @@ namespace DaltaFen.Testing
       void Update()
       {
          // Any state other than Running ends the test, including Error from RunTestStart. EndTest
-         // runs on every Update while that holds.
+         // runs once: it disables the runner, which stops these updates.
          if(test.CurrentState != IntegratedTestState.Running)
             EndTest();
          else
@@ -52,6 +52,8 @@ namespace DaltaFen.Testing
             // callbacks.
             test.SavFaillog();
          }
+
+         enabled = false;
 
          if(TestComplete != null)
             TestComplete();

@@ -18,15 +18,15 @@ namespace DaltaFen.Utilities.Excel
 
             public Sheet(object[,] cells)
             {
-                // Cells are compacted on construction, dropping null, DBNull and empty strings.
+                // Rows and columns without any value are dropped on construction; a blank cell
+                // (null, DBNull or an empty string) inside the table stays, as null.
                 Cells = GetCleanCellsArray(cells);
             }
 
             //Removes any empty data.
             private object[,] GetCleanCellsArray(object[,] cells)
             {
-                // Each column is compacted on its own and empty columns are removed, so values
-                // move up within their column and rows of different columns may no longer line up.
+                // Blank cells keep their place, so the rows of all columns stay lined up.
                 var columns = new List<List<object>>();
 
                 //Get the columns with proper data in cells.
@@ -35,29 +35,23 @@ namespace DaltaFen.Utilities.Excel
                     var column = new List<object>();
                     for (int y = 0; y < cells.GetLength(1); y++)
                     {
-                        if (cells[x, y] != null && !(cells[x,y] is System.DBNull) && (!(cells[x,y] is string) || !string.IsNullOrEmpty((string)cells[x,y])))
-                        {
-                            column.Add(cells[x, y]);
-                        }
+                        bool hasValue = cells[x, y] != null && !(cells[x,y] is System.DBNull) && (!(cells[x,y] is string) || !string.IsNullOrEmpty((string)cells[x,y]));
+                        column.Add(hasValue ? cells[x, y] : null);
                     }
-                    if (column.Count > 0)
+                    if (column.Any(cell => cell != null))
                         columns.Add(column);
                 }
 
+                // Rows where every kept column is blank are dropped.
+                var rows = Enumerable.Range(0, cells.GetLength(1)).Where(y => columns.Any(column => column[y] != null)).ToList();
+
                 //Build a new array with just the proper data.
-                var newCells = new object[columns.Count, columns.Count > 0 ? columns[0].Count : 0];
-                // The row count comes from the first kept column. Example: columns holding 3 and 5
-                // values give a 2x3 array, the second column losing its last two values. Shorter
-                // columns leave null at the end.
+                var newCells = new object[columns.Count, rows.Count];
                 for (int x = 0; x < newCells.GetLength(0); x++)
                 {
                     for (int y = 0; y < newCells.GetLength(1); y++)
                     {
-                        if (x < columns.Count && y < columns[x].Count)
-                        {
-                            newCells[x, y] = columns[x][y];
-                        }
-                            
+                        newCells[x, y] = columns[x][rows[y]];
                     }
                 }
 

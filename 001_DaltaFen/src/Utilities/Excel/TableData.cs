@@ -100,8 +100,8 @@ namespace DaltaFen.Utilities.Excel
             this.Columns = new Column[sheet.Cells.GetLength(0)];
             for (int x = 0; x < Columns.Length; x++)
             {
-                // Every column kept by SpreadSheetData has at least one value, so the header cell
-                // is never null.
+                // Every column kept by SpreadSheetData has a value, but its header cell may be
+                // blank (null), and then ToString throws.
                 string columnName = ConvertColumnName(sheet.Cells[x, 0].ToString());
                 // The header is excluded: 5 rows give 4 values.
                 object[] values = new object[sheet.Cells.GetLength(1) - 1];
