@@ -9,7 +9,8 @@ namespace UnityEngine
     /// <summary>
     /// The host and the tests drive the engine through this class: Reset, register scenes and prefabs, set keys, Step.
     /// A frame: time advances 1/60 s (scaled); Start for new components; fixed steps (FixedUpdate, physics,
-    /// WaitForFixedUpdate coroutines); Start again; Update; coroutines; LateUpdate; then deferred Destroy and scene loads.
+    /// WaitForFixedUpdate coroutines); Start again; Update; coroutines; LateUpdate; OnGUI (drawing nothing); then
+    /// deferred Destroy and scene loads.
     /// </summary>
     public static class EngineLoop
     {
@@ -158,6 +159,7 @@ namespace UnityEngine
             CallOnAll("Update");
             Coroutines.Run(false);
             CallOnAll("LateUpdate");
+            CallOnAll("OnGUI");
             ProcessDestroyQueue();
             ProcessSceneLoads();
             gameObjects.RemoveAll(go => go.isDestroyed);
