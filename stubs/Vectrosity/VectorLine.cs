@@ -34,6 +34,7 @@ namespace Vectrosity
         private List<Color32> m_Colors = new List<Color32>();
         private float m_LineWidth;
         private Color m_Color = Color.white;
+        private GameObject m_GameObject;
 
         public VectorLine(string name, List<Vector2> points, float width, LineType lineType)
         {
@@ -128,6 +129,10 @@ namespace Vectrosity
             if (line != null)
             {
                 line.active = false;
+                if (line.m_GameObject != null)
+                {
+                    UnityEngine.Object.Destroy(line.m_GameObject);
+                }
             }
 
             line = null;
@@ -138,9 +143,14 @@ namespace Vectrosity
         {
         }
 
-        /// <summary>Draws nothing.</summary>
+        /// <summary>Draws nothing; like the real line, a 3D line has a GameObject, named after the line.</summary>
         public void Draw3D()
         {
+            if (m_GameObject == null)
+            {
+                m_GameObject = new GameObject(name);
+            }
+            m_GameObject.name = name;
         }
 
         /// <summary>Refills points3 (keeping its count) with a Catmull-Rom curve through the given points.</summary>
