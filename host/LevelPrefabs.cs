@@ -102,9 +102,9 @@ namespace Host
             Serialized.Set(controller, "time", time);
             Serialized.Set(controller, "activePlayerIndicators", indicators.transform);
             Serialized.Set(input, "firstSelection", resume);
-            Serialized.Set(input, "navigateSound", Resources.Load<AudioClip>("Audio/UI Navigate"));
-            Serialized.Set(input, "selectSound", Resources.Load<AudioClip>("Audio/UI Select"));
-            Serialized.Set(input, "backSound", Resources.Load<AudioClip>("Audio/UI Back"));
+            Serialized.Set(input, "navigateSound", MenuScenes.Sound("UI Navigate"));
+            Serialized.Set(input, "selectSound", MenuScenes.Sound("UI Select"));
+            Serialized.Set(input, "backSound", MenuScenes.Sound("UI Back"));
 
             canvasObject.SetActive(false);
             return root;

@@ -16,6 +16,10 @@ public class ColourBlindOptionSelector : MonoBehaviour {
 
     UpdateOptions();
 
+    if (!SaveSystem.Instance.Loaded) {
+      SaveSystem.Instance.Load();
+    }
+
     mode = SaveSystem.Instance.ColourBlindMode;
 
     // The pick is only held in mode while the selector is open, so browsing options neither saves

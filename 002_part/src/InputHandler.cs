@@ -353,6 +353,7 @@ public class InputHandler
 
         if (Application.platform == RuntimePlatform.Switch)
         {
+            SwitchControllerManager.SetupSwitchInput();
             PlayerOneSwitchInputSource = new SwitchControllerInputSource(true);
             PlayerTwoSwitchInputSource = new SwitchControllerInputSource(false);
             AddInputSource(PlayerOneSwitchInputSource);

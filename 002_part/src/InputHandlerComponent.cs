@@ -38,6 +38,10 @@ public class InputHandlerComponent : MonoBehaviour
     {
         // Polling runs once per frame, so a press and release within a single frame is never
         // reported.
+        if (Application.platform == RuntimePlatform.Switch)
+        {
+            SwitchControllerManager.HandleControllerInput();
+        }
         InputHandler.PollInput();
     }
 }

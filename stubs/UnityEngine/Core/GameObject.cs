@@ -68,7 +68,11 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (activeSelfFlag == value || isDestroyed)
+            if (isDestroyed)
+            {
+                throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+            }
+            if (activeSelfFlag == value)
             {
                 return;
             }

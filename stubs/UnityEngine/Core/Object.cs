@@ -198,4 +198,12 @@ namespace UnityEngine
             return new List<Object>(EngineLoop.FindLive(type)).ToArray();
         }
     }
+
+    /// <summary>Thrown when a destroyed object is used, as the engine does.</summary>
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
+        }
+    }
 }

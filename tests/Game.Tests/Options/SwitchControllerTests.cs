@@ -1,0 +1,56 @@
+using Host;
+using Newtonsoft.Json.Linq;
+using nn.hid;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Options
+{
+    // G41 Switch controllers and remap
+    public class SwitchControllerTests : OptionsWorld
+    {
+        [Fact]
+        public void AJoyConPlayerRemappedToAltReadsItsButtonFromTheNewPlace()
+        {
+            TestWorld.Fresh();
+            EngineLoop.Platform = RuntimePlatform.Switch;
+            try
+            {
+                // Mend 14: on the Switch, InputHandler adds both players' Switch sources.
+                InputHandler.ResetInput();
+                SwitchControllerInputSource one = InputHandler.PlayerOneSwitchInputSource;
+                Assert.Contains(one, InputHandler.GetInputSources());
+                Assert.Contains(InputHandler.PlayerTwoSwitchInputSource, InputHandler.GetInputSources());
+
+                Npad.Connect(NpadId.No1, NpadStyle.JoyRight);
+                SwitchControllerManager.SetSinglePlayerMode(false);
+                one.SetNPadId(NpadId.No1);
+                SaveSystem.Instance.Load();
+                OptionSelector selector = Selector("Player One Remap");
+                selector.gameObject.SetActive(false);
+                Serialized.Set(selector.gameObject.AddComponent<SwitchRemapOptionSelector>(), "playerOne", true);
+                selector.gameObject.SetActive(true);
+                EngineLoop.Step();
+                InputMethod y = one.GetInputMethods().Find(m => m.InputName == "Y");
+                Npad.SetInput(NpadId.No1, NpadButton.RightSR);
+                SwitchControllerManager.HandleControllerInput();
+                Assert.Equal(0f, one.GetInputValue(y));
+
+                // Normal, Alt, Alt2: Alt puts Y on the Joy-Con's SR button.
+                selector.Click();
+                selector.SelectBack();
+                Assert.Equal(1f, one.GetInputValue(y));
+                selector.Back();
+                JObject saved = JObject.Parse(ReadWhenWritten(DataFile("save.sav")));
+                Assert.Equal((int)SwitchRemappingTwoPlayerJoycon.Alt, (int)saved["SwitchRemapping"]["SwitchRemapTwoPlayerJoyConPlayerOne"]);
+            }
+            finally
+            {
+                Npad.Connect(NpadId.No1, NpadStyle.None);
+                SwitchControllerManager.UpdateStyles();
+                EngineLoop.Platform = RuntimePlatform.WindowsPlayer;
+                InputHandler.ResetInput();
+            }
+        }
+    }
+}
