@@ -155,8 +155,10 @@ public class SaveSelect : MonoBehaviour {
 
 		SaveSystem.Instance.SetSaveProfile(currentSaveSlotIndex);
 
-		// refresh save files when language changes.
-		CustomQuality.Instance.LanguageUpdated.AddListener(UpdateLanguage);
+		// refresh save files when language changes; Start runs again on each refresh, so the
+		// listener is added only on the first run.
+		if (!initilised)
+			CustomQuality.Instance.LanguageUpdated.AddListener(UpdateLanguage);
 
 		initilised = true;
 	}

@@ -1,0 +1,58 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Movement
+{
+    // G11 Ground move
+    public class GroundMoveTests : MovementWorld
+    {
+        [Fact]
+        public void HeldArrowWalksUpToTheSpeedCapAndLettingGoBrakes()
+        {
+            TestWorld.Fresh();
+            Load("1.1");
+            StandardMovementParameters walk = One.MovementData.MovementParameters.standardMovement;
+
+            EngineLoop.SetKey(KeyCode.RightArrow, true);
+            float fastest = 0f;
+            for (int i = 0; i < 25; i++)
+            {
+                EngineLoop.Step();
+                fastest = Mathf.Max(fastest, One.PhysicsData.Velocity.x);
+            }
+            EngineLoop.SetKey(KeyCode.RightArrow, false);
+            // The cap holds the speed at MaxWalkingSpeed (plus at most one step of the walking force).
+            Assert.InRange(fastest, walk.MaxWalkingSpeed, walk.MaxWalkingSpeed + walk.WalkingAccelerationRate * Time.fixedDeltaTime);
+            Assert.True(One.State.OnGround);
+
+            // Braking stops the player within a third of a second; friction alone would take
+            // more than twice as long.
+            EngineLoop.Step(20);
+            Assert.InRange(One.PhysicsData.Velocity.x, -0.05f, 0.05f);
+            AssertNoExceptions();
+        }
+
+        [Fact]
+        public void WalkingPushesAlongTheGroundSlope()
+        {
+            TestWorld.Fresh();
+            // A step up under the player's right side: the slope probes either side of the player
+            // meet the ground 0.4 apart in height. The tuning has no gravity, so the walking force
+            // alone moves the player.
+            Load("1.1", () => Block("Step", new Vector2(12f, 0.2f), new Vector2(4f, 0.4f)));
+            One.MovementData.MovementParameters.standardMovement.GravityScale = 0f;
+            Place(One, new Vector2(10.1f, 0.9f));
+            EngineLoop.Step(3);
+            Vector2 slope = One.MovementData.GroundDetector.GroundSlope;
+            Assert.Equal(new Vector2(0.6f, 0.4f).normalized.y, slope.y, 3);
+
+            EngineLoop.SetKey(KeyCode.RightArrow, true);
+            EngineLoop.Step(4);
+            EngineLoop.SetKey(KeyCode.RightArrow, false);
+            Vector2 velocity = One.PhysicsData.Velocity;
+            Assert.True(velocity.x > 0.5f, velocity.ToString());
+            Assert.Equal(slope.y, velocity.normalized.y, 2);
+            AssertNoExceptions();
+        }
+    }
+}
