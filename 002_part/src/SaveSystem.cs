@@ -252,7 +252,7 @@ public class SaveSystem
             }
             if (ValidMiniLevelIndex(SceneUtilities.CurrentSceneName))
             {
-                if (GetMiniLevelIndex(SceneUtilities.CurrentSceneName) >= 7)
+                if (GetMiniLevelIndex(SceneUtilities.CurrentSceneName) >= 9)
                 {
                     if (GetMiniLevelIndex(SceneUtilities.CurrentSceneName) >= 16)
                     {

@@ -49,6 +49,18 @@ namespace Game.Tests.Options
             Assert.Contains("\tlevel complete\t1.1:", log);
         }
 
+        // World one's mini levels are 0 to 8, so "1.9 Mini Level" reports world one.
+        [Fact]
+        public void AWorldOneMiniLevelReportsWorldOne()
+        {
+            TestWorld.Fresh();
+            using (ConsoleCapture console = new ConsoleCapture())
+            {
+                LevelScene.Load("1.9 Mini Level");
+                Assert.Contains("GameAnalytics: progression Start:World One Mini levels:1.9 Mini Level", console.Text);
+            }
+        }
+
         // Issue 5: the level-complete progression event carries the level and the score.
         [Fact]
         public void TheLevelCompleteEventCarriesTheLevelAndTheSeedsCollected()
