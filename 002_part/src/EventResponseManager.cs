@@ -17,23 +17,22 @@ public class EventResponseManager : MonoBehaviour
     {
         foreach (EventResponseWrapper response in responses)
         {
-            EventResponseWrapper clone = response.Clone(gameObject, GetInstanceID());
-            MonoBehaviour target = clone.GetTargetComponent(gameObject);
+            MonoBehaviour target = response.GetTargetComponent(gameObject);
             if (target == null)
             {
-                Debug.LogWarning(name + " has no component for the event " + clone.EventName);
+                Debug.LogWarning(name + " has no component for the event " + response.EventName);
                 continue;
             }
 
-            FieldInfo fieldInfo = target.GetType().GetField(clone.EventName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            FieldInfo fieldInfo = target.GetType().GetField(response.EventName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             EventBroadcaster broadcaster = fieldInfo == null ? null : fieldInfo.GetValue(target) as EventBroadcaster;
             if (broadcaster == null)
             {
-                Debug.LogWarning(target.GetType().Name + " has no event named " + clone.EventName);
+                Debug.LogWarning(target.GetType().Name + " has no event named " + response.EventName);
                 continue;
             }
 
-            EventResponder responder = clone.Responder;
+            EventResponder responder = response.Clone(gameObject, GetInstanceID()).Responder;
             responder.GameObject = gameObject;
             broadcaster.AddListener((object data) => responder.HandleEvent(target, data as GenericEventArguments));
         }
