@@ -63,7 +63,10 @@ namespace Host
             switchSelector.AddComponent<SwitchControllerSelector>();
             switchSelector.SetActive(false);
 
-            GameObject collectables = NewUiChild(content, "Collectables");
+            // The seeds sit inside a panel that opening the menu shows, so the container keeps the
+            // state that Start gave it.
+            GameObject seeds = NewUiChild(content, "Seeds");
+            GameObject collectables = NewUiChild(seeds, "Collectables");
             Image collectablesImage = collectables.AddComponent<Image>();
             for (int i = 0; i < 3; i++)
             {
@@ -91,7 +94,7 @@ namespace Host
             Serialized.Set(controller, "RestartButton", restart.gameObject);
             Serialized.Set(controller, "TimeTrialSeed", timeTrialSeed);
             Serialized.Set(controller, "CollectablesContainer", collectables);
-            Serialized.Set(controller, "OpenEnableObjects", new GameObject[] { mainButtons, collectables, timeTrialSeed, worldName.gameObject, putties, indicators });
+            Serialized.Set(controller, "OpenEnableObjects", new GameObject[] { mainButtons, seeds, timeTrialSeed, worldName.gameObject, putties, indicators });
             Serialized.Set(controller, "MainButtonsParent", mainButtons);
             Serialized.Set(controller, "OpenMainButtonsObjects", new GameObject[] { resume.gameObject, overworld.gameObject });
             Serialized.Set(controller, "collectablesContainerImage", collectablesImage);

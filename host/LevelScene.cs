@@ -93,8 +93,8 @@ namespace Host
 
         /// <summary>
         /// The project's layer collision matrix as far as a level needs it: the jelly sprites'
-        /// reference points are visuals and touch nothing; the players' merge chain does not push
-        /// the players it joins.
+        /// reference points are visuals and touch nothing; a chain does not push the players it
+        /// joins, nor itself.
         /// </summary>
         public static void ApplyLayerCollisions()
         {
@@ -104,10 +104,20 @@ namespace Host
                 Physics2D.IgnoreLayerCollision(jelly, layer, true);
             }
 
-            int chain = LayerMask.NameToLayer("DuelColliderChain");
-            Physics2D.IgnoreLayerCollision(chain, LayerMask.NameToLayer("PlayerOne"), true);
-            Physics2D.IgnoreLayerCollision(chain, LayerMask.NameToLayer("PlayerTwo"), true);
-            Physics2D.IgnoreLayerCollision(chain, chain, true);
+            int playerOne = LayerMask.NameToLayer("PlayerOne");
+            int playerTwo = LayerMask.NameToLayer("PlayerTwo");
+            int duel = LayerMask.NameToLayer("DuelColliderChain");
+            int chainOne = LayerMask.NameToLayer("PlayerOneColliderChain");
+            int chainTwo = LayerMask.NameToLayer("PlayerTwoColliderChain");
+            int standard = LayerMask.NameToLayer("StandardColliderChain");
+            Physics2D.IgnoreLayerCollision(duel, playerOne, true);
+            Physics2D.IgnoreLayerCollision(duel, playerTwo, true);
+            Physics2D.IgnoreLayerCollision(chainOne, playerOne, true);
+            Physics2D.IgnoreLayerCollision(chainTwo, playerTwo, true);
+            foreach (int chain in new[] { duel, chainOne, chainTwo, standard })
+            {
+                Physics2D.IgnoreLayerCollision(chain, chain, true);
+            }
         }
 
         /// <summary>A child object under parent at the given local position.</summary>

@@ -54,7 +54,7 @@ public class SlingshotAimer : MonoBehaviour
             // Below this strength the line is not redrawn.
             if (strength > 0.1f)
             {
-                aimLine.active = false;
+                aimLine.active = true;
                 Vector2 velocity = controller.GetCurrentAim() * strength;
                 float time = 0;
                 for(int index = 0; index < lineResolution; index++)

@@ -367,6 +367,7 @@ public class SlingshotController
     private void UpdateChargingSlingshot()
     {
         chargeTime += Time.deltaTime;
+        UpdateStretchDistance();
         // Strictly greater, so a full charge needs more than ChargeTime.
         FullyCharged = chargeTime > CurrentSettings.ChargeTime;
 

@@ -70,6 +70,9 @@ namespace UnityEngine
             table[16] = "DuelColliderChain";
             table[17] = "JellySpriteReferencePoint";
             table[18] = "Shadow";
+            table[19] = "PlayerOneColliderChain";
+            table[20] = "PlayerTwoColliderChain";
+            table[21] = "StandardColliderChain";
             return table;
         }
     }

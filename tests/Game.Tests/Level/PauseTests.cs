@@ -10,7 +10,7 @@ namespace Game.Tests.Level
     {
         private static Transform Collectables
         {
-            get { return Object.FindObjectOfType<PauseMenuController>().transform.GetChild(0).GetChild(0).GetChild(0).Find("Collectables"); }
+            get { return Object.FindObjectOfType<PauseMenuController>().transform.GetChild(0).GetChild(0).GetChild(0).Find("Seeds/Collectables"); }
         }
 
         [Fact]

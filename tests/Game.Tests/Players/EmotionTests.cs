@@ -1,0 +1,99 @@
+using System.Reflection;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Players
+{
+    // G46 Emotions and faces
+    public class EmotionTests
+    {
+        private static PlayerData One
+        {
+            get { return PlayerLevel.One; }
+        }
+
+        /// <summary>An expression asset whose eye and mouth sets share its name (the characters hold them all).</summary>
+        private static EmotionData Emotion(string expression, EmotionPriority priority)
+        {
+            ExpressionData data = ScriptableObject.CreateInstance<ExpressionData>();
+            data.name = expression;
+            Serialized.Set(data, "eyeName", expression);
+            Serialized.Set(data, "mouthName", expression);
+            EmotionData emotion = new EmotionData();
+            emotion.ExpressionData = data;
+            emotion.Priority = priority;
+            return emotion;
+        }
+
+        /// <summary>The expression the player's face shows (the face keeps no other trace of it: the
+        /// characters' eye and mouth sprites are blank here).</summary>
+        private static string Face(PlayerData player)
+        {
+            FieldInfo field = typeof(CharacterFaceController).GetField("currentEmotion", BindingFlags.NonPublic | BindingFlags.Instance);
+            EmotionData emotion = (EmotionData)field.GetValue(player.GraphicsData.CharacterFaceController);
+            return emotion == null ? null : emotion.ExpressionData.name;
+        }
+
+        [Fact]
+        public void InsideAnEmotionZoneThePlayersFaceTakesItsExpression()
+        {
+            TestWorld.Fresh();
+            using PlayerLevel level = PlayerLevel.Load(() =>
+            {
+                GameObject zone = new GameObject("Scary Zone");
+                zone.transform.position = new Vector2(4f, 1f);
+                zone.AddComponent<BoxCollider2D>().size = new Vector2(2f, 2f);
+                // A scene stores an unset string field as "".
+                Serialized.Set(zone.AddComponent<Zone>(), "zoneGroup", string.Empty);
+                Serialized.Set(zone.AddComponent<EmotionZone>(), "emotion", Emotion("Squint", EmotionPriority.High));
+            });
+            Assert.Equal("Idle", Face(One));
+
+            PlayerLevel.Walk(KeyCode.RightArrow, () => One.Transform.position.x > 4f, 90);
+            Assert.True(PlayerLevel.StepUntil(() => Face(One) == "Squint", 30));
+            PlayerLevel.Walk(KeyCode.LeftArrow, () => One.Transform.position.x < 1f, 90);
+            Assert.True(PlayerLevel.StepUntil(() => Face(One) == "Idle", 60));
+            Assert.Equal("Idle", Face(PlayerLevel.Two));
+            level.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void AStateIdleOfMatchedPriorityOutranksALowerEventWhichThenShowsUntilItTimesOut()
+        {
+            TestWorld.Fresh();
+            ProximityEmotion critter = null;
+            using PlayerLevel level = PlayerLevel.Load(() =>
+            {
+                GameObject go = new GameObject("Critter");
+                go.transform.position = new Vector2(10f, 0.5f);
+                critter = go.AddComponent<ProximityEmotion>();
+                Serialized.Set(critter, "emotion", Emotion("Happy", EmotionPriority.VeryHigh));
+                Serialized.Set(critter, "distance", 1.5f);
+                Serialized.Set(critter, "fireOnce", true);
+                Serialized.Set(critter, "emotionTime", 1f);
+            });
+
+            // The level has taught the trampoline (as AddPlayerAbilityEventResponder does).
+            One.GameObject.GetComponent<ControlMappingComponent>().UnlockAbility(Ability.Name.Trampoline);
+
+            // Flattened into a trampoline, player one's face shows it.
+            EngineLoop.SetKey(KeyCode.DownArrow, true);
+            Assert.True(PlayerLevel.StepUntil(() => Face(One) == "Trampoline", 30));
+
+            // A critter comes close: its (lower) happy event does not show over the trampoline.
+            critter.transform.position = One.Transform.position + new Vector3(1f, 0f);
+            EngineLoop.Step(30);
+            Assert.Equal("Trampoline", Face(One));
+
+            // Back in shape, the event shows for the rest of its second, then the face goes idle
+            // and the critter, still close, does not fire again.
+            EngineLoop.SetKey(KeyCode.DownArrow, false);
+            Assert.True(PlayerLevel.StepUntil(() => Face(One) == "Happy", 10));
+            Assert.True(PlayerLevel.StepUntil(() => Face(One) == "Idle", 60));
+            EngineLoop.Step(60);
+            Assert.Equal("Idle", Face(One));
+            level.AssertNoExceptions();
+        }
+    }
+}
