@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Reflection;
 using DaltaFen.Documentation;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -13,7 +14,7 @@ namespace Game.Tests.Library
         {
             UnityEngine.EngineLoop.Reset();
             var gate = new GameObject("Gate").AddComponent<Gate>();
-            SceneFields.Set(gate, "plate", new GameObject("Plate").transform);
+            Serialized.Set(gate, "plate", new GameObject("Plate").transform);
             var fields = gate.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic);
 
             var documentation = gate.GetType().GetCustomAttribute<ComponentDocumentation>();

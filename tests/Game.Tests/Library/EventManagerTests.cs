@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using DaltaFen.Events;
 using DaltaFen.Events.EventResponders;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -26,11 +28,12 @@ namespace Game.Tests.Library
             var manager = leverObject.AddComponent<EventManager>();
 
             var playSound = ScriptableObject.CreateInstance<PlaySound>();
-            SceneFields.Set(playSound, "sound", Resources.Load<AudioClip>("Sounds/Clunk"));
-            SceneFields.Set(playSound, "location", 0);
+            Serialized.Set(playSound, "sound", Resources.Load<AudioClip>("Sounds/Clunk"));
+            // The scene stores the private enum as its value: 0, GameobjectPosition.
+            Serialized.Set(playSound, "location", Enum.ToObject(typeof(PlaySound).GetNestedType("SoundLocation", BindingFlags.NonPublic), 0));
             playSound.gameobject = leverObject;
             var loadScene = ScriptableObject.CreateInstance<LoadScene>();
-            SceneFields.Set(loadScene, "sceneName", "Vault");
+            Serialized.Set(loadScene, "sceneName", "Vault");
             manager.AddNewEvent(new EventManager.RegisteredEvent
             {
                 Component = lever,
