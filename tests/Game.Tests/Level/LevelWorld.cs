@@ -1,9 +1,7 @@
 using System;
-using System.IO;
 using System.Reflection;
 using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests.Level
@@ -14,52 +12,28 @@ namespace Game.Tests.Level
     /// Console output is captured to find exceptions the engine or an EventBroadcaster logged.
     /// Game statics a test may change are put back afterwards, so order does not matter.
     /// </summary>
-    public abstract class LevelWorld : IDisposable
+    public abstract class LevelWorld : LevelTest
     {
         private const BindingFlags StaticField = BindingFlags.NonPublic | BindingFlags.Static;
-        private readonly TextWriter console = Console.Out;
-        private readonly StringWriter log = new StringWriter();
 
         protected LevelWorld()
         {
-            Console.SetOut(log);
             LevelSection.SectionStarted.ClearListeners();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            Console.SetOut(console);
+            base.Dispose();
             typeof(PersistantSceneData).GetField("isTimeTrial", StaticField).SetValue(null, false);
             typeof(TimeTrialTimes).GetField("_instance", StaticField).SetValue(null, null);
             LevelSection.SectionStarted.ClearListeners();
             LevelSection.CurrentLevelSection = null;
         }
 
-        protected static PlayerData One
-        {
-            get { return PlayerInfo.Instance.PlayerOneData; }
-        }
-
-        protected static PlayerData Two
-        {
-            get { return PlayerInfo.Instance.PlayerTwoData; }
-        }
-
-        protected string Log
-        {
-            get { return log.ToString(); }
-        }
-
         /// <summary>Loads the level as the start does; extras adds a test's objects to the scene.</summary>
         protected static void Load(string scene = "1.1", Action extras = null)
         {
-            EngineLoop.RegisterScene(scene, () =>
-            {
-                LevelScene.Build(scene);
-                extras?.Invoke();
-            });
-            SceneManager.LoadScene(scene);
-            EngineLoop.Step(2);
+            LoadLevel(scene, extras, 2);
         }
 
         /// <summary>Picks time-trial mode as the overworld does before it loads a level.</summary>
@@ -86,15 +60,6 @@ namespace Game.Tests.Level
                 EngineLoop.Step();
             }
             EngineLoop.SetKey(key, false);
-        }
-
-        /// <summary>Steps at most frames frames, until done says so.</summary>
-        protected static void StepUntil(Func<bool> done, int frames)
-        {
-            for (int i = 0; i < frames && !done(); i++)
-            {
-                EngineLoop.Step();
-            }
         }
 
         /// <summary>A new object at a world position (under parent when given).</summary>
@@ -162,14 +127,6 @@ namespace Game.Tests.Level
         protected static void AssertNear(Vector2 expected, Vector2 actual)
         {
             Assert.True(Vector2.Distance(expected, actual) < 0.01f, "expected " + expected + ", was " + actual);
-        }
-
-        /// <summary>No message, coroutine or listener threw (the engine logs those as "Exception").</summary>
-        protected void AssertNoExceptions()
-        {
-            string[] lines = Log.Split('\n');
-            int index = Array.FindIndex(lines, l => l.Contains("Exception"));
-            Assert.True(index < 0, index < 0 ? null : string.Join("\n", lines, index, Math.Min(6, lines.Length - index)));
         }
     }
 }

@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests.Movement
@@ -12,44 +10,12 @@ namespace Game.Tests.Movement
     /// test adds in the same builder (so they wake with the scene, as a scene file's objects do).
     /// The console is captured so a test can check that no message or callback threw.
     /// </summary>
-    public abstract class MovementWorld : IDisposable
+    public abstract class MovementWorld : LevelTest
     {
-        private readonly TextWriter console = Console.Out;
-        private readonly StringWriter log = new StringWriter();
-
-        protected MovementWorld()
-        {
-            Console.SetOut(log);
-        }
-
-        public void Dispose()
-        {
-            Console.SetOut(console);
-        }
-
-        protected static PlayerData One
-        {
-            get { return PlayerInfo.Instance.PlayerOneData; }
-        }
-
-        protected static PlayerData Two
-        {
-            get { return PlayerInfo.Instance.PlayerTwoData; }
-        }
-
         /// <summary>Loads the level with the extra objects, then lets the players settle.</summary>
         protected static void Load(string sceneName, Action extra = null)
         {
-            EngineLoop.RegisterScene(sceneName, () =>
-            {
-                LevelScene.Build(sceneName);
-                if (extra != null)
-                {
-                    extra();
-                }
-            });
-            SceneManager.LoadScene(sceneName);
-            EngineLoop.Step(20);
+            LoadLevel(sceneName, extra, 20);
         }
 
         /// <summary>The trampoline ability, unlocked for both players as the level's event does.</summary>
@@ -97,27 +63,6 @@ namespace Game.Tests.Movement
         {
             player.Transform.position = position;
             player.PhysicsData.RigidBody.velocity = Vector2.zero;
-        }
-
-        /// <summary>Steps one frame at a time until the condition holds (at most the given frames).</summary>
-        protected static bool StepUntil(Func<bool> condition, int frames)
-        {
-            for (int i = 0; i < frames; i++)
-            {
-                if (condition())
-                {
-                    return true;
-                }
-                EngineLoop.Step();
-            }
-            return condition();
-        }
-
-        protected void AssertNoExceptions()
-        {
-            string[] lines = log.ToString().Split('\n');
-            int index = Array.FindIndex(lines, l => l.Contains("Exception"));
-            Assert.True(index < 0, index < 0 ? null : lines[index] + " " + (index + 1 < lines.Length ? lines[index + 1] : string.Empty));
         }
     }
 }

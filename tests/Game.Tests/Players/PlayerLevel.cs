@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests.Players
@@ -12,40 +10,17 @@ namespace Game.Tests.Players
     /// the level's own, so their Awake and Start run after the players'). The console is captured
     /// so a test can check that no message, coroutine or callback threw.
     /// </summary>
-    internal sealed class PlayerLevel : IDisposable
+    internal sealed class PlayerLevel : LevelTest
     {
-        private readonly TextWriter console = Console.Out;
-        private readonly StringWriter log = new StringWriter();
-
         private PlayerLevel()
         {
-            Console.SetOut(log);
-        }
-
-        public static PlayerData One
-        {
-            get { return PlayerInfo.Instance.PlayerOneData; }
-        }
-
-        public static PlayerData Two
-        {
-            get { return PlayerInfo.Instance.PlayerTwoData; }
         }
 
         /// <summary>Loads the level with the extra objects, then lets the players settle (30 frames).</summary>
         public static PlayerLevel Load(Action extras = null)
         {
             PlayerLevel level = new PlayerLevel();
-            EngineLoop.RegisterScene("1.1", () =>
-            {
-                LevelScene.Build("1.1");
-                if (extras != null)
-                {
-                    extras();
-                }
-            });
-            SceneManager.LoadScene("1.1");
-            EngineLoop.Step(32);
+            LoadLevel("1.1", extras, 32);
             return level;
         }
 
@@ -56,16 +31,6 @@ namespace Game.Tests.Players
             go.transform.SetParent(parent.transform, false);
             go.transform.localPosition = localPosition;
             return go;
-        }
-
-        /// <summary>Steps until the condition holds, at most the given number of frames.</summary>
-        public static bool StepUntil(Func<bool> condition, int frames)
-        {
-            for (int i = 0; i < frames && !condition(); i++)
-            {
-                EngineLoop.Step();
-            }
-            return condition();
         }
 
         /// <summary>Holds the key for the given number of frames.</summary>
@@ -82,19 +47,6 @@ namespace Game.Tests.Players
             EngineLoop.SetKey(key, true);
             Assert.True(StepUntil(until, frames));
             EngineLoop.SetKey(key, false);
-        }
-
-        /// <summary>No message, coroutine or callback threw (the engine logs those as "Exception: ...").</summary>
-        public void AssertNoExceptions()
-        {
-            string[] lines = log.ToString().Split('\n');
-            int index = Array.FindIndex(lines, l => l.Contains("Exception"));
-            Assert.True(index < 0, index < 0 ? null : lines[index] + " " + (index + 1 < lines.Length ? lines[index + 1] : string.Empty));
-        }
-
-        public void Dispose()
-        {
-            Console.SetOut(console);
         }
     }
 }
