@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
+    // L7 CommandLineArgs
     public class CommandLineArgsTests
     {
         [Fact]

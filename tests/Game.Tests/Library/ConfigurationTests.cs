@@ -3,6 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
+    // L8 Configuration
     public class ConfigurationTests
     {
         [Fact]

@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
+    // L9 DropdownMessage
     public class DropdownMessageTests
     {
         [Fact]

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
+    // L5 Excel
     public class ExcelTests
     {
         [Theory]

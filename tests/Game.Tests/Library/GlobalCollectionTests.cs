@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
+    // L12 GlobalCollection
     public class GlobalCollectionTests
     {
         [Fact]

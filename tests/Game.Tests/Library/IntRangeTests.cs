@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
+    // L15 IntRange
     public class IntRangeTests
     {
         [Fact]

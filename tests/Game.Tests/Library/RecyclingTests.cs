@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
+    // L2 Pools
     public class RecyclingTests
     {
         [Fact]

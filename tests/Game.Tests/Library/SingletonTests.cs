@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
+    // L11 Singleton
     public class SingletonTests
     {
         [Fact]

@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
+    // L1 Steering
     public class SteeringTests
     {
         [Fact]

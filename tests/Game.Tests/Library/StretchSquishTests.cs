@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
+    // L14 StretchSquishDynamicScale
     public class StretchSquishTests
     {
         [Fact]
