@@ -223,11 +223,6 @@ namespace UnityEngine
             SetParameter(name, AnimatorControllerParameterType.Trigger, 1f);
         }
 
-        public void ResetTrigger(string name)
-        {
-            SetParameter(name, AnimatorControllerParameterType.Trigger, 0f);
-        }
-
         /// <summary>
         /// Plays a state. A normalizedTime of -Infinity keeps the time when the state already plays,
         /// else starts at 0. An unknown name declares an empty 1 s state of that name (stand-in leniency).

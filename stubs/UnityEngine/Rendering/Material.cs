@@ -86,12 +86,6 @@ namespace UnityEngine
             return m_FloatNames.Contains(name) || m_ColorNames.Contains(name) || m_TextureNames.Contains(name);
         }
 
-        public float GetFloat(string name)
-        {
-            int index = m_FloatNames.IndexOf(name);
-            return index >= 0 ? m_FloatValues[index] : 0f;
-        }
-
         public void SetFloat(string name, float value)
         {
             int index = m_FloatNames.IndexOf(name);

@@ -13,17 +13,6 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>pivot is given relative to the rect (0..1), as in the engine.</summary>
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-        {
-            Sprite sprite = new Sprite();
-            sprite.m_Texture = texture;
-            sprite.m_Rect = rect;
-            sprite.m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
-            sprite.m_PixelsPerUnit = pixelsPerUnit > 0f ? pixelsPerUnit : 100f;
-            return sprite;
-        }
-
         /// <summary>The sprite's area of its texture, in pixels.</summary>
         public Rect rect
         {

@@ -55,16 +55,6 @@ namespace UnityEngine
         {
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            if (m_Pixels == null || width <= 0 || height <= 0)
-            {
-                return new Color(0f, 0f, 0f, 0f);
-            }
-
-            return m_Pixels[PixelIndex(x, y)];
-        }
-
         public void SetPixel(int x, int y, Color color)
         {
             if (width <= 0 || height <= 0)

@@ -18,12 +18,6 @@ namespace UnityEngine.Audio
             return true;
         }
 
-        // False when the parameter was never set.
-        public bool GetFloat(string name, out float value)
-        {
-            return parameters.TryGetValue(name, out value);
-        }
-
         // The mixer asset is a blank placeholder, so it holds a group for each name asked for:
         // the groups whose name contains subPath, else a new group of that name.
         public AudioMixerGroup[] FindMatchingGroups(string subPath)
