@@ -14,11 +14,11 @@ public class ColourBlindOptionSelector : MonoBehaviour {
   private void Start() {
     optionSelector = GetComponent<OptionSelector>();
 
-    UpdateOptions();
-
     if (!SaveSystem.Instance.Loaded) {
       SaveSystem.Instance.Load();
     }
+
+    UpdateOptions();
 
     mode = SaveSystem.Instance.ColourBlindMode;
 

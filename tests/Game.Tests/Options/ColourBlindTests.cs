@@ -13,14 +13,7 @@ namespace Game.Tests.Options
         public void ChosenModeIsSavedAndCorrectsTheCameraOfAWorldOneLevel()
         {
             TestWorld.Fresh();
-            EngineLoop.RegisterScene("1.1", () =>
-            {
-                GameObject camera = new GameObject("Main Camera");
-                camera.tag = "MainCamera";
-                camera.AddComponent<Camera>();
-            });
-            SceneManager.LoadScene("1.1");
-            EngineLoop.Step();
+            LoadWorldOneLevel();
             // As from the main menu's options: the selector loads the save itself.
             OptionSelector selector = Selector("Colour Blind Mode");
             selector.gameObject.AddComponent<ColourBlindOptionSelector>();
@@ -44,6 +37,22 @@ namespace Game.Tests.Options
             JObject saved = JObject.Parse(ReadWhenWritten(DataFile("save.sav")));
             Assert.Equal((int)ColorBlindMode.Deuteranopia, (int)saved["ColourBlindMode"]);
 
+            // A new start: the first open shows the saved mode, and browsing goes on from it.
+            EngineLoop.Reset();
+            LoadWorldOneLevel();
+            selector = Selector("Colour Blind Mode");
+            selector.gameObject.AddComponent<ColourBlindOptionSelector>();
+            EngineLoop.Step();
+            Assert.Equal("Deuteranopia", Label(selector.gameObject).text);
+            selector.Click();
+            selector.SelectNext();
+            Assert.Equal("Protanomaly", Label(selector.gameObject).text);
+            selector.SelectBack();
+            selector.Back();
+            curves = Camera.main.GetComponent<ColorCorrectionCurves>();
+            Assert.True(curves.enabled);
+            Assert.Equal(profile.KeyColour, curves.selectiveFromColor);
+
             // Back to None: the correction is switched off, not removed.
             selector.Click();
             selector.SelectNext();
@@ -52,6 +61,18 @@ namespace Game.Tests.Options
             selector.Back();
             Assert.False(curves.enabled);
             Assert.Equal(ColorBlindMode.None, SaveSystem.Instance.ColourBlindMode);
+        }
+
+        private static void LoadWorldOneLevel()
+        {
+            EngineLoop.RegisterScene("1.1", () =>
+            {
+                GameObject camera = new GameObject("Main Camera");
+                camera.tag = "MainCamera";
+                camera.AddComponent<Camera>();
+            });
+            SceneManager.LoadScene("1.1");
+            EngineLoop.Step();
         }
     }
 }
