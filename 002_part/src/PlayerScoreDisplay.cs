@@ -120,5 +120,9 @@ public class PlayerScoreDisplay : MonoBehaviour {
     /// </summary>
     private void UpdateScoreDisplay()
     {
+        playerOneScore.text = PlayerInfo.Instance.PlayerOneData.GameplayData.Score.TotalScore.ToString();
+        playerOneScore.color = playerOneColour;
+        playerTwoScore.text = PlayerInfo.Instance.PlayerTwoData.GameplayData.Score.TotalScore.ToString();
+        playerTwoScore.color = playerTwoColour;
     }
 }

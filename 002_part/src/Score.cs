@@ -40,6 +40,7 @@ public class Score
 
     public void AddCollectedConfetti(int index)
     {
+        this.collectedConfettiColours.Add(this.playerData.GraphicsData.CharacterData.Colour);
         this.ConfettiCollected.Broadcast(new ConfettiCollectedEventArguments(this.playerData, index));
     }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using Host;
 using UnityEngine;
@@ -248,22 +249,100 @@ namespace Game.Tests.Level
             AssertNoExceptions();
         }
 
+        /// <summary>The score HUD: both players' score texts and ribbons and the time.</summary>
+        private static PlayerScoreDisplay ScoreDisplay(out Text time)
+        {
+            GameObject go = new GameObject("Score Display");
+            PlayerScoreDisplay display = go.AddComponent<PlayerScoreDisplay>();
+            time = Place("Time", 0f, 0f, go).AddComponent<Text>();
+            Serialized.Set(display, "timeDisplay", time);
+            Serialized.Set(display, "playerOneScore", Place("P1", 0f, 0f, go).AddComponent<Text>());
+            Serialized.Set(display, "playerTwoScore", Place("P2", 0f, 0f, go).AddComponent<Text>());
+            Serialized.Set(display, "playerOneRibbon", Place("P1 Ribbon", 0f, 0f, go).AddComponent<Image>());
+            Serialized.Set(display, "playerTwoRibbon", Place("P2 Ribbon", 0f, 0f, go).AddComponent<Image>());
+            return display;
+        }
+
+        [Fact]
+        public void CollectedConfettiIsShownInThePlayersColoursLostToAResponderAndFiredByTheCannon()
+        {
+            TestWorld.Fresh();
+            PlayerScoreDisplay display = null;
+            Load(extras: () =>
+            {
+                display = ScoreDisplay(out _);
+                ConfettiSection(3f, out _, out _, seeds: 3);
+                GameObject one = GameObject.Find(PlayerInfo.PLAYER_ONE_NAME);
+                EventResponseManager manager = one.AddComponent<EventResponseManager>();
+                Serialized.Set(manager, "responses", new List<EventResponseWrapper>
+                {
+                    new EventResponseWrapper(one.GetComponent<PlayerEvents>(), "PlayerKilled", ScriptableObject.CreateInstance<LoseConfettiEventResponder>()),
+                });
+                ConfettiCannon(20f);
+            });
+            Assert.Equal("0", display.PlayerOneScore.text);
+
+            // Player one takes the seeds at 3 and 9, player two the one at 15.
+            Teleport(One, 3f, 0.7f);
+            EngineLoop.Step(3);
+            Teleport(One, 9f, 0.7f);
+            EngineLoop.Step(3);
+            Teleport(Two, 15f, 0.7f);
+            EngineLoop.Step(3);
+            Assert.Equal(new[] { One.GraphicsData.CharacterData.Colour, One.GraphicsData.CharacterData.Colour }, One.GameplayData.Score.CollectedConfettiColours);
+            Assert.Equal("2", display.PlayerOneScore.text);
+            Assert.Equal("1", display.PlayerTwoScore.text);
+            Assert.Equal(One.GraphicsData.CharacterData.Colour, display.PlayerOneScore.color);
+            Assert.Equal(Two.GraphicsData.CharacterData.Colour, display.PlayerTwoScore.color);
+
+            // Player one's death takes one away.
+            One.GameplayData.KillPlayer();
+            EngineLoop.Step();
+            Assert.Equal("1", display.PlayerOneScore.text);
+            Assert.Equal(1, Two.GameplayData.Score.TotalScore);
+
+            // Player one reaches the cannon: one shot for the confetti left, then none.
+            StepUntil(() => !One.State.Dead, 300);
+            Teleport(One, 19f, 0.5f);
+            Hold(KeyCode.RightArrow, 30);
+            EngineLoop.Step(60);
+            Assert.Single(Object.FindObjectsOfType<ParticleSystem>(), p => p.name.StartsWith("Confetti"));
+            Assert.Equal(0, One.GameplayData.Score.TotalScore);
+            Assert.Equal("0", display.PlayerOneScore.text);
+            AssertNoExceptions();
+        }
+
+        /// <summary>
+        /// The end podium's confetti cannon (obsolete, so made by name): a solid block that fires
+        /// a confetti particle for the player who walks into it.
+        /// </summary>
+        private static void ConfettiCannon(float x)
+        {
+            EngineLoop.RegisterPrefab("Tests/Confetti", () =>
+            {
+                GameObject confetti = new GameObject("Confetti");
+                confetti.AddComponent<ParticleSystem>();
+                return confetti;
+            });
+            GameObject go = Place("Confetti Cannon", x, 1f);
+            go.layer = LayerMask.NameToLayer("Environment");
+            Box(go, 1f, 2f);
+            Component cannon = go.AddComponent(typeof(Seed).Assembly.GetType("ConfettiCannon"));
+            Serialized.Set(cannon, "ConfettiParticlePrefab", Resources.Load<GameObject>("Tests/Confetti"));
+            Serialized.Set(cannon, "FireTime", 0.2f);
+            Serialized.Set(cannon, "PlayerOneCannonPosition", Place("P1 Cannon", x - 1f, 3f, go).transform);
+            Serialized.Set(cannon, "PlayerTwoCannonPosition", Place("P2 Cannon", x + 1f, 3f, go).transform);
+            Serialized.Set(cannon, "FinalScoreOutput", Place("Final Score", x, 4f, go).AddComponent<TextMesh>());
+            Serialized.Set(cannon, "PodiumGlowTime", 5f);
+            Serialized.Set(cannon, "PodiumGlow", Place("Glow", x, 1f, go).AddComponent<SpriteRenderer>());
+        }
+
         [Fact]
         public void TheScoreDisplayShowsTheLevelTimeInTotalMinutes()
         {
             TestWorld.Fresh();
             Text time = null;
-            Load(extras: () =>
-            {
-                GameObject go = new GameObject("Score Display");
-                PlayerScoreDisplay display = go.AddComponent<PlayerScoreDisplay>();
-                time = Place("Time", 0f, 0f, go).AddComponent<Text>();
-                Serialized.Set(display, "timeDisplay", time);
-                Serialized.Set(display, "playerOneScore", Place("P1", 0f, 0f, go).AddComponent<Text>());
-                Serialized.Set(display, "playerTwoScore", Place("P2", 0f, 0f, go).AddComponent<Text>());
-                Serialized.Set(display, "playerOneRibbon", Place("P1 Ribbon", 0f, 0f, go).AddComponent<Image>());
-                Serialized.Set(display, "playerTwoRibbon", Place("P2 Ribbon", 0f, 0f, go).AddComponent<Image>());
-            });
+            Load(extras: () => ScoreDisplay(out time));
             EngineLoop.Step();
             Assert.Equal("0:00", time.text);
             // A level played for an hour and 100 s (the tracker frozen there).
