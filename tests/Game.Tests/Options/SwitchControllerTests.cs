@@ -26,11 +26,13 @@ namespace Game.Tests.Options
                 SwitchControllerManager.SetSinglePlayerMode(false);
                 one.SetNPadId(NpadId.No1);
                 SaveSystem.Instance.Load();
+                CustomQuality.Instance.UpdateLanguage(Language.English);
                 OptionSelector selector = Selector("Player One Remap");
                 selector.gameObject.SetActive(false);
                 Serialized.Set(selector.gameObject.AddComponent<SwitchRemapOptionSelector>(), "playerOne", true);
                 selector.gameObject.SetActive(true);
                 EngineLoop.Step();
+                Assert.Equal("Normal", Label(selector.gameObject).text);
                 InputMethod y = one.GetInputMethods().Find(m => m.InputName == "Y");
                 Npad.SetInput(NpadId.No1, NpadButton.RightSR);
                 SwitchControllerManager.HandleControllerInput();
@@ -43,6 +45,18 @@ namespace Game.Tests.Options
                 selector.Back();
                 JObject saved = JObject.Parse(ReadWhenWritten(DataFile("save.sav")));
                 Assert.Equal((int)SwitchRemappingTwoPlayerJoycon.Alt, (int)saved["SwitchRemapping"]["SwitchRemapTwoPlayerJoyConPlayerOne"]);
+
+                // Player two, on no Joy-Con, gets the full-controller scheme; its labels follow the language.
+                OptionSelector two = Selector("Player Two Remap");
+                two.gameObject.SetActive(false);
+                two.gameObject.AddComponent<SwitchRemapOptionSelector>();
+                two.gameObject.SetActive(true);
+                EngineLoop.Step();
+                Assert.Equal("Right Stick Jump", Label(two.gameObject).text);
+                CustomQuality.Instance.UpdateLanguage(Language.Italian);
+                two.gameObject.SetActive(false);
+                two.gameObject.SetActive(true);
+                Assert.Equal("Salto con levetta destra", Label(two.gameObject).text);
             }
             finally
             {
