@@ -1,4 +1,3 @@
-using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -26,13 +25,23 @@ namespace Game.Tests.Players
             return emotion;
         }
 
-        /// <summary>The expression the player's face shows (the face keeps no other trace of it: the
-        /// characters' eye and mouth sprites are blank here).</summary>
+        /// <summary>The expression the player's face shows: the one whose iris and mouth sprites (blank
+        /// placeholders named after it) the face's renderers hold, with its whites, all that player's own.</summary>
         private static string Face(PlayerData player)
         {
-            FieldInfo field = typeof(CharacterFaceController).GetField("currentEmotion", BindingFlags.NonPublic | BindingFlags.Instance);
-            EmotionData emotion = (EmotionData)field.GetValue(player.GraphicsData.CharacterFaceController);
-            return emotion == null ? null : emotion.ExpressionData.name;
+            Sprite iris = GameObject.Find(player.GameObject.name + "- eye iris renderer").GetComponent<SpriteRenderer>().sprite;
+            Sprite whites = GameObject.Find(player.GameObject.name + "- eye whites renderer").GetComponent<SpriteRenderer>().sprite;
+            Sprite mouth = GameObject.Find(player.GameObject.name + "- mouth renderer").GetComponent<SpriteRenderer>().sprite;
+            if (iris == null)
+            {
+                return null;
+            }
+            string expression = iris.name.Substring(0, iris.name.Length - "Iris".Length);
+            Assert.Same(player.GraphicsData.CharacterData.GetEyeData(expression).IrisSprite, iris);
+            Assert.Same(player.GraphicsData.CharacterData.GetMouthData(expression).Sprite, mouth);
+            // Mid-blink the whites show the blink sprite.
+            Assert.Contains(whites, new[] { player.GraphicsData.CharacterData.GetEyeData(expression).WhitesSprite, player.GraphicsData.CharacterData.EyeBlinkSprite });
+            return expression;
         }
 
         [Fact]
