@@ -71,8 +71,8 @@ public class ConfettiCannon : MonoBehaviour
     }
 
     /// <summary>
-    /// PodiumReached is raised on every entry, while TriggerCannonShot fires at most one shot per
-    /// player.
+    /// PodiumReached is raised on every entry, while TriggerCannonShot starts the shots of each
+    /// player once.
     /// </summary>
     void OnBlobCollisionEnter(BlobCollision collision)
     {
@@ -155,7 +155,7 @@ public class ConfettiCannon : MonoBehaviour
             playerTwoTriggered = true;
         }
 
-        fireShotForPlayer(playerData, playerData.GameplayData.Score, shotPosition);
+        StartCoroutine(fireNextShot(playerData, playerData.GameplayData.Score, shotPosition));
     }
 
     private IEnumerator fireNextShot(PlayerData player, Score playerScore, Vector3 cannonPosition)

@@ -271,14 +271,14 @@ namespace Game.Tests.Level
             Load(extras: () =>
             {
                 display = ScoreDisplay(out _);
-                ConfettiSection(3f, out _, out _, seeds: 3);
+                ConfettiSection(3f, out _, out _, seeds: 4);
                 GameObject one = GameObject.Find(PlayerInfo.PLAYER_ONE_NAME);
                 EventResponseManager manager = one.AddComponent<EventResponseManager>();
                 Serialized.Set(manager, "responses", new List<EventResponseWrapper>
                 {
                     new EventResponseWrapper(one.GetComponent<PlayerEvents>(), "PlayerKilled", ScriptableObject.CreateInstance<LoseConfettiEventResponder>()),
                 });
-                ConfettiCannon(20f);
+                ConfettiCannon(26f);
             });
             Assert.Equal("0", display.PlayerOneScore.text);
 
@@ -301,12 +301,15 @@ namespace Game.Tests.Level
             Assert.Equal("1", display.PlayerOneScore.text);
             Assert.Equal(1, Two.GameplayData.Score.TotalScore);
 
-            // Player one reaches the cannon: one shot for the confetti left, then none.
+            // Player one takes the seed at 21 and reaches the cannon: one shot a confetti, then none.
             StepUntil(() => !One.State.Dead, 300);
-            Teleport(One, 19f, 0.5f);
+            Teleport(One, 21f, 0.7f);
+            EngineLoop.Step(3);
+            Assert.Equal("2", display.PlayerOneScore.text);
+            Teleport(One, 25f, 0.5f);
             Hold(KeyCode.RightArrow, 30);
             EngineLoop.Step(60);
-            Assert.Single(Object.FindObjectsOfType<ParticleSystem>(), p => p.name.StartsWith("Confetti"));
+            Assert.Equal(2, System.Array.FindAll(Object.FindObjectsOfType<ParticleSystem>(), p => p.name.StartsWith("Confetti")).Length);
             Assert.Equal(0, One.GameplayData.Score.TotalScore);
             Assert.Equal("0", display.PlayerOneScore.text);
             AssertNoExceptions();
