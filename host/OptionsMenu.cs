@@ -77,7 +77,8 @@ namespace Host
         /// <summary>
         /// KeyBindingMenu's panel: child 0 holds "Settings", whose first child is "Controllers"
         /// (the gamepad choice for each player), then the row template that the menu clones per
-        /// command ("Label", "Player one" and "Player two" buttons).
+        /// command ("Label", "Player one" and "Player two" buttons); Settings' VerticalLayoutGroup
+        /// stacks the rows down from its top.
         /// </summary>
         private static GameObject BuildKeyBindings(Transform root, GameObject optionsPanel, Button controls)
         {
@@ -85,8 +86,11 @@ namespace Host
             KeyBindingMenu menu = panel.AddComponent<KeyBindingMenu>();
             GameObject content = Object("Menu", panel.transform);
             GameObject settings = Object("Settings", content.transform);
+            ((RectTransform)settings.transform).pivot = new Vector2(0.5f, 1f);
+            settings.AddComponent<VerticalLayoutGroup>().childForceExpandHeight = false;
 
             GameObject controllers = Object("Controllers", settings.transform);
+            ((RectTransform)controllers.transform).sizeDelta = new Vector2(800f, -Row);
             for (int i = 0; i < 2; i++)
             {
                 Button pad = Button(i == 0 ? "Player One Controller" : "Player Two Controller", controllers.transform, "None", -150f + 300f * i, 0f);
@@ -94,6 +98,7 @@ namespace Host
             }
 
             GameObject template = Object("Control Template", settings.transform, 0f, Row);
+            ((RectTransform)template.transform).sizeDelta = new Vector2(800f, -Row);
             Label("Label", template.transform, "Command:", -300f, 0f);
             Button("Player one", template.transform, "Key", -150f, 0f);
             Button("Player two", template.transform, "Key", 150f, 0f);

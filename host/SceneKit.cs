@@ -8,13 +8,20 @@ namespace Host
     /// </summary>
     public static class SceneKit
     {
-        /// <summary>A new GameObject under parent (null: a root) at a local position.</summary>
+        /// <summary>
+        /// A new GameObject under parent (null: a root) at a local position; under a canvas it has
+        /// a RectTransform, as every UI object in the engine.
+        /// </summary>
         public static GameObject Object(string name, Transform parent = null, float x = 0f, float y = 0f)
         {
             GameObject go = new GameObject(name);
             if (parent != null)
             {
                 go.transform.SetParent(parent, false);
+                if (parent.GetComponentInParent<Canvas>() != null)
+                {
+                    go.AddComponent<RectTransform>();
+                }
             }
             go.transform.localPosition = new Vector3(x, y, 0f);
             return go;

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Game.Tests.Flow;
 using Host;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -15,45 +17,63 @@ namespace Game.Tests.Options
         [Fact]
         public void ARebindingMadeInTheMenuIsShownSavedAndKeptAfterARestart()
         {
-            TestWorld.Fresh();
+            MenuFlow.StartAtMainMenu();
             CustomQuality before = CustomQuality.Instance;
             before.KeyBindings = new CustomQuality.PlayerKeyBindings(true);
             try
             {
-                GameObject panel = new GameObject("Key Binding Menu");
-                GameObject settings = Child(Child(panel, "Menu"), "Settings");
-                GameObject template = Child(settings, "Control Template");
-                template.AddComponent<RectTransform>();
-                Child(template, "Label").AddComponent<Text>();
-                foreach (string player in new[] { "Player one", "Player two" })
-                {
-                    GameObject button = Child(template, player);
-                    button.AddComponent<Button>();
-                    Child(button, "Text").AddComponent<Text>();
-                }
-                panel.AddComponent<KeyBindingMenu>();
-                EngineLoop.Step();
-                Transform jumpRow = settings.transform.Find("Binding - Jump");
-                Assert.Equal("Jump:", jumpRow.Find("Label").GetComponent<Text>().text);
-                Text playerOneKey = jumpRow.Find("Player one").GetComponentInChildren<Text>();
-                Assert.Equal("Up Arrow", playerOneKey.text);
+                // Main Menu, Options, Controls: the panel as the host builds it.
+                MenuFlow.PastTitle();
+                MenuFlow.Press(KeyCode.DownArrow);
+                MenuFlow.Press(KeyCode.Return);
+                MenuFlow.Find("Controls").GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Step(2);
+                Transform settings = MenuFlow.Find("Settings").transform;
+                Assert.Null(settings.Find("Control Template"));
 
-                jumpRow.Find("Player one").GetComponent<Button>().onClick.Invoke();
+                // One row a command with both players' keys; Down moves from row to row.
+                Transform row = null;
+                foreach (KeyBindingValues command in System.Enum.GetValues(typeof(KeyBindingValues)))
+                {
+                    Transform next = settings.Find("Binding - " + command);
+                    Assert.Equal(before.KeyBindings.GetBinding(1, command, true), next.Find("Player two").GetComponentInChildren<Text>().text);
+                    if (row != null)
+                    {
+                        MenuFlow.Press(KeyCode.DownArrow);
+                    }
+                    else
+                    {
+                        next.Find("Player one").GetComponent<Button>().Select();
+                    }
+                    Assert.Equal("Binding - " + command, EventSystem.current.currentSelectedGameObject.transform.parent.name);
+                    row = next;
+                }
+                for (int i = 0; i < 5; i++)
+                {
+                    MenuFlow.Press(KeyCode.UpArrow);
+                }
+                Transform rightRow = settings.Find("Binding - Right");
+                Assert.Equal("Right:", rightRow.Find("Label").GetComponent<Text>().text);
+                Assert.Equal(rightRow.Find("Player one").gameObject, EventSystem.current.currentSelectedGameObject);
+                Text playerOneKey = rightRow.Find("Player one").GetComponentInChildren<Text>();
+                Assert.Equal("Right Arrow", playerOneKey.text);
+
+                MenuFlow.Press(KeyCode.Return);
                 Assert.Equal("<Press any key>", playerOneKey.text);
                 EngineLoop.Step(10);
-                EngineLoop.Press(KeyCode.J);
+                EngineLoop.Press(KeyCode.L);
                 EngineLoop.Step(3);
 
-                Assert.Equal("J", playerOneKey.text);
+                Assert.Equal("L", playerOneKey.text);
                 JObject saved = JObject.Parse(File.ReadAllText(DataFile("quality.json")));
-                Assert.Contains(saved["keyBindings"]["PlayerOneBindings"], b => (int)b["Command"] == (int)KeyBindingValues.Jump && (int)b["Key"] == (int)KeyCode.J);
+                Assert.Contains(saved["keyBindings"]["PlayerOneBindings"], b => (int)b["Command"] == (int)KeyBindingValues.Right && (int)b["Key"] == (int)KeyCode.L);
 
                 // The next run reads quality.json: its lists replace the defaults.
                 typeof(CustomQuality).GetMethod("Load", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
                 CustomQuality.PlayerKeyBindings loaded = CustomQuality.Instance.KeyBindings;
                 Assert.Equal(9, loaded.PlayerOneBindings.Count);
-                Assert.Equal("J", loaded.GetBinding(0, KeyBindingValues.Jump));
-                Assert.Equal("W", loaded.GetBinding(1, KeyBindingValues.Jump));
+                Assert.Equal("L", loaded.GetBinding(0, KeyBindingValues.Right));
+                Assert.Equal("D", loaded.GetBinding(1, KeyBindingValues.Right));
             }
             finally
             {
@@ -93,13 +113,6 @@ namespace Game.Tests.Options
             EngineLoop.Step(2);
 
             Assert.Equal(new[] { "Jump", "Trampoline", "Vertical" }, pressed);
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }
