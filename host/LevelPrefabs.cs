@@ -31,9 +31,9 @@ namespace Host
         /// pads' Start/Back). Child 0 is the canvas (hidden until paused); its child 0 the panel;
         /// its child 0 the content, whose children are the main buttons (Resume, Overworld), the
         /// Switch controller selector (hidden), the seed
-        /// collectables, the time-trial seed, the world name, the time, the two putties and the
-        /// active player indicators; the panel's child 1 is the time trials' Restart. Navigation
-        /// runs Resume, Restart, Overworld (a hidden Restart is skipped).
+        /// collectables, the time-trial seed, the world name, the panel holding the time and the
+        /// two putties, and the active player indicators; the panel's child 1 is the time trials'
+        /// Restart. Navigation runs Resume, Restart, Overworld (a hidden Restart is skipped).
         /// </summary>
         private static GameObject BuildPauseMenu()
         {
@@ -76,9 +76,12 @@ namespace Host
             GameObject timeTrialSeed = NewUiChild(content, "Time Trial Seed");
             timeTrialSeed.AddComponent<Image>();
             Text worldName = NewUiChild(content, "World Name").AddComponent<Text>();
-            Text time = NewUiChild(content, "Time").AddComponent<Text>();
 
-            GameObject putties = NewUiChild(content, "Putties");
+            // The time and the putties sit inside a panel that opening the menu shows, so each
+            // keeps the state that Start gave it (the time in time trials, else the putties).
+            GameObject players = NewUiChild(content, "Players");
+            Text time = NewUiChild(players, "Time").AddComponent<Text>();
+            GameObject putties = NewUiChild(players, "Putties");
             GameObject playerOne = NewPutty(putties, "Player One");
             GameObject playerTwo = NewPutty(putties, "Player Two");
 
@@ -94,7 +97,7 @@ namespace Host
             Serialized.Set(controller, "RestartButton", restart.gameObject);
             Serialized.Set(controller, "TimeTrialSeed", timeTrialSeed);
             Serialized.Set(controller, "CollectablesContainer", collectables);
-            Serialized.Set(controller, "OpenEnableObjects", new GameObject[] { mainButtons, seeds, timeTrialSeed, worldName.gameObject, putties, indicators });
+            Serialized.Set(controller, "OpenEnableObjects", new GameObject[] { mainButtons, seeds, timeTrialSeed, worldName.gameObject, players, indicators });
             Serialized.Set(controller, "MainButtonsParent", mainButtons);
             Serialized.Set(controller, "OpenMainButtonsObjects", new GameObject[] { resume.gameObject, overworld.gameObject });
             Serialized.Set(controller, "collectablesContainerImage", collectablesImage);

@@ -13,6 +13,12 @@ namespace Game.Tests.Level
             get { return Object.FindObjectOfType<PauseMenuController>().transform.GetChild(0).GetChild(0).GetChild(0).Find("Seeds/Collectables"); }
         }
 
+        /// <summary>The pause menu's object of that name, wherever the prefab puts it.</summary>
+        private static GameObject PauseMenuObject(string name)
+        {
+            return System.Array.Find(Object.FindObjectOfType<PauseMenuController>().GetComponentsInChildren<Transform>(true), t => t.name == name).gameObject;
+        }
+
         [Fact]
         public void EscapeFreezesTheLevelAndEscapeAgainResumesItWhereItWas()
         {
@@ -40,6 +46,9 @@ namespace Game.Tests.Level
             Assert.True(Collectables.GetChild(0).gameObject.activeSelf);
             Assert.False(Collectables.GetChild(1).gameObject.activeSelf);
             Assert.Equal("Resume", EventSystem.current.currentSelectedGameObject.name);
+            // A normal level shows the putties, not the time.
+            Assert.True(PauseMenuObject("Putties").activeInHierarchy);
+            Assert.False(PauseMenuObject("Time").activeInHierarchy);
 
             EngineLoop.Press(KeyCode.Escape);
             EngineLoop.Step(2);
@@ -67,6 +76,10 @@ namespace Game.Tests.Level
             EngineLoop.Press(KeyCode.Escape);
             EngineLoop.Step(15);
             Assert.True(PauseControl.Instance.IsPaused);
+            // A time trial shows the running time, not the putties.
+            Assert.False(PauseMenuObject("Putties").activeInHierarchy);
+            Assert.True(PauseMenuObject("Time").activeInHierarchy);
+            Assert.Equal(Object.FindObjectOfType<Timer>().GetCurrentTimeString(), PauseMenuObject("Time").GetComponent<UnityEngine.UI.Text>().text);
             EngineLoop.Press(KeyCode.DownArrow);
             EngineLoop.Step(3);
             Assert.Equal("Restart", EventSystem.current.currentSelectedGameObject.name);
