@@ -22,6 +22,7 @@ namespace Host
                 string level = name;
                 EngineLoop.RegisterScene(level, () => LevelScene.Build(level));
             }
+            EngineLoop.RegisterScene(LevelScene.Puttopolis, () => LevelScene.Build(LevelScene.Puttopolis));
             Prefabs.RegisterAll();
 
             // The project's quality settings: the antialiasing the options menu offers (8x/4x/2x).

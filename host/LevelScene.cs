@@ -11,8 +11,9 @@ namespace Host
     /// The scene builder of a level ("n.m" or "n.m Mini Level"): the input handler, the game manager
     /// with its pause menu and save icon, the main camera with DuelPlayerCameraManager and
     /// PlayerInfoComponent, the music manager, ground, PlayerOne and PlayerTwo, a starting
-    /// checkpoint, three secret seeds, the Timer and the end cup. Each object carries the real
-    /// components a level scene holds, with their serialized fields set as the scene file would.
+    /// checkpoint, three secret seeds, the Timer and the end cup; the hub "Puttopolis" adds its own
+    /// objects (HubScene.cs). Each object carries the real components a level scene holds, with
+    /// their serialized fields set as the scene file would.
     /// </summary>
     public static partial class LevelScene
     {
@@ -82,13 +83,17 @@ namespace Host
             CreateMainCamera();
             CreateMusicManager();
             CreateGround("Ground", new Vector2(20f, GroundTop - 0.5f), new Vector2(90f, 1f));
-            CreatePlayer(0, PlayerOneStart);
-            CreatePlayer(1, PlayerTwoStart);
+            GameObject playerOne = CreatePlayer(0, PlayerOneStart);
+            GameObject playerTwo = CreatePlayer(1, PlayerTwoStart);
             CreateCheckpoint(new Vector2((PlayerOneStart.x + PlayerTwoStart.x) / 2f, GroundTop + 0.5f), true);
             CreateSeeds();
             CreateTimer();
-            CreateEndCup(EndCupPosition);
+            GameObject endCup = CreateEndCup(EndCupPosition);
             CreateEmotions();
+            if (sceneName == Puttopolis)
+            {
+                CreateHub(playerOne, playerTwo, endCup);
+            }
         }
 
         /// <summary>

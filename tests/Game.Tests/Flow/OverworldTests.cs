@@ -143,6 +143,42 @@ namespace Game.Tests.Flow
         }
 
         [Fact]
+        public void TheHubMarkerOfWorldTwoStartsTheHubAtTheIceStartWithTheWorldTwoCharacters()
+        {
+            EnterOverworld(save => save.UpdateCurrentLevel(18));
+            try
+            {
+                Press(KeyCode.DownArrow);
+                Press(KeyCode.Return, 20);
+                Press(KeyCode.RightArrow, 20);
+                Assert.Equal("Puttopolis", SelectedLevelName());
+                Press(KeyCode.Return, 120);
+
+                Assert.Equal("Puttopolis", SceneManager.GetActiveScene().name);
+                PlayerData one = PlayerInfo.Instance.PlayerOneData;
+                Assert.Equal(LevelScene.IceWorldStart.x, one.Transform.position.x, 1);
+                Assert.Equal("World2PlayerOne", one.GraphicsData.CharacterData.name);
+                Assert.Equal("World2PlayerTwo", PlayerInfo.Instance.PlayerTwoData.GraphicsData.CharacterData.name);
+
+                Press(KeyCode.Escape, 15);
+                Assert.Equal("Puttopolis", Find("World Name").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.True(Find("W2").activeSelf);
+                Press(KeyCode.Escape, 15);
+
+                // The hub's cup is the homeworld's: with world three unfinished, back to the overworld.
+                UnityEngine.Object.FindObjectOfType<EndLevelSlingshotCup>().TriggerEndLevelSequence();
+                EngineLoop.Step(160);
+                Press(KeyCode.Return, 60);
+                Assert.Equal("Overworld", SceneManager.GetActiveScene().name);
+            }
+            finally
+            {
+                // The world the hub was entered from is a game static that outlives the engine reset.
+                PuttopolisLevelInit.CameFromIceWorld = false;
+            }
+        }
+
+        [Fact]
         public void TheWorldFinalesNeedOneSecretAndTheOtherLevelsThree()
         {
             EnterOverworld(save =>
