@@ -94,7 +94,8 @@ namespace Host
         /// <summary>
         /// Plain working tuning for every group of MovementParameters (the prefab's values are not
         /// known): walk at up to 8 units/s, jump 12 units/s under gravity scale 3 (about 2.4 units
-        /// high), merge arm 5 units long, a 3-link merge chain 3 units long.
+        /// high), a trampoline bounce of 18 units/s (about 5.5 units high), merge arm 5 units long,
+        /// a 4-link merge chain 3 units long whose springs hold the players near that distance.
         /// </summary>
         public static void SetMovementParameters(MovementParameters parameters)
         {
@@ -130,7 +131,7 @@ namespace Host
             parameters.floatControl = floatControl;
 
             TrampolineParameters trampoline = new TrampolineParameters();
-            trampoline.TrampolineBounciness = 1.2f;
+            trampoline.TrampolineBounciness = 18f;
             trampoline.StartHoverSlowSpeed = 2f;
             trampoline.HoverGravityDisableTime = 0.2f;
             trampoline.HoverTime = 0.3f;
@@ -139,8 +140,8 @@ namespace Host
 
             MergeChainParameters chain = new MergeChainParameters();
             chain.LinkCount = 4;
-            chain.Mass = 0.1f;
-            chain.Frequency = 5f;
+            chain.Mass = 0.2f;
+            chain.Frequency = 20f;
             chain.Dampening = 0.5f;
             chain.RotationalDampening = 0.5f;
             chain.ColliderRadius = 0.1f;
@@ -151,7 +152,7 @@ namespace Host
             chain.OuterWidth = 0.3f;
             chain.InnerWidth = 0.2f;
             chain.Resolution = 20;
-            chain.ChargingParticles = Resources.Load<GameObject>(ParticlesPrefab);
+            chain.ChargingParticles = Resources.Load<GameObject>(ChainParticlesPrefab);
             chain.ChargingParticlesColour = Color.yellow;
             chain.ChargedParticlesColour = Color.red;
             chain.FinishedChargingParticles = Resources.Load<GameObject>(ParticlesPrefab);

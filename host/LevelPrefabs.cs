@@ -13,6 +13,7 @@ namespace Host
         public const string LevelCompletePrefab = "Level/Level Complete UI";
         public const string CountdownPrefab = "Level/Time Trial Countdown";
         public const string ParticlesPrefab = "Level/Particles";
+        public const string ChainParticlesPrefab = "Level/Chain Particles";
 
         /// <summary>Registers the prefabs a level references (built once per EngineLoop.Reset).</summary>
         public static void RegisterPrefabs()
@@ -23,6 +24,7 @@ namespace Host
             EngineLoop.RegisterPrefab(LevelCompletePrefab, BuildLevelCompleteUi);
             EngineLoop.RegisterPrefab(CountdownPrefab, BuildCountdown);
             EngineLoop.RegisterPrefab(ParticlesPrefab, BuildParticles);
+            EngineLoop.RegisterPrefab(ChainParticlesPrefab, BuildChainParticles);
         }
 
         /// <summary>
@@ -221,10 +223,28 @@ namespace Host
             return root;
         }
 
-        /// <summary>A plain particle effect (merge, chain charge, slingshot).</summary>
+        /// <summary>
+        /// A particle burst (merge, chain charged, slingshot): a non-looping system that
+        /// ParticleAutoDestroy removes once its particles are gone.
+        /// </summary>
         private static GameObject BuildParticles()
         {
             GameObject root = new GameObject("Particles");
+            ParticleSystem particles = root.AddComponent<ParticleSystem>();
+            particles.loop = false;
+            particles.duration = 0.5f;
+            particles.startLifetime = 1f;
+            root.AddComponent<ParticleAutoDestroy>();
+            return root;
+        }
+
+        /// <summary>
+        /// The charging chain's particles: a looping system whose emission ColliderChainRenderer
+        /// sets along the chain and which it removes with the chain.
+        /// </summary>
+        private static GameObject BuildChainParticles()
+        {
+            GameObject root = new GameObject("Chain Particles");
             root.AddComponent<ParticleSystem>();
             return root;
         }

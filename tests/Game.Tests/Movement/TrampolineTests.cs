@@ -30,6 +30,17 @@ namespace Game.Tests.Movement
             Place(Two, new Vector2(0f, 3f));
             Assert.True(StepUntil(() => bounceSpeed != 0f, 60));
             Assert.Equal(Two.MovementData.MovementParameters.trampoline.TrampolineBounciness, bounceSpeed, 3);
+            // Launched clearly higher than a normal jump would lift it.
+            StandardMovementParameters standard = Two.MovementData.MovementParameters.standardMovement;
+            float jumpHeight = standard.JumpVelocity * standard.JumpVelocity / (2f * -Physics2D.gravity.y * standard.GravityScale);
+            float bounceY = Two.Transform.position.y;
+            float top = bounceY;
+            for (int i = 0; i < 90; i++)
+            {
+                EngineLoop.Step();
+                top = Mathf.Max(top, Two.Transform.position.y);
+            }
+            Assert.True(top - bounceY > 1.5f * jumpHeight, "bounce " + (top - bounceY) + ", jump " + jumpHeight);
 
             EngineLoop.SetKey(KeyCode.DownArrow, false);
             EngineLoop.Step();

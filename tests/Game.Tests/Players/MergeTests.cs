@@ -34,6 +34,7 @@ namespace Game.Tests.Players
 
             Assert.True(PlayerLevel.StepUntil(() => merged == 1, 30));
             Assert.True(arm == null);
+            Assert.NotNull(GameObject.Find("Particles(Clone)"));
             ColliderChain chain = PlayerInfo.Instance.MergeData.ActiveChain;
             Assert.Same(One.PhysicsData.RigidBody, chain.FirstConnectedBody);
             Assert.Same(Two.PhysicsData.RigidBody, chain.SecondConnectedBody);
@@ -45,6 +46,20 @@ namespace Game.Tests.Players
             }
             GameObject container = chain.ChainParent;
 
+            // Walking drags the partner along, the chain holding them near its length apart.
+            EngineLoop.Step(30);
+            float distance = One.MovementData.MovementParameters.merge.MergeChain.Distance;
+            float twoStart = Two.Transform.position.x;
+            float farthest = 0f;
+            EngineLoop.SetKey(KeyCode.RightArrow, true);
+            for (int i = 0; i < 120; i++)
+            {
+                EngineLoop.Step();
+                farthest = Mathf.Max(farthest, Vector2.Distance(One.Transform.position, Two.Transform.position));
+            }
+            EngineLoop.SetKey(KeyCode.RightArrow, false);
+            Assert.InRange(farthest, distance, distance + 1.5f);
+            Assert.True(Two.Transform.position.x > twoStart + 2f);
             EngineLoop.Step(30);
             EngineLoop.Press(KeyCode.F);
             EngineLoop.Step(2);
@@ -52,6 +67,9 @@ namespace Game.Tests.Players
             Assert.False(PlayerInfo.Instance.PlayersMerged);
             Assert.Null(PlayerInfo.Instance.MergeData.ActiveChain);
             Assert.True(container == null);
+            // Each burst of merge particles is gone a little after it ends.
+            EngineLoop.Step(180);
+            Assert.Null(GameObject.Find("Particles(Clone)"));
             level.AssertNoExceptions();
         }
 
