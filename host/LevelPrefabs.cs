@@ -13,6 +13,7 @@ namespace Host
         public const string LevelCompletePrefab = "Level/Level Complete UI";
         public const string CountdownPrefab = "Level/Time Trial Countdown";
         public const string ParticlesPrefab = "Level/Particles";
+        public const string ChainParticlesPrefab = "Level/Chain Particles";
 
         /// <summary>Registers the prefabs a level references (built once per EngineLoop.Reset).</summary>
         public static void RegisterPrefabs()
@@ -23,6 +24,7 @@ namespace Host
             EngineLoop.RegisterPrefab(LevelCompletePrefab, BuildLevelCompleteUi);
             EngineLoop.RegisterPrefab(CountdownPrefab, BuildCountdown);
             EngineLoop.RegisterPrefab(ParticlesPrefab, BuildParticles);
+            EngineLoop.RegisterPrefab(ChainParticlesPrefab, BuildChainParticles);
         }
 
         /// <summary>
@@ -31,9 +33,9 @@ namespace Host
         /// pads' Start/Back). Child 0 is the canvas (hidden until paused); its child 0 the panel;
         /// its child 0 the content, whose children are the main buttons (Resume, Overworld), the
         /// Switch controller selector (hidden), the seed
-        /// collectables, the time-trial seed, the world name, the time, the two putties and the
-        /// active player indicators; the panel's child 1 is the time trials' Restart. Navigation
-        /// runs Resume, Restart, Overworld (a hidden Restart is skipped).
+        /// collectables, the time-trial seed, the world name, the panel holding the time and the
+        /// two putties, and the active player indicators; the panel's child 1 is the time trials'
+        /// Restart. Navigation runs Resume, Restart, Overworld (a hidden Restart is skipped).
         /// </summary>
         private static GameObject BuildPauseMenu()
         {
@@ -76,9 +78,12 @@ namespace Host
             GameObject timeTrialSeed = NewUiChild(content, "Time Trial Seed");
             timeTrialSeed.AddComponent<Image>();
             Text worldName = NewUiChild(content, "World Name").AddComponent<Text>();
-            Text time = NewUiChild(content, "Time").AddComponent<Text>();
 
-            GameObject putties = NewUiChild(content, "Putties");
+            // The time and the putties sit inside a panel that opening the menu shows, so each
+            // keeps the state that Start gave it (the time in time trials, else the putties).
+            GameObject players = NewUiChild(content, "Players");
+            Text time = NewUiChild(players, "Time").AddComponent<Text>();
+            GameObject putties = NewUiChild(players, "Putties");
             GameObject playerOne = NewPutty(putties, "Player One");
             GameObject playerTwo = NewPutty(putties, "Player Two");
 
@@ -94,7 +99,7 @@ namespace Host
             Serialized.Set(controller, "RestartButton", restart.gameObject);
             Serialized.Set(controller, "TimeTrialSeed", timeTrialSeed);
             Serialized.Set(controller, "CollectablesContainer", collectables);
-            Serialized.Set(controller, "OpenEnableObjects", new GameObject[] { mainButtons, seeds, timeTrialSeed, worldName.gameObject, putties, indicators });
+            Serialized.Set(controller, "OpenEnableObjects", new GameObject[] { mainButtons, seeds, timeTrialSeed, worldName.gameObject, players, indicators });
             Serialized.Set(controller, "MainButtonsParent", mainButtons);
             Serialized.Set(controller, "OpenMainButtonsObjects", new GameObject[] { resume.gameObject, overworld.gameObject });
             Serialized.Set(controller, "collectablesContainerImage", collectablesImage);
@@ -218,10 +223,28 @@ namespace Host
             return root;
         }
 
-        /// <summary>A plain particle effect (merge, chain charge, slingshot).</summary>
+        /// <summary>
+        /// A particle burst (merge, chain charged, slingshot): a non-looping system that
+        /// ParticleAutoDestroy removes once its particles are gone.
+        /// </summary>
         private static GameObject BuildParticles()
         {
             GameObject root = new GameObject("Particles");
+            ParticleSystem particles = root.AddComponent<ParticleSystem>();
+            particles.loop = false;
+            particles.duration = 0.5f;
+            particles.startLifetime = 1f;
+            root.AddComponent<ParticleAutoDestroy>();
+            return root;
+        }
+
+        /// <summary>
+        /// The charging chain's particles: a looping system whose emission ColliderChainRenderer
+        /// sets along the chain and which it removes with the chain.
+        /// </summary>
+        private static GameObject BuildChainParticles()
+        {
+            GameObject root = new GameObject("Chain Particles");
             root.AddComponent<ParticleSystem>();
             return root;
         }
