@@ -347,10 +347,8 @@ public class InputHandler
             PlayerTwoInputSource = new GamepadInputSource(false);
         }
 
-        AddInputSource(PlayerOneInputSource);
-        AddInputSource(PlayerTwoInputSource);
-        AddInputSource(new KeyboardInputSource());
-
+        // On the Switch its pads are the gamepads: their sources, named "Gamepad 0" and
+        // "Gamepad 1" like the InControl ones, come first, so FindInputSource returns them.
         if (Application.platform == RuntimePlatform.Switch)
         {
             SwitchControllerManager.SetupSwitchInput();
@@ -359,6 +357,10 @@ public class InputHandler
             AddInputSource(PlayerOneSwitchInputSource);
             AddInputSource(PlayerTwoSwitchInputSource);
         }
+
+        AddInputSource(PlayerOneInputSource);
+        AddInputSource(PlayerTwoInputSource);
+        AddInputSource(new KeyboardInputSource());
     }
 
     /// <summary>

@@ -1,0 +1,32 @@
+using System;
+using nn.hid;
+using UnityEngine;
+
+/// <summary>
+/// The Switch with two Pro Controllers (at No1 and No2), one a player as the set-up screen leaves
+/// them, for as long as a test holds it; then the desktop platform and its input again.
+/// </summary>
+public sealed class SwitchPads : IDisposable
+{
+    public SwitchPads()
+    {
+        EngineLoop.Platform = RuntimePlatform.Switch;
+        InputHandler.ResetInput();
+        Npad.Connect(NpadId.No1, NpadStyle.FullKey);
+        Npad.Connect(NpadId.No2, NpadStyle.FullKey);
+        SwitchControllerManager.SetSinglePlayerMode(false);
+        InputHandler.PlayerOneSwitchInputSource.SetNPadId(NpadId.No1);
+        InputHandler.PlayerTwoSwitchInputSource.SetNPadId(NpadId.No2);
+    }
+
+    public void Dispose()
+    {
+        Npad.Connect(NpadId.No1, NpadStyle.None);
+        Npad.Connect(NpadId.No2, NpadStyle.None);
+        SwitchControllerManager.UpdateStyles();
+        SwitchControllerManager.DeactivateListeningMode();
+        SwitchControllerManager.ClearConfirmationListeners();
+        EngineLoop.Platform = RuntimePlatform.WindowsPlayer;
+        InputHandler.ResetInput();
+    }
+}
