@@ -351,9 +351,10 @@ public class InputHandler
         // "Gamepad 1" like the InControl ones, come first, so FindInputSource returns them.
         if (Application.platform == RuntimePlatform.Switch)
         {
-            SwitchControllerManager.SetupSwitchInput();
             PlayerOneSwitchInputSource = new SwitchControllerInputSource(true);
             PlayerTwoSwitchInputSource = new SwitchControllerInputSource(false);
+            // Its vibration set-up reads both sources' pads.
+            SwitchControllerManager.SetupSwitchInput();
             AddInputSource(PlayerOneSwitchInputSource);
             AddInputSource(PlayerTwoSwitchInputSource);
         }

@@ -111,10 +111,17 @@ public class SwitchVibrationController
 
     public void Init()
     {
+        ReInitPlayerVibrationDevices();
     }
 
+    /// <summary>
+    /// Fetches the motor handles of each player's current pad and initialises them.
+    /// </summary>
     public void ReInitPlayerVibrationDevices()
     {
+        GetVibrationHandles(playerOneHandle, playerOneInfo, InputHandler.PlayerOneSwitchInputSource, ref playerOneMultipleHandles);
+        GetVibrationHandles(playerTwoHandle, playerTwoInfo, InputHandler.PlayerTwoSwitchInputSource, ref playerTwoMultipleHandles);
+        InitialiseDevices(DeviceHandles);
     }
 
     /// <summary>
@@ -122,21 +129,28 @@ public class SwitchVibrationController
     /// </summary>
     public void Update()
     {
+        UpdatePlayerEvents(playerOneEvents, VibratePlayer.PlayerOne, playerOneValue);
+        UpdatePlayerEvents(playerTwoEvents, VibratePlayer.PlayerTwo, playerTwoValue);
     }
 
+    /// <summary>
+    /// Vibrates both players' pads. The one event sits in both lists, so a caller that keeps it
+    /// changes or finishes both rumbles; it counts its time down once a frame.
+    /// </summary>
     public void AddEvent(SwitchVibrationEvent e)
     {
-        SwitchVibrationEvent.Release(e);
+        playerOneEvents.Add(e);
+        playerTwoEvents.Add(e);
     }
 
     public void AddEvent(VibratePlayer player, SwitchVibrationEvent e)
     {
-        SwitchVibrationEvent.Release(e);
+        (player == VibratePlayer.PlayerOne ? playerOneEvents : playerTwoEvents).Add(e);
     }
 
     public void AddEvent(PlayerData player, SwitchVibrationEvent e)
     {
-        SwitchVibrationEvent.Release(e);
+        AddEvent(player == PlayerInfo.Instance.PlayerOneData ? VibratePlayer.PlayerOne : VibratePlayer.PlayerTwo, e);
     }
 
     /// <summary>

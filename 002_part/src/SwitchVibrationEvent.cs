@@ -19,6 +19,7 @@ public class SwitchVibrationEvent
 
     private float time;
     private float startTime;
+    private int lastUpdateFrame = -1;
 
     private bool random;
     private DropoffType dropoff;
@@ -132,12 +133,17 @@ public class SwitchVibrationEvent
         eventRecycler.Release(e);
     }
 
+    /// <summary>
+    /// Counts down once a frame, so an event that vibrates both players' pads lasts its whole
+    /// time on each.
+    /// </summary>
     public void Update()
     {
-        if (EventFinished)
+        if (EventFinished || lastUpdateFrame == Time.frameCount)
         {
             return;
         }
+        lastUpdateFrame = Time.frameCount;
 
         // The condition keeps the event alive only while it returns true. The first false ends it.
         if (completeCondition != null && !completeCondition())

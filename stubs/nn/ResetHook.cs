@@ -1,4 +1,4 @@
-// Stand-in for the Nintendo SDK (nn), its reset: pads, user, mounts and open files go back to the start whenever EngineLoop.Reset runs.
+// Stand-in for the Nintendo SDK (nn), its reset: pads, motors, user, mounts and open files go back to the start whenever EngineLoop.Reset runs.
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -17,6 +17,7 @@ namespace nn
         private static void Reset()
         {
             nn.hid.Npad.Reset();
+            nn.hid.Vibration.Reset();
             nn.account.Account.Reset();
             nn.fs.File.Reset();
             nn.fs.Mounts.Reset();

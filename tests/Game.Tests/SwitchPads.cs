@@ -19,6 +19,14 @@ public sealed class SwitchPads : IDisposable
         InputHandler.PlayerTwoSwitchInputSource.SetNPadId(NpadId.No2);
     }
 
+    /// <summary>The value the given motor (0 left, 1 right) of the pad at this id was last sent.</summary>
+    public static VibrationValue Rumble(NpadId id, int motor = 0)
+    {
+        VibrationDeviceHandle[] handles = new VibrationDeviceHandle[2];
+        Vibration.GetDeviceHandles(handles, 2, id, NpadStyle.FullKey);
+        return Vibration.GetSentValue(handles[motor]);
+    }
+
     public void Dispose()
     {
         Npad.Connect(NpadId.No1, NpadStyle.None);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Host;
 using InControl;
+using nn.hid;
 using UnityEngine;
 using Xunit;
 
@@ -60,6 +61,38 @@ namespace Game.Tests.Players
             Assert.Equal(0f, pad.LeftMotorSpeed);
             Assert.Equal(0f, pad.RightMotorSpeed);
             Assert.Equal(0f, otherPad.LeftMotorSpeed);
+            level.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void OnTheSwitchAJumpRumblesThePlayersPadOnlyAndAMergeBothPadsForTheSameTime()
+        {
+            TestWorld.Fresh();
+            using SwitchPads pads = new SwitchPads();
+            using PlayerLevel level = PlayerLevel.Load();
+
+            EngineLoop.Press(KeyCode.UpArrow);
+            EngineLoop.Step(2);
+            Assert.Equal(0.3f, SwitchPads.Rumble(NpadId.No1).amplitudeHigh);
+            Assert.Equal(0.3f, SwitchPads.Rumble(NpadId.No1, 1).amplitudeHigh);
+            Assert.Equal(0.3f, SwitchVibrationController.Instance.PlayerOneHighAmpVibration);
+            Assert.Equal(0f, SwitchPads.Rumble(NpadId.No2).amplitudeHigh);
+            Assert.True(PlayerLevel.StepUntil(() => SwitchPads.Rumble(NpadId.No1).amplitudeHigh == 0f, 30));
+            EngineLoop.Step(60);
+
+            // The merge rumbles both pads, each for the event's whole 0.2 s (12 frames).
+            EngineLoop.Press(KeyCode.Space);
+            Assert.True(PlayerLevel.StepUntil(() => PlayerInfo.Instance.PlayersMerged, 30));
+            int oneFrames = 0;
+            int twoFrames = 0;
+            for (int i = 0; i < 30; i++)
+            {
+                oneFrames += SwitchPads.Rumble(NpadId.No1).amplitudeLow > 0f ? 1 : 0;
+                twoFrames += SwitchPads.Rumble(NpadId.No2).amplitudeLow > 0f ? 1 : 0;
+                EngineLoop.Step();
+            }
+            Assert.InRange(oneFrames, 11, 12);
+            Assert.Equal(oneFrames, twoFrames);
             level.AssertNoExceptions();
         }
 
