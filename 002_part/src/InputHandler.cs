@@ -355,6 +355,8 @@ public class InputHandler
             PlayerTwoSwitchInputSource = new SwitchControllerInputSource(false);
             // Its vibration set-up reads both sources' pads.
             SwitchControllerManager.SetupSwitchInput();
+            PlayerOneSwitchInputSource.ControllerDisconnected.AddListener(OnSwitchControllerDisconnected);
+            PlayerTwoSwitchInputSource.ControllerDisconnected.AddListener(OnSwitchControllerDisconnected);
             AddInputSource(PlayerOneSwitchInputSource);
             AddInputSource(PlayerTwoSwitchInputSource);
         }

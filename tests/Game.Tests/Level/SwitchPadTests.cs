@@ -1,3 +1,4 @@
+using Host;
 using nn.hid;
 using UnityEngine;
 using Xunit;
@@ -16,10 +17,11 @@ namespace Game.Tests.Level
         }
 
         [Fact]
-        public void TwoProControllersDriveTheLevel()
+        public void TwoProControllersDriveTheLevelAndALostPadAsksForPadsAgain()
         {
             TestWorld.Fresh();
             using SwitchPads pads = new SwitchPads();
+            Prefabs.RegisterAll();
             Load();
             Vector3 one = One.Transform.position;
             Vector3 two = Two.Transform.position;
@@ -41,7 +43,26 @@ namespace Game.Tests.Level
             EngineLoop.Step(10);
             Press(NpadId.No1, NpadButton.Plus);
             Assert.False(PauseControl.Instance.IsPaused);
+            EngineLoop.Step(20);
 
+            // Player two's pad is lost: the selector asks for pads until each pad holds L and R
+            // and confirms with A, then it closes and play goes on.
+            Npad.Connect(NpadId.No2, NpadStyle.None);
+            EngineLoop.Step(2);
+            GameObject popup = GameObject.Find("Switch Disconnected Controller Canvas(Clone)");
+            Assert.True(popup.GetComponentInChildren<SwitchControllerSelector>().ControllerListenerActive);
+            Npad.Connect(NpadId.No2, NpadStyle.FullKey);
+            foreach (NpadId pad in new[] { NpadId.No1, NpadId.No2 })
+            {
+                Press(pad, NpadButton.L | NpadButton.R);
+                Press(pad, NpadButton.A);
+            }
+            EngineLoop.Step();
+            Assert.True(popup == null);
+            two = Two.Transform.position;
+            Npad.SetInput(NpadId.No2, 0, new AnalogStickState(32767, 0));
+            EngineLoop.Step(30);
+            Assert.True(Two.Transform.position.x > two.x + 1f);
             AssertNoExceptions();
         }
     }
