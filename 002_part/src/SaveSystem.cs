@@ -713,6 +713,11 @@ public class SaveSystem
             // This runs after the choice, so whichever copy won gets missing sections and short
             // arrays filled before any getter indexes them.
             CleanCurrentSaveData();
+            // The Switch pads take the remap saved with the data.
+            if (Application.platform == RuntimePlatform.Switch)
+            {
+                InputHandler.UpdateSwitchControllerSchemes();
+            }
         }
     }
 

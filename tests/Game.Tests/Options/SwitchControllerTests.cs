@@ -10,7 +10,7 @@ namespace Game.Tests.Options
     public class SwitchControllerTests : OptionsWorld
     {
         [Fact]
-        public void AJoyConPlayerRemappedToAltReadsItsButtonFromTheNewPlace()
+        public void AJoyConPlayerRemappedToAltReadsItsButtonFromTheNewPlaceAlsoAfterTheNextStart()
         {
             TestWorld.Fresh();
             EngineLoop.Platform = RuntimePlatform.Switch;
@@ -43,6 +43,20 @@ namespace Game.Tests.Options
                 selector.Back();
                 JObject saved = JObject.Parse(ReadWhenWritten(DataFile("save.sav")));
                 Assert.Equal((int)SwitchRemappingTwoPlayerJoycon.Alt, (int)saved["SwitchRemapping"]["SwitchRemapTwoPlayerJoyConPlayerOne"]);
+
+                // The next start: once the save is loaded, SR already reads as Y.
+                EngineLoop.Reset();
+                EngineLoop.Platform = RuntimePlatform.Switch;
+                InputHandler.ResetInput();
+                one = InputHandler.PlayerOneSwitchInputSource;
+                y = one.GetInputMethods().Find(m => m.InputName == "Y");
+                Npad.Connect(NpadId.No1, NpadStyle.JoyRight);
+                one.SetNPadId(NpadId.No1);
+                Npad.SetInput(NpadId.No1, NpadButton.RightSR);
+                SwitchControllerManager.HandleControllerInput();
+                Assert.Equal(0f, one.GetInputValue(y));
+                SaveSystem.Instance.Load();
+                Assert.Equal(1f, one.GetInputValue(y));
             }
             finally
             {
