@@ -347,18 +347,23 @@ public class InputHandler
             PlayerTwoInputSource = new GamepadInputSource(false);
         }
 
-        AddInputSource(PlayerOneInputSource);
-        AddInputSource(PlayerTwoInputSource);
-        AddInputSource(new KeyboardInputSource());
-
+        // On the Switch its pads are the gamepads: their sources, named "Gamepad 0" and
+        // "Gamepad 1" like the InControl ones, come first, so FindInputSource returns them.
         if (Application.platform == RuntimePlatform.Switch)
         {
-            SwitchControllerManager.SetupSwitchInput();
             PlayerOneSwitchInputSource = new SwitchControllerInputSource(true);
             PlayerTwoSwitchInputSource = new SwitchControllerInputSource(false);
+            // Its vibration set-up reads both sources' pads.
+            SwitchControllerManager.SetupSwitchInput();
+            PlayerOneSwitchInputSource.ControllerDisconnected.AddListener(OnSwitchControllerDisconnected);
+            PlayerTwoSwitchInputSource.ControllerDisconnected.AddListener(OnSwitchControllerDisconnected);
             AddInputSource(PlayerOneSwitchInputSource);
             AddInputSource(PlayerTwoSwitchInputSource);
         }
+
+        AddInputSource(PlayerOneInputSource);
+        AddInputSource(PlayerTwoInputSource);
+        AddInputSource(new KeyboardInputSource());
     }
 
     /// <summary>

@@ -10,7 +10,7 @@ namespace Game.Tests.Options
     public class SwitchControllerTests : OptionsWorld
     {
         [Fact]
-        public void AJoyConPlayerRemappedToAltReadsItsButtonFromTheNewPlace()
+        public void AJoyConPlayerRemappedToAltReadsItsButtonFromTheNewPlaceAlsoAfterTheNextStart()
         {
             TestWorld.Fresh();
             EngineLoop.Platform = RuntimePlatform.Switch;
@@ -57,9 +57,24 @@ namespace Game.Tests.Options
                 two.gameObject.SetActive(false);
                 two.gameObject.SetActive(true);
                 Assert.Equal("Salto con levetta destra", Label(two.gameObject).text);
+
+                // The next start: once the save is loaded, SR already reads as Y.
+                EngineLoop.Reset();
+                EngineLoop.Platform = RuntimePlatform.Switch;
+                InputHandler.ResetInput();
+                one = InputHandler.PlayerOneSwitchInputSource;
+                y = one.GetInputMethods().Find(m => m.InputName == "Y");
+                Npad.Connect(NpadId.No1, NpadStyle.JoyRight);
+                one.SetNPadId(NpadId.No1);
+                Npad.SetInput(NpadId.No1, NpadButton.RightSR);
+                SwitchControllerManager.HandleControllerInput();
+                Assert.Equal(0f, one.GetInputValue(y));
+                SaveSystem.Instance.Load();
+                Assert.Equal(1f, one.GetInputValue(y));
             }
             finally
             {
+                CustomQuality.Instance.UpdateLanguage(Language.English);
                 Npad.Connect(NpadId.No1, NpadStyle.None);
                 SwitchControllerManager.UpdateStyles();
                 EngineLoop.Platform = RuntimePlatform.WindowsPlayer;
