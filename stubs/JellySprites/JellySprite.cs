@@ -114,7 +114,7 @@ public abstract class JellySprite : MonoBehaviour
         }
     }
 
-    /// <summary>Moves the whole body so the central point sits at position; optionally stops every point.</summary>
+    /// <summary>Moves the root and the whole body so both sit at position; optionally stops every point.</summary>
     public void SetPosition(Vector3 position, bool resetVelocity)
     {
         Transform own = transform;
@@ -123,18 +123,18 @@ public abstract class JellySprite : MonoBehaviour
             own.position = position;
             return;
         }
+        // The root goes to position and every point keeps its offset from the central point.
         Vector3 central = m_CentralPoint.transform.position;
         Vector3 current = own.position;
-        own.position = new Vector3(current.x + position.x - central.x, current.y + position.y - central.y, current.z);
-        if (resetVelocity)
+        own.position = new Vector3(position.x, position.y, current.z);
+        foreach (ReferencePoint point in m_ReferencePoints)
         {
-            foreach (ReferencePoint point in m_ReferencePoints)
+            Vector3 moved = point.transform.position;
+            point.transform.position = new Vector3(moved.x + current.x - central.x, moved.y + current.y - central.y, moved.z);
+            if (resetVelocity && point.Body2D != null)
             {
-                if (point.Body2D != null)
-                {
-                    point.Body2D.velocity = new Vector2(0f, 0f);
-                    point.Body2D.angularVelocity = 0f;
-                }
+                point.Body2D.velocity = new Vector2(0f, 0f);
+                point.Body2D.angularVelocity = 0f;
             }
         }
     }

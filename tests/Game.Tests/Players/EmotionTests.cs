@@ -55,6 +55,9 @@ namespace Game.Tests.Players
             PlayerLevel.Walk(KeyCode.LeftArrow, () => One.Transform.position.x < 1f, 90);
             Assert.True(PlayerLevel.StepUntil(() => Face(One) == "Idle", 60));
             Assert.Equal("Idle", Face(PlayerLevel.Two));
+            // The face's jelly body stayed on the player all the while (within its ring, radius 0.5).
+            Vector3 body = One.GraphicsData.JellySprite.JellySprite.transform.position;
+            Assert.True(Vector2.Distance(body, One.Transform.position) < 0.5f, "jelly body at " + body);
             level.AssertNoExceptions();
         }
 
