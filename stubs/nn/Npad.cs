@@ -198,6 +198,11 @@ namespace nn.hid
             return GetPad(npadId).Style;
         }
 
+        internal static NpadButton GetButtons(NpadId npadId)
+        {
+            return GetPad(npadId).Buttons;
+        }
+
         private static Pad GetPad(NpadId npadId)
         {
             Pad pad;

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input and KeyCode: keyboard state that the host sets between frames.
+// Stand-in for UnityEngine.Input and KeyCode: keyboard state that the host sets between frames; a pad's buttons count as keys for anyKey.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,6 +10,8 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> releaseAfterFrame = new HashSet<KeyCode>();
         private static HashSet<KeyCode> current = new HashSet<KeyCode>();
         private static HashSet<KeyCode> previous = new HashSet<KeyCode>();
+        private static HashSet<object> padCurrent = new HashSet<object>();
+        private static HashSet<object> padPrevious = new HashSet<object>();
 
         internal static void Reset()
         {
@@ -16,6 +19,8 @@ namespace UnityEngine
             releaseAfterFrame.Clear();
             current = new HashSet<KeyCode>();
             previous = new HashSet<KeyCode>();
+            padCurrent = new HashSet<object>();
+            padPrevious = new HashSet<object>();
         }
 
         internal static void SetKey(KeyCode key, bool down)
@@ -42,6 +47,39 @@ namespace UnityEngine
         {
             previous = current;
             current = new HashSet<KeyCode>(held);
+            padPrevious = padCurrent;
+            padCurrent = PadButtonsHeld();
+        }
+
+        // Joystick buttons are keys too: every attached InControl pad's buttons (not its sticks,
+        // d-pad or triggers, which are axes) and, on the Switch, every Npad's buttons.
+        private static HashSet<object> PadButtonsHeld()
+        {
+            HashSet<object> buttons = new HashSet<object>();
+            foreach (InControl.InputDevice device in InControl.InputManager.Devices)
+            {
+                foreach (InControl.InputControl control in device.Controls)
+                {
+                    if (control != null && control.Target >= InControl.InputControlType.LeftBumper && control.IsPressed)
+                    {
+                        buttons.Add(control);
+                    }
+                }
+            }
+            if (Application.platform == RuntimePlatform.Switch)
+            {
+                foreach (nn.hid.NpadId id in Enum.GetValues(typeof(nn.hid.NpadId)))
+                {
+                    foreach (nn.hid.NpadButton button in Enum.GetValues(typeof(nn.hid.NpadButton)))
+                    {
+                        if ((nn.hid.Npad.GetButtons(id) & button) != 0)
+                        {
+                            buttons.Add((id, button));
+                        }
+                    }
+                }
+            }
+            return buttons;
         }
 
         // Pressed keys are up again in the next frame.
@@ -71,7 +109,7 @@ namespace UnityEngine
 
         public static bool anyKey
         {
-            get { return current.Count > 0; }
+            get { return current.Count > 0 || padCurrent.Count > 0; }
         }
 
         public static bool anyKeyDown
@@ -81,6 +119,13 @@ namespace UnityEngine
                 foreach (KeyCode key in current)
                 {
                     if (!previous.Contains(key))
+                    {
+                        return true;
+                    }
+                }
+                foreach (object button in padCurrent)
+                {
+                    if (!padPrevious.Contains(button))
                     {
                         return true;
                     }

@@ -37,8 +37,22 @@ namespace Game.Tests.Flow
             Press(KeyCode.Space, Frames(1f));
             Assert.Equal("Main Menu", ActiveScene());
 
-            Press(KeyCode.Space, Frames(1.5f));
-            Assert.Equal("1.1", ActiveScene());
+            // A pad's button is a key too: a player with only a gamepad presses A.
+            InControl.UnityInputDevice pad = new InControl.UnityInputDevice("Pad");
+            InControl.InputManager.AttachDevice(pad);
+            try
+            {
+                InControl.InputControl a = pad.Controls[(int)InControl.InputControlType.Action1];
+                a.SetValue(1f);
+                EngineLoop.Step();
+                a.SetValue(0f);
+                EngineLoop.Step(Frames(1.5f));
+                Assert.Equal("1.1", ActiveScene());
+            }
+            finally
+            {
+                InControl.InputManager.DetachDevice(pad);
+            }
         }
 
         [Fact]
