@@ -55,15 +55,10 @@ namespace UnityEngine
             set { targetFrameRateValue = value; }
         }
 
-        /// <summary>Sends OnApplicationQuit to every live component and sets EngineLoop.QuitRequested.</summary>
+        /// <summary>Quits at the end of the frame: then OnApplicationQuit goes to every live component and EngineLoop.QuitRequested is set.</summary>
         public static void Quit()
         {
-            if (EngineLoop.QuitRequested)
-            {
-                return;
-            }
-            EngineLoop.QuitRequested = true;
-            EngineLoop.SendToAll("OnApplicationQuit", null);
+            EngineLoop.QuitPending = true;
         }
     }
 }

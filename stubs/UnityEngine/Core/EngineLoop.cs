@@ -39,8 +39,10 @@ namespace UnityEngine
         /// <summary>Application.platform.</summary>
         public static RuntimePlatform Platform { get; set; } = RuntimePlatform.WindowsPlayer;
 
-        /// <summary>Set by Application.Quit.</summary>
+        /// <summary>Set at the end of the frame in which Application.Quit was called.</summary>
         public static bool QuitRequested { get; internal set; }
+
+        internal static bool QuitPending;
 
         /// <summary>Raised at the end of Reset, for other parts of the stand-in that keep static state.</summary>
         internal static event Action AfterReset;
@@ -88,6 +90,7 @@ namespace UnityEngine
             Random.InitState(12345);
             Platform = RuntimePlatform.WindowsPlayer;
             QuitRequested = false;
+            QuitPending = false;
             AfterReset?.Invoke();
         }
 
@@ -165,6 +168,11 @@ namespace UnityEngine
             gameObjects.RemoveAll(go => go.isDestroyed);
             components.RemoveAll(c => c.isDestroyed);
             Input.EndFrame();
+            if (QuitPending && !QuitRequested)
+            {
+                QuitRequested = true;
+                SendToAll("OnApplicationQuit", null);
+            }
         }
 
         // A per-frame message to every started, enabled component on an active object.

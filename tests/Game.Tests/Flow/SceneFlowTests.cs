@@ -46,7 +46,10 @@ namespace Game.Tests.Flow
         /// <summary>An object whose AnyKeyPressed event is answered by the responder, as a scene's EventResponseManager holds it.</summary>
         private static void AnyKeyAnsweredBy(EventResponder responder)
         {
-            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            if (Camera.main == null)
+            {
+                new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            }
             GameObject owner = new GameObject("Any Key");
             AnyKeyEvents keys = owner.AddComponent<AnyKeyEvents>();
             EventResponseManager manager = owner.AddComponent<EventResponseManager>();
@@ -59,14 +62,27 @@ namespace Game.Tests.Flow
         {
             Quitting(() =>
             {
+                // In a level: its players, cameras and lifetime manager run on through the frame of the quit.
                 TestWorld.Fresh();
-                AnyKeyAnsweredBy(ScriptableObject.CreateInstance<ExitGameEventResponder>());
+                System.IO.TextWriter console = System.Console.Out;
+                System.IO.StringWriter log = new System.IO.StringWriter();
+                System.Console.SetOut(log);
+                try
+                {
+                    LevelTest.LoadLevel("1.1", null, 2);
+                    AnyKeyAnsweredBy(ScriptableObject.CreateInstance<ExitGameEventResponder>());
 
-                EngineLoop.Step(60);
-                Press(KeyCode.Space, 50);
-                Assert.False(EngineLoop.QuitRequested);
-                EngineLoop.Step(20);
-                Assert.True(EngineLoop.QuitRequested);
+                    EngineLoop.Step(60);
+                    Press(KeyCode.Space, 50);
+                    Assert.False(EngineLoop.QuitRequested);
+                    // No frame runs after the quit.
+                    Assert.True(LevelTest.StepUntil(() => EngineLoop.QuitRequested, 20));
+                }
+                finally
+                {
+                    System.Console.SetOut(console);
+                }
+                Assert.DoesNotContain("Exception", log.ToString());
             });
         }
 
