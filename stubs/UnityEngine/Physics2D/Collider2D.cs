@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Collider2D: a 2D shape tested by its axis-aligned world bounds.
+// Stand-in for UnityEngine.Collider2D: a 2D shape tested by its axis-aligned world bounds (ray casts and points: polygons and edges by their outline).
 using System;
 
 namespace UnityEngine
@@ -39,16 +39,97 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>True when the point lies inside the world bounds of an enabled collider on an active object.</summary>
+        /// <summary>True when the point lies inside the shape of an enabled collider on an active object.</summary>
         public bool OverlapPoint(Vector2 point)
         {
-            if (!IsLive)
-            {
-                return false;
-            }
+            return IsLive && ContainsPoint(point.x, point.y);
+        }
+
+        /// <summary>Whether the world point lies in the shape: its world box for the base shapes.</summary>
+        internal virtual bool ContainsPoint(float x, float y)
+        {
             float minX, minY, maxX, maxY;
             WorldBox(out minX, out minY, out maxX, out maxY);
-            return point.x >= minX && point.x <= maxX && point.y >= minY && point.y <= maxY;
+            return x >= minX && x <= maxX && y >= minY && y <= maxY;
+        }
+
+        /// <summary>
+        /// Where a ray (unit direction, or zero for a point) first meets the shape within maxDistance,
+        /// and the surface normal there: the world box for the base shapes.
+        /// </summary>
+        internal virtual bool Raycast(float ox, float oy, float dx, float dy, float maxDistance, out float t, out float nx, out float ny)
+        {
+            float minX, minY, maxX, maxY;
+            WorldBox(out minX, out minY, out maxX, out maxY);
+            return Physics2D.RayBox(ox, oy, dx, dy, maxDistance, minX, minY, maxX, maxY, out t, out nx, out ny);
+        }
+
+        /// <summary>The local points (plus offset) in world space.</summary>
+        internal Vector2[] WorldPoints(Vector2[] points)
+        {
+            ReadPose();
+            Vector2[] world = new Vector2[points == null ? 0 : points.Length];
+            for (int i = 0; i < world.Length; i++)
+            {
+                float wx, wy;
+                PoseToWorld(points[i].x + m_Offset.x, points[i].y + m_Offset.y, out wx, out wy);
+                world[i] = new Vector2(wx, wy);
+            }
+            return world;
+        }
+
+        /// <summary>Even-odd test of a world point against a closed outline.</summary>
+        internal static bool InsideOutline(Vector2[] outline, float x, float y)
+        {
+            bool inside = false;
+            for (int i = 0, j = outline.Length - 1; i < outline.Length; j = i++)
+            {
+                Vector2 a = outline[i];
+                Vector2 b = outline[j];
+                if ((a.y > y) != (b.y > y) && x < a.x + (y - a.y) * (b.x - a.x) / (b.y - a.y))
+                {
+                    inside = !inside;
+                }
+            }
+            return inside;
+        }
+
+        /// <summary>
+        /// The nearest crossing of a ray (unit direction) with the segments of a world outline (closed:
+        /// the last point joins the first) within maxDistance; the normal faces back along the ray.
+        /// </summary>
+        internal static bool RayOutline(Vector2[] outline, bool closed, float ox, float oy, float dx, float dy, float maxDistance, out float t, out float nx, out float ny)
+        {
+            t = float.PositiveInfinity;
+            nx = 0f;
+            ny = 0f;
+            int segments = closed ? outline.Length : outline.Length - 1;
+            for (int i = 0; i < segments; i++)
+            {
+                Vector2 a = outline[i];
+                Vector2 b = outline[(i + 1) % outline.Length];
+                float ex = b.x - a.x;
+                float ey = b.y - a.y;
+                float denominator = dx * ey - dy * ex;
+                if (Math.Abs(denominator) < 1e-12f)
+                {
+                    continue;
+                }
+                float qx = a.x - ox;
+                float qy = a.y - oy;
+                float along = (qx * ey - qy * ex) / denominator;
+                float s = (qx * dy - qy * dx) / denominator;
+                if (s < 0f || s > 1f || along < 0f || along > maxDistance || along >= t)
+                {
+                    continue;
+                }
+                float length = (float)Math.Sqrt(ex * ex + ey * ey);
+                float sign = ey * dx - ex * dy > 0f ? -1f : 1f;
+                t = along;
+                nx = sign * ey / length;
+                ny = -sign * ex / length;
+            }
+            return !float.IsPositiveInfinity(t);
         }
 
         /// <summary>Enabled, on an active object, and not on an unsimulated body.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EdgeCollider2D: a line of local points (tested by its box).
+// Stand-in for UnityEngine.EdgeCollider2D: a line of local points (ray casts test the line, which holds no point inside; the physics step its box).
 namespace UnityEngine
 {
     public sealed class EdgeCollider2D : Collider2D
@@ -15,6 +15,16 @@ namespace UnityEngine
         internal override void WorldBox(out float minX, out float minY, out float maxX, out float maxY)
         {
             WorldBoxOfPoints(m_Points, out minX, out minY, out maxX, out maxY);
+        }
+
+        internal override bool ContainsPoint(float x, float y)
+        {
+            return false;
+        }
+
+        internal override bool Raycast(float ox, float oy, float dx, float dy, float maxDistance, out float t, out float nx, out float ny)
+        {
+            return RayOutline(WorldPoints(m_Points), false, ox, oy, dx, dy, maxDistance, out t, out nx, out ny);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Physics2D: gravity, the layer matrix, ignored pairs and bounds-based ray/line casts.
+// Stand-in for UnityEngine.Physics2D: gravity, the layer matrix, ignored pairs and ray/line casts against each collider's shape (Collider2D.Raycast).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -167,8 +167,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Every live collider on a layer in the mask whose world box the ray meets within distance,
-        /// nearest first (ties keep registry order). A ray starting inside a box hits it at distance 0.
+        /// Every live collider on a layer in the mask whose shape the ray meets within distance,
+        /// nearest first (ties keep registry order). A ray starting inside a shape hits it at distance 0.
         /// </summary>
         private static List<RaycastHit2D> CastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
@@ -205,10 +205,8 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                float minX, minY, maxX, maxY;
-                collider.WorldBox(out minX, out minY, out maxX, out maxY);
                 float t, nx, ny;
-                if (!RayBox(ox, oy, dx, dy, distance, minX, minY, maxX, maxY, out t, out nx, out ny))
+                if (!collider.Raycast(ox, oy, dx, dy, distance, out t, out nx, out ny))
                 {
                     continue;
                 }
@@ -223,7 +221,7 @@ namespace UnityEngine
         }
 
         /// <summary>Slab test of a ray (unit direction, or zero for a point) against an axis-aligned box.</summary>
-        private static bool RayBox(float ox, float oy, float dx, float dy, float maxDistance,
+        internal static bool RayBox(float ox, float oy, float dx, float dy, float maxDistance,
             float minX, float minY, float maxX, float maxY, out float t, out float nx, out float ny)
         {
             t = 0f;

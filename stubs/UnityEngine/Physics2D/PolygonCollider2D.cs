@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.PolygonCollider2D: a closed path of local points (tested by its box).
+// Stand-in for UnityEngine.PolygonCollider2D: a closed path of local points (ray casts and points test its outline; the physics step its box).
 namespace UnityEngine
 {
     public sealed class PolygonCollider2D : Collider2D
@@ -18,6 +18,25 @@ namespace UnityEngine
         internal override void WorldBox(out float minX, out float minY, out float maxX, out float maxY)
         {
             WorldBoxOfPoints(m_Points, out minX, out minY, out maxX, out maxY);
+        }
+
+        internal override bool ContainsPoint(float x, float y)
+        {
+            return InsideOutline(WorldPoints(m_Points), x, y);
+        }
+
+        /// <summary>A ray starting inside hits at distance 0, as a box does.</summary>
+        internal override bool Raycast(float ox, float oy, float dx, float dy, float maxDistance, out float t, out float nx, out float ny)
+        {
+            Vector2[] outline = WorldPoints(m_Points);
+            if (outline.Length > 2 && InsideOutline(outline, ox, oy))
+            {
+                t = 0f;
+                nx = -dx;
+                ny = -dy;
+                return Physics2D.QueriesStartInColliders;
+            }
+            return RayOutline(outline, true, ox, oy, dx, dy, maxDistance, out t, out nx, out ny);
         }
     }
 }
