@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Screen and Display: a 1920x1080 full-screen window on one display.
+// Stand-in for UnityEngine.Screen and Display: a window on one display, 1920x1080 full screen at first; the player keeps its size and mode in PlayerPrefs between starts.
 namespace UnityEngine
 {
     public sealed class Screen
@@ -6,15 +6,11 @@ namespace UnityEngine
         private static int s_Width = 1920;
         private static int s_Height = 1080;
         private static bool s_FullScreen = true;
+        private static string s_LoadedFrom;
 
         static Screen()
         {
-            EngineLoop.AfterReset += () =>
-            {
-                s_Width = 1920;
-                s_Height = 1080;
-                s_FullScreen = true;
-            };
+            EngineLoop.AfterReset += () => s_LoadedFrom = null;
         }
 
         private Screen()
@@ -23,18 +19,30 @@ namespace UnityEngine
 
         public static int width
         {
-            get { return s_Width; }
+            get
+            {
+                Load();
+                return s_Width;
+            }
         }
 
         public static int height
         {
-            get { return s_Height; }
+            get
+            {
+                Load();
+                return s_Height;
+            }
         }
 
         public static bool fullScreen
         {
-            get { return s_FullScreen; }
-            set { s_FullScreen = value; }
+            get
+            {
+                Load();
+                return s_FullScreen;
+            }
+            set { SetResolution(width, height, value); }
         }
 
         /// <summary>The modes the (imagined) monitor offers, smallest first.</summary>
@@ -54,6 +62,7 @@ namespace UnityEngine
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
+            Load();
             if (width > 0 && height > 0)
             {
                 s_Width = width;
@@ -61,6 +70,22 @@ namespace UnityEngine
             }
 
             s_FullScreen = fullscreen;
+            PlayerPrefs.SetInt("Screen Width", s_Width);
+            PlayerPrefs.SetInt("Screen Height", s_Height);
+            PlayerPrefs.SetInt("Screen Full Screen", s_FullScreen ? 1 : 0);
+        }
+
+        // What the player kept from the last run in this data folder, else the first start's window.
+        private static void Load()
+        {
+            if (s_LoadedFrom == EngineLoop.PersistentDataPath)
+            {
+                return;
+            }
+            s_LoadedFrom = EngineLoop.PersistentDataPath;
+            s_Width = PlayerPrefs.GetInt("Screen Width", 1920);
+            s_Height = PlayerPrefs.GetInt("Screen Height", 1080);
+            s_FullScreen = PlayerPrefs.GetInt("Screen Full Screen", 1) != 0;
         }
     }
 

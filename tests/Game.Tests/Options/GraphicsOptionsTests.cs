@@ -1,6 +1,8 @@
 using System.IO;
+using Host;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Options
@@ -8,12 +10,25 @@ namespace Game.Tests.Options
     // G35 Graphics options
     public class GraphicsOptionsTests : OptionsWorld
     {
+        /// <summary>The options panel's resolution selector and, beside it, its fullscreen checkbox.</summary>
+        private static OptionSelector ResolutionAndFullscreen(out Toggle fullscreen)
+        {
+            OptionSelector resolution = Selector("Resolution");
+            ResolutionOptionSelector resolutionSelector = resolution.gameObject.AddComponent<ResolutionOptionSelector>();
+            fullscreen = new GameObject("Fullscreen").AddComponent<Toggle>();
+            FullscreenCheckbox checkbox = fullscreen.gameObject.AddComponent<FullscreenCheckbox>();
+            Serialized.Set(checkbox, "displayOptionSelector", new GameObject("Display"));
+            Serialized.Set(checkbox, "resolutionSelector", resolutionSelector);
+            fullscreen.onValueChanged.AddListener(on => checkbox.ToggleFullscreen());
+            return resolution;
+        }
+
         [Fact]
         public void ChosenResolutionAndParticleQualityAreAppliedAndTheQualitySaved()
         {
             TestWorld.Fresh();
-            OptionSelector resolution = Selector("Resolution");
-            resolution.gameObject.AddComponent<ResolutionOptionSelector>();
+            Toggle fullscreen;
+            OptionSelector resolution = ResolutionAndFullscreen(out fullscreen);
             OptionSelector particles = Selector("Particles");
             particles.gameObject.AddComponent<ParticlesOptionSelector>();
             EngineLoop.Step();
@@ -35,6 +50,15 @@ namespace Game.Tests.Options
             Assert.Equal(4, QualitySettings.particleRaycastBudget);
             JObject saved = JObject.Parse(File.ReadAllText(DataFile("quality.json")));
             Assert.Equal((int)CustomQuality.QualityLevel.Low, (int)saved["particlesQuality"]);
+
+            // Windowed, then the next start on the same data folder shows both as they were left.
+            fullscreen.isOn = false;
+            EngineLoop.Step(3);
+            EngineLoop.Reset();
+            resolution = ResolutionAndFullscreen(out fullscreen);
+            EngineLoop.Step();
+            Assert.Equal("1366 x 768", Label(resolution.gameObject).text);
+            Assert.False(fullscreen.isOn);
         }
     }
 }
