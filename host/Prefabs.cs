@@ -11,12 +11,21 @@ namespace Host
     {
         public static void RegisterAll()
         {
+            EngineLoop.RegisterPrefab("InControlManager", InControlManager);
             EngineLoop.RegisterPrefab("Prefabs/Popup Message Canvas", PopupMessageCanvas);
             EngineLoop.RegisterPrefab(OverworldScenes.LevelSelectorPrefab, OverworldScenes.LevelSelector);
             EngineLoop.RegisterPrefab(OverworldScenes.TimeTrialUnlockedPrefab, OverworldScenes.TimeTrialUnlockedPopup);
             EngineLoop.RegisterPrefab(OverworldScenes.MiniLevelUnlockedPrefab, OverworldScenes.MiniLevelUnlockedPopup);
             EngineLoop.RegisterPrefab(OverworldScenes.CollectablesUnlockedPrefab, OverworldScenes.ShootingSeeds);
             EngineLoop.RegisterPrefab(OverworldScenes.SeedExplosionPrefab, OverworldScenes.SeedExplosion);
+        }
+
+        /// <summary>InControl's manager object, which InputHandler instantiates and keeps across scene loads.</summary>
+        public static GameObject InControlManager()
+        {
+            GameObject manager = Object("InControlManager");
+            manager.AddComponent<InControl.InControlManager>();
+            return manager;
         }
 
         /// <summary>A canvas with PopupMessage, a background Image and the message Text.</summary>

@@ -625,12 +625,16 @@ namespace UnityEngine
 
         // ---- prefabs ----
 
-        /// <summary>The registered prefab's template (built once), else a blank template named after the path.</summary>
+        /// <summary>The registered prefab's template (built once), else null: no such prefab.</summary>
         internal static GameObject GetPrefab(string path)
         {
             if (prefabs.TryGetValue(path, out GameObject prefab) && prefab != null)
             {
                 return prefab;
+            }
+            if (!prefabBuilders.ContainsKey(path))
+            {
+                return null;
             }
             templateDepth++;
             try
@@ -646,10 +650,6 @@ namespace UnityEngine
             }
             finally
             {
-                if (prefab == null)
-                {
-                    prefab = new GameObject(Path.GetFileName(path));
-                }
                 templateDepth--;
             }
             prefabs[path] = prefab;

@@ -25,7 +25,7 @@ namespace UnityEngine
 
         /// <summary>
         /// ScriptableObject: filled from "path.json" (null if missing); TextAsset: the file's text (null if missing);
-        /// GameObject (or untyped): the registered prefab, else a blank one; a component: that component of the prefab;
+        /// GameObject (or untyped): the registered prefab, else null; a component: that component of the prefab (null without one);
         /// anything else: a blank placeholder with that name. The same path gives the same object each time.
         /// </summary>
         public static Object Load(string path, Type systemTypeInstance)
@@ -58,7 +58,7 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 GameObject prefab = EngineLoop.GetPrefab(path);
-                return prefab.GetComponent(type);
+                return prefab == null ? null : prefab.GetComponent(type);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {

@@ -22,6 +22,7 @@ namespace Game.Tests.Level
         public LevelSceneTest()
         {
             EngineLoop.Reset();
+            Prefabs.RegisterAll();
             dataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataFolder);
             EngineLoop.PersistentDataPath = dataFolder;

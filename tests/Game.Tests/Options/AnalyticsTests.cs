@@ -15,6 +15,7 @@ namespace Game.Tests.Options
         public void ALevelWithLoggingOnReportsItsStartAndLogsStartAndCompletion()
         {
             TestWorld.Fresh();
+            LevelScene.RegisterPrefabs();
             EndLevelSlingshotCup cup = null;
             EngineLoop.RegisterScene("1.1", () =>
             {
@@ -24,7 +25,7 @@ namespace Game.Tests.Options
                 GameObject manager = new GameObject("GameManager");
                 manager.SetActive(false);
                 GameManager gameManager = manager.AddComponent<GameManager>();
-                Serialized.Set(gameManager, "PauseMenu", Resources.Load<GameObject>("Pause Menu"));
+                Serialized.Set(gameManager, "PauseMenu", Resources.Load<GameObject>(LevelScene.PauseMenuPrefab));
                 Serialized.Set(gameManager, "enableLogging", true);
                 manager.SetActive(true);
             });
