@@ -293,6 +293,8 @@ public abstract class JellySprite : MonoBehaviour
             int next = i == RingPointCount ? 1 : i + 1;
             AddSpring(m_ReferencePoints[i], m_CentralPoint);
             AddSpring(m_ReferencePoints[i], m_ReferencePoints[next]);
+            // The point two along: the ring does not fold up under gravity.
+            AddSpring(m_ReferencePoints[i], m_ReferencePoints[(i + 1) % RingPointCount + 1]);
         }
 
         for (int i = 0; i < m_ReferencePoints.Count; i++)
