@@ -6,8 +6,8 @@ using UnityEngine;
 /// <summary>
 /// On Start it builds a central point and a ring of eight points (Right, then counter-clockwise
 /// every 45 degrees) as child objects with a Rigidbody2D and CircleCollider2D each, joined by
-/// SpringJoint2Ds to the centre and to their neighbours. ReferencePoints[0] is the central point,
-/// [1..8] the ring. The ring radius is half the object's scale; nothing is drawn.
+/// SpringJoint2Ds to the centre and to the ring points one and two along. ReferencePoints[0] is
+/// the central point, [1..8] the ring. The ring radius is half the object's scale; nothing is drawn.
 /// </summary>
 public abstract class JellySprite : MonoBehaviour
 {
