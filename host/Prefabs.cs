@@ -11,6 +11,7 @@ namespace Host
     {
         public static void RegisterAll()
         {
+            EngineLoop.RegisterPrefab("InControlManager", InControlManager);
             EngineLoop.RegisterPrefab("Prefabs/Popup Message Canvas", PopupMessageCanvas);
             EngineLoop.RegisterPrefab(OverworldScenes.LevelSelectorPrefab, OverworldScenes.LevelSelector);
             EngineLoop.RegisterPrefab(OverworldScenes.TimeTrialUnlockedPrefab, OverworldScenes.TimeTrialUnlockedPopup);
@@ -18,6 +19,14 @@ namespace Host
             EngineLoop.RegisterPrefab(OverworldScenes.CollectablesUnlockedPrefab, OverworldScenes.ShootingSeeds);
             EngineLoop.RegisterPrefab(OverworldScenes.SeedExplosionPrefab, OverworldScenes.SeedExplosion);
             EngineLoop.RegisterPrefab(SwitchDisconnectedControllerCanvasPrefab, SwitchDisconnectedControllerCanvas);
+        }
+
+        /// <summary>InControl's manager object, which InputHandler instantiates and keeps across scene loads.</summary>
+        public static GameObject InControlManager()
+        {
+            GameObject manager = Object("InControlManager");
+            manager.AddComponent<InControl.InControlManager>();
+            return manager;
         }
 
         /// <summary>A canvas with PopupMessage, a background Image and the message Text.</summary>

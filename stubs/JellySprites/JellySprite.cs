@@ -6,8 +6,8 @@ using UnityEngine;
 /// <summary>
 /// On Start it builds a central point and a ring of eight points (Right, then counter-clockwise
 /// every 45 degrees) as child objects with a Rigidbody2D and CircleCollider2D each, joined by
-/// SpringJoint2Ds to the centre and to their neighbours. ReferencePoints[0] is the central point,
-/// [1..8] the ring. The ring radius is half the object's scale; nothing is drawn.
+/// SpringJoint2Ds to the centre and to the ring points one and two along. ReferencePoints[0] is
+/// the central point, [1..8] the ring. The ring radius is half the object's scale; nothing is drawn.
 /// </summary>
 public abstract class JellySprite : MonoBehaviour
 {
@@ -114,7 +114,7 @@ public abstract class JellySprite : MonoBehaviour
         }
     }
 
-    /// <summary>Moves the whole body so the central point sits at position; optionally stops every point.</summary>
+    /// <summary>Moves the root and the whole body so both sit at position; optionally stops every point.</summary>
     public void SetPosition(Vector3 position, bool resetVelocity)
     {
         Transform own = transform;
@@ -123,18 +123,18 @@ public abstract class JellySprite : MonoBehaviour
             own.position = position;
             return;
         }
+        // The root goes to position and every point keeps its offset from the central point.
         Vector3 central = m_CentralPoint.transform.position;
         Vector3 current = own.position;
-        own.position = new Vector3(current.x + position.x - central.x, current.y + position.y - central.y, current.z);
-        if (resetVelocity)
+        own.position = new Vector3(position.x, position.y, current.z);
+        foreach (ReferencePoint point in m_ReferencePoints)
         {
-            foreach (ReferencePoint point in m_ReferencePoints)
+            Vector3 moved = point.transform.position;
+            point.transform.position = new Vector3(moved.x + current.x - central.x, moved.y + current.y - central.y, moved.z);
+            if (resetVelocity && point.Body2D != null)
             {
-                if (point.Body2D != null)
-                {
-                    point.Body2D.velocity = new Vector2(0f, 0f);
-                    point.Body2D.angularVelocity = 0f;
-                }
+                point.Body2D.velocity = new Vector2(0f, 0f);
+                point.Body2D.angularVelocity = 0f;
             }
         }
     }
@@ -293,6 +293,8 @@ public abstract class JellySprite : MonoBehaviour
             int next = i == RingPointCount ? 1 : i + 1;
             AddSpring(m_ReferencePoints[i], m_CentralPoint);
             AddSpring(m_ReferencePoints[i], m_ReferencePoints[next]);
+            // The point two along: the ring does not fold up under gravity.
+            AddSpring(m_ReferencePoints[i], m_ReferencePoints[(i + 1) % RingPointCount + 1]);
         }
 
         for (int i = 0; i < m_ReferencePoints.Count; i++)

@@ -39,8 +39,10 @@ namespace UnityEngine
         /// <summary>Application.platform.</summary>
         public static RuntimePlatform Platform { get; set; } = RuntimePlatform.WindowsPlayer;
 
-        /// <summary>Set by Application.Quit.</summary>
+        /// <summary>Set at the end of the frame in which Application.Quit was called.</summary>
         public static bool QuitRequested { get; internal set; }
+
+        internal static bool QuitPending;
 
         /// <summary>Raised at the end of Reset, for other parts of the stand-in that keep static state.</summary>
         internal static event Action AfterReset;
@@ -88,6 +90,7 @@ namespace UnityEngine
             Random.InitState(12345);
             Platform = RuntimePlatform.WindowsPlayer;
             QuitRequested = false;
+            QuitPending = false;
             AfterReset?.Invoke();
         }
 
@@ -165,6 +168,11 @@ namespace UnityEngine
             gameObjects.RemoveAll(go => go.isDestroyed);
             components.RemoveAll(c => c.isDestroyed);
             Input.EndFrame();
+            if (QuitPending && !QuitRequested)
+            {
+                QuitRequested = true;
+                SendToAll("OnApplicationQuit", null);
+            }
         }
 
         // A per-frame message to every started, enabled component on an active object.
@@ -617,12 +625,16 @@ namespace UnityEngine
 
         // ---- prefabs ----
 
-        /// <summary>The registered prefab's template (built once), else a blank template named after the path.</summary>
+        /// <summary>The registered prefab's template (built once), else null: no such prefab.</summary>
         internal static GameObject GetPrefab(string path)
         {
             if (prefabs.TryGetValue(path, out GameObject prefab) && prefab != null)
             {
                 return prefab;
+            }
+            if (!prefabBuilders.ContainsKey(path))
+            {
+                return null;
             }
             templateDepth++;
             try
@@ -638,10 +650,6 @@ namespace UnityEngine
             }
             finally
             {
-                if (prefab == null)
-                {
-                    prefab = new GameObject(Path.GetFileName(path));
-                }
                 templateDepth--;
             }
             prefabs[path] = prefab;
