@@ -60,6 +60,7 @@ namespace Game.Tests.Options
 
                 // The next start: once the save is loaded, SR already reads as Y.
                 EngineLoop.Reset();
+                Prefabs.RegisterAll();
                 EngineLoop.Platform = RuntimePlatform.Switch;
                 InputHandler.ResetInput();
                 one = InputHandler.PlayerOneSwitchInputSource;
