@@ -60,8 +60,9 @@ public class LoadingScreenTransition : MonoBehaviour
 		}, false);
 
 		// The first character picks the world, e.g. "2.5 Mini Level" gives 2; anything other than
-		// 1 or 2 shows World 3, and a non-digit makes int.Parse throw.
-		int newLevel = int.Parse(nextSceneName.Substring(0, 1));
+		// 1 or 2 shows World 3, a non-digit (as in "Puttopolis") included.
+		int newLevel;
+		int.TryParse(nextSceneName.Substring(0, 1), out newLevel);
 		if (newLevel == 1)
 		{
 			InitWorld(AssetBundleManager.World1Assets, world1Players, world1Text);

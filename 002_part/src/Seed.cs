@@ -119,6 +119,11 @@ public class Seed : MonoBehaviour
             Debug.LogError("Seed (" + gameObject + ") Layer incorrectly set to: " + LayerMask.LayerToName(gameObject.layer));
         }
         origin = transform.position;
+        if (TotalConfetti == 0)
+        {
+            LifetimeManager.Instance.OnSceneDestroy.AddListener(ResetTotalConfetti);
+        }
+        TotalConfetti++;
     }
 
     public void Start()

@@ -9,7 +9,7 @@ using static Game.Tests.Flow.MenuFlow;
 namespace Game.Tests.Flow
 {
     // G6 Quit; G7 Loading screen; G45 event responders the menus rest on (load scene, transition then load)
-    public class SceneFlowTests
+    public class SceneFlowTests : LevelTest
     {
         private static void Quitting(System.Action run)
         {
@@ -156,6 +156,21 @@ namespace Game.Tests.Flow
             Assert.Equal("100%", Find("Loading Text").GetComponent<Text>().text);
             EngineLoop.Step(30);
             Assert.Equal("2.1", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void TheHubsLoadingScreenShowsWorldThreeWithoutThrowing()
+        {
+            OnlyWorldOneBundlesLoaded();
+
+            LoadingScreenTransition.LoadSceneTransition("Puttopolis");
+            EngineLoop.Step(12);
+            Assert.Equal("Loading Scene", SceneManager.GetActiveScene().name);
+            Assert.True(Find("World 3 Text").activeSelf);
+            Assert.EndsWith("%", Find("Loading Text").GetComponent<Text>().text);
+            StepUntil(() => SceneManager.GetActiveScene().name == "Puttopolis", 120);
+            Assert.Equal("Puttopolis", SceneManager.GetActiveScene().name);
+            AssertNoExceptions();
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using Host;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -312,6 +313,35 @@ namespace Game.Tests.Level
             Assert.Equal(2, System.Array.FindAll(Object.FindObjectsOfType<ParticleSystem>(), p => p.name.StartsWith("Confetti")).Length);
             Assert.Equal(0, One.GameplayData.Score.TotalScore);
             Assert.Equal("0", display.PlayerOneScore.text);
+            AssertNoExceptions();
+        }
+
+        [Fact]
+        public void TheCannonCountsShotsAgainstTheLevelsSeedsCountedAfreshOnEachLoad()
+        {
+            TestWorld.Fresh();
+            System.Action extras = () =>
+            {
+                ConfettiSection(3f, out _, out _, seeds: 5);
+                ConfettiCannon(33f);
+            };
+            Load(extras: extras);
+            foreach (float x in new[] { 3f, 9f, 15f, 21f, 27f })
+            {
+                Teleport(x < 20f ? One : Two, x, 0.7f);
+                EngineLoop.Step(3);
+            }
+            Teleport(One, 32f, 0.5f);
+            Hold(KeyCode.RightArrow, 30);
+            Teleport(Two, 34f, 0.5f);
+            Hold(KeyCode.A, 30);
+            EngineLoop.Step(60);
+            Assert.Equal("5 / 5", GameObject.Find("Final Score").GetComponent<TextMesh>().text);
+
+            SceneManager.LoadScene("Overworld");
+            EngineLoop.Step(3);
+            Load(extras: extras);
+            Assert.Equal(5, Seed.TotalConfetti);
             AssertNoExceptions();
         }
 
