@@ -24,6 +24,11 @@ public class ButtonPromptsManager : MonoBehaviour
 
     public void UpdateButtonPrompts()
     {
+        UpdateButtonPrompts(currentPromptType, true);
+        for (int i = 0; i < duelPrompts.Length; i++)
+        {
+            duelPrompts[i].UpdatePrompt();
+        }
     }
 
     /// <summary>

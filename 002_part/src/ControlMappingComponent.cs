@@ -59,7 +59,14 @@ public class ControlMappingComponent : MonoBehaviour
 		lockedAbilities = new Dictionary<Ability.Name, Ability>();
 		controlMapping = new ControlMapping(string.Empty);
 		LoadInputMethods();
-		MapStandardControlScheme();
+		if (Application.platform == RuntimePlatform.Switch)
+		{
+			MapSwitchControlScheme();
+		}
+		else
+		{
+			MapStandardControlScheme();
+		}
 		// The trampoline ability is locked at start, so it reaches the control mapping only
 		// through UnlockAbility.
 		if (UnlockAllAbilities) //For Testing

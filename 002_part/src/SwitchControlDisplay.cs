@@ -29,6 +29,30 @@ public class SwitchControlDisplay : MonoBehaviour
 
     public void UpdateControls()
     {
+        // OnEnable calls this before Start on the first activation; Start calls it again.
+        if (!init)
+        {
+            return;
+        }
+        singlePlayerMode.SetActive(SinglePlayer);
+        twoPlayerMode.SetActive(!SinglePlayer);
+        if (SinglePlayer)
+        {
+            // Player styles are not valid in single player mode (see GetControllerSprite).
+            Sprite controller = SwitchControllerManager.HandheldActive ? controlPrompts.Handheld : controlPrompts.DuelJoycon;
+            if (singlePlayerController != null)
+            {
+                singlePlayerController.sprite = controller;
+            }
+            if (singlePlayerControllerImg != null)
+            {
+                singlePlayerControllerImg.sprite = controller;
+            }
+        }
+        else
+        {
+            UpdateTwoPlayerControlsSprites();
+        }
     }
 
     private void Start()

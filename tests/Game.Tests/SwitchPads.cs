@@ -19,6 +19,15 @@ public sealed class SwitchPads : IDisposable
         InputHandler.PlayerTwoSwitchInputSource.SetNPadId(NpadId.No2);
     }
 
+    /// <summary>The buttons held on the pad at this id for one frame, then released for one.</summary>
+    public static void Press(NpadId id, NpadButton buttons)
+    {
+        Npad.SetInput(id, buttons);
+        EngineLoop.Step();
+        Npad.SetInput(id, 0);
+        EngineLoop.Step();
+    }
+
     /// <summary>The value the given motor (0 left, 1 right) of the pad at this id was last sent.</summary>
     public static VibrationValue Rumble(NpadId id, int motor = 0)
     {

@@ -71,8 +71,7 @@ namespace Game.Tests.Players
             using SwitchPads pads = new SwitchPads();
             using PlayerLevel level = PlayerLevel.Load();
 
-            EngineLoop.Press(KeyCode.UpArrow);
-            EngineLoop.Step(2);
+            SwitchPads.Press(NpadId.No1, NpadButton.R);
             Assert.Equal(0.3f, SwitchPads.Rumble(NpadId.No1).amplitudeHigh);
             Assert.Equal(0.3f, SwitchPads.Rumble(NpadId.No1, 1).amplitudeHigh);
             Assert.Equal(0.3f, SwitchVibrationController.Instance.PlayerOneHighAmpVibration);
@@ -81,7 +80,7 @@ namespace Game.Tests.Players
             EngineLoop.Step(60);
 
             // The merge rumbles both pads, each for the event's whole 0.2 s (12 frames).
-            EngineLoop.Press(KeyCode.Space);
+            SwitchPads.Press(NpadId.No1, NpadButton.StickL);
             Assert.True(PlayerLevel.StepUntil(() => PlayerInfo.Instance.PlayersMerged, 30));
             int oneFrames = 0;
             int twoFrames = 0;
