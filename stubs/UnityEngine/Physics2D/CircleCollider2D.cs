@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.CircleCollider2D: a circle of radius around offset (tested by its box).
+// Stand-in for UnityEngine.CircleCollider2D: a circle of radius around offset (tested by its box; against polygon and edge outlines as a circle).
 using System;
 
 namespace UnityEngine

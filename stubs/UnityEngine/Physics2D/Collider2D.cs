@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Collider2D: a 2D shape tested by its axis-aligned world bounds (ray casts and points: polygons and edges by their outline).
+// Stand-in for UnityEngine.Collider2D: a 2D shape tested by its axis-aligned world bounds (ray casts, points and contacts with boxes and circles: polygons and edges by their outline).
 using System;
 
 namespace UnityEngine

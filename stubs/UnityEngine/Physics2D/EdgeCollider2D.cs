@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EdgeCollider2D: a line of local points (ray casts test the line, which holds no point inside; the physics step its box).
+// Stand-in for UnityEngine.EdgeCollider2D: a line of local points (ray casts and the physics step's contacts with boxes and circles test the line, which holds no point inside).
 namespace UnityEngine
 {
     public sealed class EdgeCollider2D : Collider2D

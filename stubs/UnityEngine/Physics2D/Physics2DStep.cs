@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Physics2D's simulation step: integrate bodies, solve joints, push colliders apart, send contact messages.
+// Stand-in for UnityEngine.Physics2D's simulation step: integrate bodies, solve joints, push colliders apart (boxes and circles against polygon and edge colliders by their outline, the rest by their boxes), send contact messages.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -306,6 +306,10 @@ namespace UnityEngine
                     entry.MaxX += dx;
                     entry.MinY += dy;
                     entry.MaxY += dy;
+                    for (int i = 0; entry.Outline != null && i < entry.Outline.Length; i++)
+                    {
+                        entry.Outline[i] = new Vector2(entry.Outline[i].x + dx, entry.Outline[i].y + dy);
+                    }
                 }
             }
 
@@ -339,6 +343,10 @@ namespace UnityEngine
             public float PrevMaxX;
             public float PrevMaxY;
             public int Order;
+            // A polygon's (closed) or edge's world outline, else null; a circle fills its box.
+            public Vector2[] Outline;
+            public bool Closed;
+            public bool Circle;
 
             public bool Dynamic
             {
@@ -355,6 +363,10 @@ namespace UnityEngine
             public int Axis;    // 0: x, 1: y
             public float Sign;  // direction A is pushed along the axis
             public bool VelocityDone;
+            // A box or circle against an outline: the way A leaves B, and the middle of the overlap.
+            public bool Outline;
+            public Vector2 Normal;
+            public Vector2 Point;
         }
 
         private static List<Entry> BuildEntries(Dictionary<Rigidbody2D, BodyState> states)
@@ -381,6 +393,14 @@ namespace UnityEngine
                 entry.Trigger = collider.isTrigger;
                 entry.Friction = collider.Friction;
                 collider.WorldBox(out entry.MinX, out entry.MinY, out entry.MaxX, out entry.MaxY);
+                PolygonCollider2D polygon = collider as PolygonCollider2D;
+                EdgeCollider2D edge = collider as EdgeCollider2D;
+                if (polygon != null || edge != null)
+                {
+                    entry.Outline = collider.WorldPoints(polygon != null ? polygon.points : edge.points);
+                    entry.Closed = polygon != null;
+                }
+                entry.Circle = collider is CircleCollider2D;
                 entry.Order = entries.Count;
                 if (state != null)
                 {
@@ -461,6 +481,7 @@ namespace UnityEngine
                         pair.B = a;
                     }
                     pair.Trigger = trigger;
+                    pair.Outline = !trigger && (a.Outline == null) != (b.Outline == null);
                     pairs.Add(pair);
                 }
             }
@@ -557,11 +578,24 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (!pair.Decided)
+                    float depth;
+                    if (pair.Outline)
                     {
-                        Decide(pair);
+                        // Out along the axis nearer the outline's normal, as far as the depth needs,
+                        // so that a body resting on a slope is not slid down it by the push.
+                        depth = OutlineDepth(pair);
+                        pair.Axis = Math.Abs(pair.Normal.y) >= Math.Abs(pair.Normal.x) ? 1 : 0;
+                        pair.Sign = Math.Sign(pair.Axis == 1 ? pair.Normal.y : pair.Normal.x);
+                        depth /= Math.Abs(pair.Axis == 1 ? pair.Normal.y : pair.Normal.x);
                     }
-                    float depth = Depth(pair);
+                    else
+                    {
+                        if (!pair.Decided)
+                        {
+                            Decide(pair);
+                        }
+                        depth = Depth(pair);
+                    }
                     if (depth <= 0f)
                     {
                         continue;
@@ -596,6 +630,99 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// A box or circle against a polygon's or edge's world outline: the depth of the deepest
+        /// segment (below zero: the gap), with the pair's normal (the way A leaves B) and the middle
+        /// of the overlap. A circle goes by the outline's nearest point (back out of a polygon its
+        /// centre lies in); a box by the axis of least overlap among x, y and the segment's normal.
+        /// </summary>
+        private static float OutlineDepth(PairState pair)
+        {
+            bool outlineA = pair.A.Outline != null;
+            Entry shape = outlineA ? pair.B : pair.A;
+            Entry other = outlineA ? pair.A : pair.B;
+            Vector2[] outline = other.Outline;
+            float cx = (shape.MinX + shape.MaxX) * 0.5f;
+            float cy = (shape.MinY + shape.MaxY) * 0.5f;
+            float hx = (shape.MaxX - shape.MinX) * 0.5f;
+            float hy = (shape.MaxY - shape.MinY) * 0.5f;
+            float best = float.NegativeInfinity;
+            float nx = 0f;
+            float ny = 1f;
+            int segments = other.Closed ? outline.Length : outline.Length - 1;
+            for (int i = 0; i < segments; i++)
+            {
+                Vector2 a = outline[i];
+                Vector2 b = outline[(i + 1) % outline.Length];
+                float ex = b.x - a.x;
+                float ey = b.y - a.y;
+                float length = (float)Math.Sqrt(ex * ex + ey * ey);
+                if (length < 1e-6f)
+                {
+                    continue;
+                }
+                float depth, sx, sy;
+                if (shape.Circle)
+                {
+                    float along = Math.Max(0f, Math.Min(1f, ((cx - a.x) * ex + (cy - a.y) * ey) / (length * length)));
+                    sx = cx - a.x - ex * along;
+                    sy = cy - a.y - ey * along;
+                    float distance = (float)Math.Sqrt(sx * sx + sy * sy);
+                    if (distance < 1e-6f)
+                    {
+                        sx = -ey;
+                        sy = ex;
+                        distance = length;
+                    }
+                    depth = hx - distance;
+                    sx /= distance;
+                    sy /= distance;
+                }
+                else
+                {
+                    float mx = -ey / length;
+                    float my = ex / length;
+                    float gap = (cx - a.x) * mx + (cy - a.y) * my;
+                    depth = hx * Math.Abs(mx) + hy * Math.Abs(my) - Math.Abs(gap);
+                    sx = gap < 0f ? -mx : mx;
+                    sy = gap < 0f ? -my : my;
+                    float right = Math.Max(a.x, b.x) - shape.MinX;
+                    float left = shape.MaxX - Math.Min(a.x, b.x);
+                    float up = Math.Max(a.y, b.y) - shape.MinY;
+                    float down = shape.MaxY - Math.Min(a.y, b.y);
+                    if (Math.Min(right, left) < depth)
+                    {
+                        depth = Math.Min(right, left);
+                        sx = right < left ? 1f : -1f;
+                        sy = 0f;
+                    }
+                    if (Math.Min(up, down) < depth)
+                    {
+                        depth = Math.Min(up, down);
+                        sx = 0f;
+                        sy = up < down ? 1f : -1f;
+                    }
+                }
+                if (depth > best)
+                {
+                    best = depth;
+                    nx = sx;
+                    ny = sy;
+                }
+            }
+            if (shape.Circle && other.Closed && Collider2D.InsideOutline(outline, cx, cy))
+            {
+                best = 2f * hx - best;
+                nx = -nx;
+                ny = -ny;
+            }
+            float px = cx - (shape.Circle ? nx : Math.Sign(nx)) * hx + nx * best * 0.5f;
+            float py = cy - (shape.Circle ? ny : Math.Sign(ny)) * hy + ny * best * 0.5f;
+            pair.Point = new Vector2(px, py);
+            pair.Normal = outlineA ? new Vector2(-nx, -ny) : new Vector2(nx, ny);
+            return best;
+        }
+
         private static float AxisInverseMass(Entry entry, int axis)
         {
             if (!entry.Dynamic)
@@ -627,8 +754,8 @@ namespace UnityEngine
             }
             Vector2 va = bodyA != null ? bodyA.velocity : new Vector2(0f, 0f);
             Vector2 vb = bodyB != null ? bodyB.velocity : new Vector2(0f, 0f);
-            float nx = pair.Axis == 0 ? pair.Sign : 0f;
-            float ny = pair.Axis == 1 ? pair.Sign : 0f;
+            float nx = pair.Outline ? pair.Normal.x : pair.Axis == 0 ? pair.Sign : 0f;
+            float ny = pair.Outline ? pair.Normal.y : pair.Axis == 1 ? pair.Sign : 0f;
             float tx = -ny;
             float ty = nx;
             float rx = va.x - vb.x;
@@ -728,7 +855,7 @@ namespace UnityEngine
                         continue;
                     }
                 }
-                else if (overlapX <= -ContactSkin || overlapY <= -ContactSkin)
+                else if (overlapX <= -ContactSkin || overlapY <= -ContactSkin || (pair.Outline && OutlineDepth(pair) <= -ContactSkin))
                 {
                     continue;
                 }
@@ -751,7 +878,12 @@ namespace UnityEngine
                     float highX = Math.Min(a.MaxX, b.MaxX);
                     float lowY = Math.Max(a.MinY, b.MinY);
                     float highY = Math.Min(a.MaxY, b.MaxY);
-                    if (pair.Axis == 1)
+                    if (pair.Outline)
+                    {
+                        record.Point = pair.Point;
+                        record.NormalForA = pair.Normal;
+                    }
+                    else if (pair.Axis == 1)
                     {
                         float y = pair.Sign > 0f ? (a.MinY + b.MaxY) * 0.5f : (a.MaxY + b.MinY) * 0.5f;
                         record.Point = new Vector2((lowX + highX) * 0.5f, y);

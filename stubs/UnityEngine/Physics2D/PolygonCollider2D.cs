@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.PolygonCollider2D: a closed path of local points (ray casts and points test its outline; the physics step its box).
+// Stand-in for UnityEngine.PolygonCollider2D: a closed path of local points (ray casts, points and the physics step's contacts with boxes and circles test its outline).
 namespace UnityEngine
 {
     public sealed class PolygonCollider2D : Collider2D

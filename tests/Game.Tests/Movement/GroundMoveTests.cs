@@ -54,5 +54,31 @@ namespace Game.Tests.Movement
             Assert.Equal(slope.y, velocity.normalized.y, 2);
             AssertNoExceptions();
         }
+
+        [Fact]
+        public void WalksUpAPolygonRampOnItsOutline()
+        {
+            TestWorld.Fresh();
+            // A 1:4 ramp from its toe just right of player one up to a top 0.5 high.
+            Load("1.1", () =>
+            {
+                GameObject ramp = new GameObject("Ramp");
+                ramp.layer = LayerMask.NameToLayer("Environment");
+                ramp.transform.position = new Vector2(0.5f, 0f);
+                ramp.AddComponent<PolygonCollider2D>().points = new[] { Vector2.zero, new Vector2(2f, 0.5f), new Vector2(4f, 0.5f), new Vector2(4f, 0f) };
+            });
+            GroundDetector ground = One.MovementData.GroundDetector;
+            EngineLoop.SetKey(KeyCode.RightArrow, true);
+            Assert.True(StepUntil(() => !ground.TouchingGround || One.Transform.position.x > 1.5f, 60));
+            // Halfway up: on the ground, walking along the slope.
+            Assert.True(ground.TouchingGround);
+            Assert.Equal(new Vector2(4f, 1f).normalized.y, ground.GroundSlope.y, 3);
+            Assert.Equal(ground.GroundSlope.y, One.PhysicsData.Velocity.normalized.y, 2);
+            Assert.True(StepUntil(() => !ground.TouchingGround || One.Transform.position.x > 2.5f, 60));
+            EngineLoop.SetKey(KeyCode.RightArrow, false);
+            Assert.True(ground.TouchingGround);
+            Assert.Equal(1f, One.Transform.position.y, 1);
+            AssertNoExceptions();
+        }
     }
 }
