@@ -1,4 +1,5 @@
-// Stand-in for the Jelly Sprites asset's JellySprite: a soft body of Rigidbody2D points held by springs, no mesh.
+// Stand-in for the Jelly Sprites asset's JellySprite: a soft body of Rigidbody2D points held by springs, no mesh;
+// each ring point is held to its rest place around the centre, so a pushed body squashes and springs back upright.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -6,8 +7,9 @@ using UnityEngine;
 /// <summary>
 /// On Start it builds a central point and a ring of eight points (Right, then counter-clockwise
 /// every 45 degrees) as child objects with a Rigidbody2D and CircleCollider2D each, joined by
-/// SpringJoint2Ds to the centre and to the ring points one and two along. ReferencePoints[0] is
-/// the central point, [1..8] the ring. The ring radius is half the object's scale; nothing is drawn.
+/// SpringJoint2Ds: each ring point to its rest place beside the centre and to the points one and two along.
+/// ReferencePoints[0] is the central point, [1..8] the ring. The ring radius is half the object's
+/// scale; nothing is drawn.
 /// </summary>
 public abstract class JellySprite : MonoBehaviour
 {
@@ -329,6 +331,8 @@ public abstract class JellySprite : MonoBehaviour
         SpringJoint2D joint = from.GameObject.AddComponent<SpringJoint2D>();
         joint.connectedBody = to.Body2D;
         joint.autoConfigureDistance = true;
+        // The spring to the centre pulls to the point's rest place beside it, so the body springs back upright.
+        joint.autoConfigureConnectedAnchor = to == m_CentralPoint;
         joint.frequency = m_Stiffness;
         joint.dampingRatio = m_DampingRatio;
         m_Joints.Add(joint);

@@ -71,6 +71,30 @@ namespace Game.Tests.Players
         }
 
         [Fact]
+        public void AfterWalkingThePlayersJellyBodyStandsUprightAgainWithTheFaceOnIt()
+        {
+            TestWorld.Fresh();
+            using PlayerLevel level = PlayerLevel.Load();
+            // Walking pushes the top of the body; half a second after stopping it stands upright again.
+            PlayerLevel.Hold(KeyCode.A, 60);
+            EngineLoop.Step(30);
+            JellySprite jelly = PlayerLevel.Two.GraphicsData.JellySprite.JellySprite;
+            Vector3 centre = jelly.CentralPoint.transform.position;
+            Assert.True(jelly.ReferencePoints[3].transform.position.y > centre.y, "top point at " + jelly.ReferencePoints[3].transform.position);
+            Bounds ring = new Bounds(centre, Vector3.zero);
+            foreach (JellySprite.ReferencePoint point in jelly.ReferencePoints)
+            {
+                ring.Encapsulate(point.transform.position);
+            }
+            foreach (string part in new[] { "- eye iris renderer", "- eye whites renderer", "- mouth renderer" })
+            {
+                Vector3 position = GameObject.Find(PlayerLevel.Two.GameObject.name + part).transform.position;
+                Assert.True(ring.Contains(new Vector3(position.x, position.y, centre.z)), part + " at " + position + ", ring " + ring);
+            }
+            level.AssertNoExceptions();
+        }
+
+        [Fact]
         public void AStateIdleOfMatchedPriorityOutranksALowerEventWhichThenShowsUntilItTimesOut()
         {
             TestWorld.Fresh();
