@@ -17,6 +17,10 @@ public sealed class SwitchPads : IDisposable
         SwitchControllerManager.SetSinglePlayerMode(false);
         InputHandler.PlayerOneSwitchInputSource.SetNPadId(NpadId.No1);
         InputHandler.PlayerTwoSwitchInputSource.SetNPadId(NpadId.No2);
+        // What a level's load does (InputHandler's sceneLoaded handler is subscribed once, by its
+        // static constructor, and an engine restart drops it); an earlier test's pad selector may
+        // have left the popup off.
+        InputHandler.SetAllowSwitchControllerPopup(true);
     }
 
     /// <summary>The buttons held on the pad at this id for one frame, then released for one.</summary>
