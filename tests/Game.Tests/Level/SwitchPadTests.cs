@@ -16,7 +16,6 @@ namespace Game.Tests.Level
         {
             TestWorld.Fresh();
             using SwitchPads pads = new SwitchPads();
-            Prefabs.RegisterAll();
             Load();
             Vector3 one = One.Transform.position;
             Vector3 two = Two.Transform.position;
@@ -66,7 +65,6 @@ namespace Game.Tests.Level
         {
             TestWorld.Fresh();
             using SwitchPads pads = new SwitchPads();
-            Prefabs.RegisterAll();
             Load();
             EngineLoop.Step(30);
             SwitchPads.Press(NpadId.No1, NpadButton.StickL);
@@ -139,7 +137,6 @@ namespace Game.Tests.Level
         {
             TestWorld.Fresh();
             using SwitchPads pads = new SwitchPads();
-            Prefabs.RegisterAll();
             Load(extras: SwitchPrompts);
             SwitchControlPrompts art = SwitchControlPrompts.Instance;
             Transform display = GameObject.Find("Controls").transform;
