@@ -4,7 +4,7 @@ using System;
 
 /// <summary>
 /// Parameterless and object listeners are kept separately. Broadcast calls every parameterless
-/// listener first, in the order added.
+/// listener first, in the order added; those added or removed while it runs take effect afterwards.
 /// </summary>
 public class EventBroadcaster
 {
@@ -31,12 +31,13 @@ public class EventBroadcaster
 	/// <param name="data">Data</param>
     public void Broadcast(object data = null)
     {
-        for (int i = 0; i < listeners.Count; i++)
+        Action[] currentListeners = listeners.ToArray();
+        for (int i = 0; i < currentListeners.Length; i++)
         {
             // Each call is wrapped so that a throwing listener is logged and the rest still run.
             try
             {
-                listeners[i].Invoke();
+                currentListeners[i].Invoke();
             }
             catch (Exception e)
             {
@@ -44,11 +45,12 @@ public class EventBroadcaster
             }
         }
         
-        for (int i = 0; i < objectListeners.Count; i++)
+        Action<object>[] currentObjectListeners = objectListeners.ToArray();
+        for (int i = 0; i < currentObjectListeners.Length; i++)
         {
             try
             {
-                objectListeners[i].Invoke(data);
+                currentObjectListeners[i].Invoke(data);
             }
             catch (Exception e)
             {

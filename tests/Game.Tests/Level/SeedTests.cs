@@ -338,10 +338,28 @@ namespace Game.Tests.Level
             EngineLoop.Step(60);
             Assert.Equal("5 / 5", GameObject.Find("Final Score").GetComponent<TextMesh>().text);
 
+            int listeners = LifetimeManager.Instance.OnSceneDestroy.TotalListeners;
             SceneManager.LoadScene("Overworld");
             EngineLoop.Step(3);
             Load(extras: extras);
             Assert.Equal(5, Seed.TotalConfetti);
+
+            // Restarts, level 1.2 and returns through the overworld, as the pause menu's buttons load them:
+            // each load counts its own seeds and leaves one pause control listening.
+            System.Action threeSeeds = () => ConfettiSection(3f, out _, out _, seeds: 3);
+            for (int round = 0; round < 2; round++)
+            {
+                Object.FindObjectOfType<PauseMenuController>().RestartLevel();
+                EngineLoop.Step(60);
+                Assert.Equal(5, Seed.TotalConfetti);
+                Assert.Equal(listeners, LifetimeManager.Instance.OnSceneDestroy.TotalListeners);
+                Load("1.2", threeSeeds);
+                Assert.Equal(3, Seed.TotalConfetti);
+                Object.FindObjectOfType<PauseMenuController>().LoadOverworld();
+                EngineLoop.Step(60);
+                Load(extras: extras);
+                Assert.Equal(5, Seed.TotalConfetti);
+            }
             AssertNoExceptions();
         }
 
