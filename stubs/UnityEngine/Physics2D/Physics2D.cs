@@ -233,65 +233,47 @@ namespace UnityEngine
             }
             float tMin = float.NegativeInfinity;
             float tMax = float.PositiveInfinity;
-            float enterNx = 0f;
-            float enterNy = 0f;
-            if (Math.Abs(dx) < 1e-9f)
+            bool enteredX;
+            bool enteredY;
+            if (!Slab(ox, dx, minX, maxX, ref tMin, ref tMax, out enteredX) || !Slab(oy, dy, minY, maxY, ref tMin, ref tMax, out enteredY))
             {
-                if (ox < minX || ox > maxX)
-                {
-                    return false;
-                }
-            }
-            else
-            {
-                float t1 = (minX - ox) / dx;
-                float t2 = (maxX - ox) / dx;
-                if (t1 > t2)
-                {
-                    float swap = t1;
-                    t1 = t2;
-                    t2 = swap;
-                }
-                if (t1 > tMin)
-                {
-                    tMin = t1;
-                    enterNx = dx > 0f ? -1f : 1f;
-                    enterNy = 0f;
-                }
-                tMax = Math.Min(tMax, t2);
-            }
-            if (Math.Abs(dy) < 1e-9f)
-            {
-                if (oy < minY || oy > maxY)
-                {
-                    return false;
-                }
-            }
-            else
-            {
-                float t1 = (minY - oy) / dy;
-                float t2 = (maxY - oy) / dy;
-                if (t1 > t2)
-                {
-                    float swap = t1;
-                    t1 = t2;
-                    t2 = swap;
-                }
-                if (t1 > tMin)
-                {
-                    tMin = t1;
-                    enterNx = 0f;
-                    enterNy = dy > 0f ? -1f : 1f;
-                }
-                tMax = Math.Min(tMax, t2);
+                return false;
             }
             if (tMin > tMax || tMin < 0f || tMin > maxDistance)
             {
                 return false;
             }
             t = tMin;
-            nx = enterNx;
-            ny = enterNy;
+            nx = enteredX && !enteredY ? (dx > 0f ? -1f : 1f) : 0f;
+            ny = enteredY ? (dy > 0f ? -1f : 1f) : 0f;
+            return true;
+        }
+
+        /// <summary>
+        /// One axis of RayBox's slab test: narrows [tMin, tMax] to where the ray lies between min and max
+        /// on that axis (false when it never does); entered says that this axis raised tMin.
+        /// </summary>
+        private static bool Slab(float origin, float direction, float min, float max, ref float tMin, ref float tMax, out bool entered)
+        {
+            entered = false;
+            if (Math.Abs(direction) < 1e-9f)
+            {
+                return origin >= min && origin <= max;
+            }
+            float t1 = (min - origin) / direction;
+            float t2 = (max - origin) / direction;
+            if (t1 > t2)
+            {
+                float swap = t1;
+                t1 = t2;
+                t2 = swap;
+            }
+            if (t1 > tMin)
+            {
+                tMin = t1;
+                entered = true;
+            }
+            tMax = Math.Min(tMax, t2);
             return true;
         }
 
