@@ -29,9 +29,9 @@ namespace DaltaFen.Ai.Steering
                 float lookAheadTime = distance / targetAgent.MaxVelocity;
                 Vector2 targetPoint = (Vector2)targetAgent.transform.position + (targetAgent.CurrentVelocity * lookAheadTime);
 
-                // The same result as pursuing the predicted point, with the whole vector negated,
-                // current velocity included.
-                return -(((targetPoint - (Vector2)transform.position).normalized * agent.MaxVelocity) - agent.CurrentVelocity);
+                // The desired velocity points directly away from the predicted point,
+                // and current velocity is subtracted from it.
+                return -((targetPoint - (Vector2)transform.position).normalized * agent.MaxVelocity) - agent.CurrentVelocity;
             } else
             {
                 return Vector2.zero;

@@ -23,11 +23,11 @@ namespace DaltaFen.Ai.Steering
             // The target point becomes a Vector3 at z 0, so the agent's z adds to the distance.
             float distance = Vector3.Distance(transform.position, targetPoint);
 
-            // Only reacts inside the radius. The seek result toward the target is negated, current
-            // velocity included; at distance 0 the direction normalizes to zero and the result is
-            // the current velocity.
+            // Only reacts inside the radius. The desired velocity points directly away from the
+            // target, and current velocity is subtracted from it; at distance 0 the direction
+            // normalizes to zero and the result is the negated current velocity.
             if (distance < fleeRadius)
-                return -(((targetPoint - (Vector2)transform.position).normalized * agent.MaxVelocity) - agent.CurrentVelocity);
+                return -((targetPoint - (Vector2)transform.position).normalized * agent.MaxVelocity) - agent.CurrentVelocity;
             else
                 return Vector2.zero;
         }
