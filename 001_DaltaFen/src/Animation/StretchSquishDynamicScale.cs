@@ -31,12 +31,12 @@ namespace DaltaFen.Animation
             if (speed > 0.01f)
                 transform.rotation = Quaternion.LookRotation(velocity);
 
-            float xy = startScale.x + (speed * intensity);
-            // Keeps volume when startScale.x is 1: speed 0.5, intensity 1 gives z 1.5 and x, y
+            float xy = 1.0f + (speed * intensity);
+            // Keeps volume relative to startScale: speed 0.5, intensity 1 gives z factor 1.5 and x, y
             // sqrt(1/1.5) ≈ 0.816, and 0.816² × 1.5 ≈ 1.
             float z = Mathf.Sqrt(1.0f / xy);
 
-            transform.localScale = new Vector3(z, z, xy);
+            transform.localScale = new Vector3(startScale.x * z, startScale.y * z, startScale.z * xy);
         }
     }
 }
