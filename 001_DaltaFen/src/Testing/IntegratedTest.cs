@@ -222,6 +222,9 @@ namespace DaltaFen.Testing
 
       void Assert()
       {
+         if(currentState == IntegratedTestState.Failed)
+            return;
+
          if(testBuilder.FinalTimedAssert.Assert.AssertPredicate(testBuilder.TestData))
          {
             currentState = IntegratedTestState.Passed;
