@@ -58,7 +58,9 @@ namespace DaltaFen.Utilities.Excel
                 for (int x = 0; x < Columns.Length; x++)
                 {
                     object value = Columns[x].Values[0];
-                    if (value.GetType() == typeof(int))
+                    if (value == null)
+                        columnTypes[x] = ColumnType.Object;
+                    else if (value.GetType() == typeof(int))
                         columnTypes[x] = ColumnType.Int;
                     else if (value.GetType() == typeof(float))
                         columnTypes[x] = ColumnType.Float;
