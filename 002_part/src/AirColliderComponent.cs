@@ -106,7 +106,7 @@ public class AirColliderComponent : ToggledObject
 
         if (playerDistanceFromGround < hoverHeight)
         {
-            if (player.PhysicsData.Velocity.y < 0)
+            if (player.PhysicsData.Velocity.y < 0 && slowingForce != 0)
             {
                 // Brakes in proportion to fall speed. With gravity.y -10, velocity.y -4 and
                 // slowingForce 2, the upward force is 10 × 2 = 20.
