@@ -85,6 +85,7 @@ public class BezierShape
         clone.linePoints = new List<Vector2>(this.linePoints);
         clone.controlPoints = new List<Vector2>(this.controlPoints);
         clone.resolution = this.resolution;
+        clone.closed = this.closed;
         return clone;
     }
 
@@ -111,9 +112,12 @@ public class BezierShape
                 continue;
             }
 
-            // A curved edge from the last point back to point 0 is skipped when open. A straight
-            // one was already handled above, so its start point is still emitted.
-            if(!closed && (i == this.linePoints.Count - 1)) break;
+            // A curved edge from the last point back to point 0 is skipped when open, but its
+            // start point is still emitted unless the previous curve already ended on it.
+            if(!closed && (i == this.linePoints.Count - 1)) {
+                if(points.Count == 0 || points[points.Count - 1] != current) points.Add(current);
+                break;
+            }
             // Truncated, e.g. an edge 2.3 long at resolution 0.5 gives 4 samples at t = 0, 1/3,
             // 2/3, 1. An edge shorter than the resolution gives 0 samples and emits nothing.
             int steps = (int)(Vector2.Distance(current, next) / this.resolution);
@@ -391,8 +395,16 @@ public class BezierShape
     /// </summary>
     public bool PointInsideShape(Vector2 point) {
         // Ray cast from a far-left point on the same row, where an odd number of crossings means
-        // inside. Only meaningful for shapes to the right of x = -9999999.
-        return this.IntersectionCounts(new Vector2(-9999999f, point.y), point) % 2 > 0;
+        // inside. Only meaningful for shapes to the right of x = -9999999. A segment counts only
+        // when one end lies above the row and the other does not, so a shared vertex counts once.
+        Vector2 start = new Vector2(-9999999f, point.y);
+        int count = 0;
+        foreach(KeyValuePair<Vector2, Vector2> segment in this.GetLineSegments()) {
+            if((segment.Key.y > point.y) != (segment.Value.y > point.y) &&
+                LinesIntersect(start, point, segment.Key, segment.Value))
+                count++;
+        }
+        return count % 2 > 0;
     }
 
     /// <summary>
