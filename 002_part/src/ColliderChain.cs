@@ -180,10 +180,14 @@ public class ColliderChain{
 			this.chainLinkCount = value;
 
 			// Existing links cannot take a different count, so an active chain is deleted and
-			// rebuilt from scratch.
-			if(chainActive && chainLinkCount != previousValue){
-				DestroyChain(true);
-				CreateChain();
+			// rebuilt from scratch, and an inactive chain's links are deleted for the next CreateChain.
+			if(chainLinkCount != previousValue){
+				if(chainActive){
+					DestroyChain(true);
+					CreateChain();
+				}else if(chainLinks.Count > 0){
+					DestoryChainGameobjects();
+				}
 			}
 		}
 	}
@@ -404,6 +408,7 @@ public class ColliderChain{
 
 		chainLinks.Clear();
 		springJoints.Clear();
+		angleSpringJoints.Clear();
 	}
 
 	private void SetChainGameobjectsActive(bool active){
