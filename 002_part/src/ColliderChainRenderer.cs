@@ -97,7 +97,7 @@ public class ColliderChainRenderer : MonoBehaviour {
 			ParticleSystem.EmissionModule module = particleSystems[i].emission;
 
 			ParticleSystem.MinMaxCurve emission = module.rate;
-			if (currentParticleSystemAmount > 1) {
+			if (currentParticleSystemAmount >= 1) {
 				module.enabled = true;
 				emission.constantMax = emissionRate;
 			} else if (currentParticleSystemAmount < 0) {
