@@ -12,6 +12,9 @@ public class ColliderControlEventTrigger : EventTrigger
     //Whether the player is active touching the 'dynamic' platform
     private bool isPlayerTouching;
 
+    //How many players are currently overlapping the platform
+    private int playersTouchingCount;
+
     /// <summary>
     /// Looked up in Action, so it stays null until the first trigger.
     /// </summary>
@@ -61,13 +64,15 @@ public class ColliderControlEventTrigger : EventTrigger
     private void OnBlobTriggerEnter(BlobTriggerCollision collision)
     {
         //Whenever a player touches this platform, mark it as touching
+        playersTouchingCount++;
         isPlayerTouching = true;
     }
     
     private void OnBlobTriggerExit(BlobTriggerCollision collision)
     {
-        //Whenever a player leaves this platform, clear the touching state
-        isPlayerTouching = false;
+        //Whenever a player leaves this platform, clear the touching state once no player remains
+        playersTouchingCount--;
+        isPlayerTouching = playersTouchingCount > 0;
     }
 
     private bool IsTouchingPlayer()
