@@ -10,8 +10,12 @@ public class CollisionDisabler : MonoBehaviour {
 
 	private Collider2D collider;
 	private bool reEnableCollider;
+	private Bounds colliderBounds;
 
 	public void DisableCollider(float time) {
+		if(collider.enabled) {
+			colliderBounds = collider.bounds;
+		}
 		collider.enabled = false;
 		reEnableCollider = false;
 		LifetimeManager.Instance.DelayedCallback(time, () => {
@@ -35,7 +39,7 @@ public class CollisionDisabler : MonoBehaviour {
 	}
 
 	private bool PlayerInBounds(PlayerData player) {
-		return collider.bounds.Contains(player.Transform.position);
+		return colliderBounds.Contains(player.Transform.position);
 	}
 
 }
