@@ -64,6 +64,7 @@ public class CrusherComponent : ToggledObject {
     private GameObject deathParticles;
 
     private bool isWaitingAtDestination;
+    private Coroutine waitCoroutine;
     private float movementStartTime;
     private Vector2 velocity;
 
@@ -119,7 +120,7 @@ public class CrusherComponent : ToggledObject {
                     // Arrival means being within 0.5 units or being held by a block. The guard
                     // flag keeps one wait running at a time. The coroutine runs on
                     // LifetimeManager, so deactivating this object does not stop it.
-                    LifetimeManager.Instance.StartCoroutine(WaitAtDestination());
+                    waitCoroutine = LifetimeManager.Instance.StartCoroutine(WaitAtDestination());
                 }
             }
 
@@ -191,6 +192,10 @@ public class CrusherComponent : ToggledObject {
                             target = crushTarget;
                         }
                         //starts timer
+                        if (waitCoroutine != null) {
+                            LifetimeManager.Instance.StopCoroutine(waitCoroutine);
+                            waitCoroutine = null;
+                        }
                         isWaitingAtDestination = false;
                         // Restarting the timer starts the new leg at the bottom of its speed
                         // curve.
