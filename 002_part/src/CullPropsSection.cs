@@ -106,7 +106,7 @@ public class CullPropsSection : MonoBehaviour
     {
         //We don't want to check the particle system renderers, because they will never actually show up on camera and 
         //will prevent the parent game object from being disabled
-        return from renderer in GetComponentsInChildren<Renderer>()
+        return from renderer in GetComponentsInChildren<Renderer>(true)
                where !(renderer is ParticleSystemRenderer)
                select renderer;
     }
