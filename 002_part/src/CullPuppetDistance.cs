@@ -53,6 +53,7 @@ public class CullPuppetDistance : MonoBehaviour
         // itself and never switches it on.
         if (!puppet2dControl.enabled)
         {
+            enabled = false;
             Destroy(this);
         }
     }
