@@ -254,7 +254,7 @@ public class DuelPlayerCameraController
     /// </summary>
     public bool WithinCameraView(Vector2 position)
     {
-        Vector2 cameraWorldSize = CameraWorldSize;
+        Vector2 cameraWorldSize = CameraWorldSize * 0.5f;
         return position.x >= Position.x - cameraWorldSize.x &&
             position.x <= Position.x + cameraWorldSize.x &&
             position.y >= Position.y - cameraWorldSize.y &&
@@ -445,7 +445,7 @@ public class DuelPlayerCameraController
             Vector2 positionDifference = PlayerInfo.Instance.PlayerOneData.Transform.position - PlayerInfo.Instance.PlayerTwoData.Transform.position;
             positionDifference.x = Mathf.Abs(positionDifference.x) + properties.ZoomBuffer;
             positionDifference.y = Mathf.Abs(positionDifference.y) + properties.ZoomBuffer;
-            if(positionDifference.y > positionDifference.x)
+            if(positionDifference.y / Screen.height > positionDifference.x / Screen.width)
             {
                 // The orthographic size is half the height, so the buffered vertical gap is
                 // halved.
