@@ -19,7 +19,7 @@ public class DuelSwingCommand : SwingCommand
         // with the anchor straight above (0,1) the tangent is (-1,0). A stick x of 1 then gives
         // -(-1,0)·speed, which is a push to the right.
         var direction =
-            (Vector2)playerData.MovementData.MergeController.CurrentSwingingAnchor.transform.position - (Vector2)playerData.Transform.position;
+            (Vector2)swingingPlayer.MovementData.MergeController.CurrentSwingingAnchor.transform.position - (Vector2)swingingPlayer.Transform.position;
 
         Vector2 tanVector;
 
