@@ -256,7 +256,7 @@ public class EndLevelSlingshotCup : MonoBehaviour {
         CreateEndLevelUI();
         StartCoroutine(FadeInEndLevelUI());
 
-        float time = timer.FinishTimer();
+        float time = timer != null ? timer.FinishTimer() : Time.timeSinceLevelLoad;
 
         SaveSystem.SaveMiniLevelData miniLevelData = null;
         bool timeTrialUnlockedAlready = false;
