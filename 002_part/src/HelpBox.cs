@@ -89,7 +89,8 @@ public class HelpBox : MonoBehaviour {
         {
             LifetimeManager.Instance.DelayedCallback(prompTextTriggerTime, () =>
             {
-                promptText.SetActive(true);
+                if (!helpText.activeSelf)
+                    promptText.SetActive(true);
             });
 
         }
