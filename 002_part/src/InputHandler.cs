@@ -66,6 +66,8 @@ public class InputHandler
 
     private static bool AllowSwitchControllerDisconnectedPopup = false;
 
+    private static bool inControlManagerCreated = false;
+
     /// <summary>
     /// All possible UnityInputDevices available
     /// </summary>
@@ -327,12 +329,16 @@ public class InputHandler
     /// </summary>
     private static void SetupInputSources()
     {
-        // The manager object is marked DontDestroyOnLoad so it outlives scene loads. Every call
-        // creates one more and subscribes both device handlers again.
-        var manager = UnityEngine.Object.Instantiate(Resources.Load("InControlManager"));
-        UnityEngine.Object.DontDestroyOnLoad(manager);
-        InControl.InputManager.OnDeviceDetached += InputManager_OnDeviceDetached;
-        InControl.InputManager.OnDeviceAttached += InputManager_OnDeviceAttached;
+        // The manager object is marked DontDestroyOnLoad so it outlives scene loads. It is
+        // created, and both device handlers subscribed, only on the first call.
+        if (!inControlManagerCreated)
+        {
+            inControlManagerCreated = true;
+            var manager = UnityEngine.Object.Instantiate(Resources.Load("InControlManager"));
+            UnityEngine.Object.DontDestroyOnLoad(manager);
+            InControl.InputManager.OnDeviceDetached += InputManager_OnDeviceDetached;
+            InControl.InputManager.OnDeviceAttached += InputManager_OnDeviceAttached;
+        }
 
         // Reservations are cleared before player sources are created or reused.
         GamepadInputSource.ClearReservedDevices();
