@@ -65,6 +65,7 @@ public class KeyBindingMenu : MonoBehaviour {
 
         listeningCallback = null;
         lastKeyDown = null;
+        return;
       }
 
       foreach (KeyCode key in availableKeys) {
