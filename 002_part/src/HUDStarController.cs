@@ -28,6 +28,11 @@ public class HUDStarController : MonoBehaviour
         completeSprite.GetComponent<Image>().enabled = false;
     }
 
+    private void OnDestroy()
+    {
+        LevelSection.SectionStarted.RemoveListener(SectionStarted);
+    }
+
     /// <summary>
     /// Sprites are switched before listeners are notified, so listeners see the final state.
     /// </summary>

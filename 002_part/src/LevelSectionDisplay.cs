@@ -39,6 +39,8 @@ public class LevelSectionDisplay : MonoBehaviour
 
     private void OnDestroy()
     {
+        LevelSection.SectionStarted.RemoveListener(LevelSectionStarted);
+
         if (LevelSectionDisplay.Instance == this)
         {
             LevelSectionDisplay.Instance = null;

@@ -39,6 +39,11 @@ public class PlayerLevelProgressDisplay : MonoBehaviour {
         CreateLevelProgressBar(LevelSection.SectionsInLevel, hudWidth);
     }
 
+    private void OnDestroy()
+    {
+        LevelSection.SectionStarted.RemoveListener(LevelSectionStarted);
+    }
+
     /// <summary>
     /// Creates the level progress bar based on the number of sections and total hud width
     /// </summary>

@@ -24,6 +24,11 @@ public class PuttyObjectIndicator : MonoBehaviour {
         LevelSection.SectionStarted.AddListener(SectionStarted);
     }
 
+    private void OnDestroy()
+    {
+        LevelSection.SectionStarted.RemoveListener(SectionStarted);
+    }
+
     /// <summary>
     /// Called when the section starts, to set up the HUD with the correct confetti
     /// </summary>
