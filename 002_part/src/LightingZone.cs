@@ -65,7 +65,7 @@ public class LightingZone {
 		if (transitioning) {
 			// Clamped to 0..1. For example, a start of 10 s with TransitionTime 2 at time 11 s
 			// gives 0.5. The fade ends on the frame that reaches 1.
-			float lerpPoint = Mathf.InverseLerp(transitionStartTime, transitionStartTime + TransitionTime, Time.time);
+			float lerpPoint = TransitionTime > 0f ? Mathf.InverseLerp(transitionStartTime, transitionStartTime + TransitionTime, Time.time) : 1f;
 
 			if (lerpPoint == 1f) {
 				transitioning = false;
