@@ -194,6 +194,7 @@ public class MergeArm : MonoBehaviour
             yield return null;
         }
 
+        currentExtension = 1.0f;
         transform.position = GetArmPosition(1.0f);
         extendRoutine = null;
         ArmFullyExtended.Broadcast(null);
