@@ -223,6 +223,8 @@ public class MovementPath : ToggledObject
     void OnEnable()
     {
         Start();
+        currentPathPoint = 0;
+        forward = true;
         StartMoveRoutine(restPoints[0], restPoints[1], CurrentSegmentComplete);
     }
 
@@ -272,7 +274,7 @@ public class MovementPath : ToggledObject
         }
 
         var nextPoint = restPoints[currentPathPoint + (!forward ? -1 : 1)];
-        StartCoroutine(MoveToPathPoint(restPoints[currentPathPoint], nextPoint, CurrentSegmentComplete));
+        StartMoveRoutine(restPoints[currentPathPoint], nextPoint, CurrentSegmentComplete);
     }
 
     /// <summary>
