@@ -173,7 +173,7 @@ public class MovingVine : MonoBehaviour
             // Otherwise if can move back and forth when players attached
             else if (moveBackForthWithPlayer)
             {
-                var shouldMove = playerMerged && (waitForPlayer || (waitForBothPlayers && PlayerInfo.Instance.MergeData.PlayersCurrentlyMerged));
+                var shouldMove = playerMerged && (waitForBothPlayers ? PlayerInfo.Instance.MergeData.PlayersCurrentlyMerged : waitForPlayer);
 
                 // If we should move
                 if (shouldMove)
