@@ -108,6 +108,10 @@ public class OverworldPuttyController : MonoBehaviour
         {
             if (levelIndex != updatedTargetIndex)
             {
+                if (updatedTargetIndex == currentIndex)
+                {
+                    break;
+                }
                 moveRoutine = StartCoroutine(MoveToLevelRoutine(updatedTargetIndex));
                 yield break;
             }
