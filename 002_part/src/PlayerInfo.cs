@@ -52,7 +52,7 @@ public class PlayerInfo
     public PlayerData PlayerOneData { get { return playerOneData; } }
     public PlayerData PlayerTwoData { get { return playerTwoData; } }
     public PlayerData[] Players { get; private set; }
-    public bool PlayersMerged { get { return mergeData.PlayersCurrentlyMerged; } }
+    public bool PlayersMerged { get { return MergeData.PlayersCurrentlyMerged; } }
     public float PlayerDistance { get { return playerDistance; } }
     /// <summary>
     /// Angle in radians from player one to player two, between -π and π. If player two is directly
