@@ -56,8 +56,8 @@ public class PopupMessage : MonoBehaviour
                 {
                     // Create the game object from a prefab
                     var go = (GameObject)Instantiate(Resources.Load("Prefabs/Popup Message Canvas"));
-                    // initCanvas runs only for a popup created from the prefab on this path. The
-                    // canvas camera is Camera.main at creation time.
+                    // Only a popup created from the prefab gets its canvas camera, Camera.main at
+                    // creation time. initCanvas runs on both paths.
                     instance = go.GetComponent<PopupMessage>();
 
                     // Set up the canvas
@@ -65,6 +65,11 @@ public class PopupMessage : MonoBehaviour
 
                     // Assign the camera to the canvas
                     go.GetComponent<Canvas>().worldCamera = Camera.main;
+                }
+                else
+                {
+                    // Set up a popup already placed in the scene
+                    instance.initCanvas();
                 }
             }
 
@@ -96,7 +101,7 @@ public class PopupMessage : MonoBehaviour
     }
     
     /// <summary>
-    /// Initialisation for if the popup was loaded at runtime
+    /// Initialisation for a popup loaded at runtime or found in the scene
     /// </summary>
     private void initCanvas()
     {
