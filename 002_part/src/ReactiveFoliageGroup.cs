@@ -166,6 +166,9 @@ public class ReactiveFoliageGroup : MonoBehaviour {
 	public void UpdateVolume() {
 		// All four sources share one volume: the global grass volume scaled by the effects volume.
 		// This must run after Start has added the sources.
+		if (globalSounds == null) {
+			return;
+		}
 		playerOneBlendSource.volume = playerOneSource.volume = playerTwoSource.volume = playerTwoBlendSource.volume = globalSounds.Volume * CustomQuality.Instance.EffectsVolume;
 	}
 
