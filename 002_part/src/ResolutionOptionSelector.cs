@@ -20,7 +20,7 @@ public class ResolutionOptionSelector : MonoBehaviour {
           // The environment render texture is resized to the new screen size.
           var cam = FindObjectOfType<EnvironmentCamera>();
           if (cam != null)
-            cam.RenewRenderTexture(Screen.width, Screen.height);
+            cam.RenewRenderTexture(resolution.Value.width, resolution.Value.height);
         }
       }
     }
