@@ -54,6 +54,11 @@ public class RockGateBreakTrigger : EventTrigger
         if (glowObject != null) {
             glowObject.SetActive(true);
         }
+
+        spriteRenderer.enabled = true;
+        for (int i = 0; i < parentColliders.Length; ++i) {
+            parentColliders[i].enabled = true;
+        }
     }
 
 	void Awake() {
