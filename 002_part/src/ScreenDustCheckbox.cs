@@ -7,12 +7,11 @@ public class ScreenDustCheckbox : MonoBehaviour {
 	private Toggle checkbox;
 	
 	/// <summary>
-	/// Flips the stored value rather than reading the toggle. This relies on Start having synced
-	/// isOn to it.
+	/// Copies the toggle's state into the stored value.
 	/// </summary>
 	public void CheckboxToggled()
 	{
-		CustomQuality.Instance.ScreenDust = !CustomQuality.Instance.ScreenDust;
+		CustomQuality.Instance.ScreenDust = checkbox.isOn;
 	}
 	
 	// Use this for initialization

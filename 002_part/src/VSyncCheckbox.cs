@@ -8,8 +8,8 @@ public class VSyncCheckbox : MonoBehaviour {
 	
 	public void CheckboxToggled()
 	{
-		// Only 1 counts as on. Any other count, 2 included, becomes 1 when toggled.
-		QualitySettings.vSyncCount = QualitySettings.vSyncCount == 1 ? 0 : 1;    // sync every V-Blank
+		// On means 1, off means 0.
+		QualitySettings.vSyncCount = checkbox.isOn ? 1 : 0;    // sync every V-Blank
 	}
 	
 	// Use this for initialization
