@@ -37,12 +37,14 @@ public class ScreenFade : MonoBehaviour
 
     Action onComplete;
     Coroutine currentFadeCoroutine;
+    int fadeId;
 
     public void StartFade(Color fadeColour, Texture2D overlayTexture , float initialDelay, float fadeTime, bool colourFadeIn, Action onComplete)
     {
         if(currentFadeCoroutine != null)
             StopCoroutine(currentFadeCoroutine);
 
+        var thisFadeId = ++fadeId;
         this.onComplete = onComplete;
         this.overlayTexture = overlayTexture;
         // The starting alpha applies at once, so the screen stays covered or clear during the
@@ -51,7 +53,7 @@ public class ScreenFade : MonoBehaviour
         SetNewColour(fadeColour);
         
         // This handle holds the delay first and the fade coroutine once the delay ends.
-        currentFadeCoroutine = LifetimeManager.Instance.DelayedCallback(initialDelay, (() => currentFadeCoroutine = StartCoroutine(FadeRoutine(fadeTime, colourFadeIn))));
+        currentFadeCoroutine = LifetimeManager.Instance.DelayedCallback(initialDelay, (() => { if (thisFadeId == fadeId) currentFadeCoroutine = StartCoroutine(FadeRoutine(fadeTime, colourFadeIn)); }));
     }
 
     void Initialise()
