@@ -342,6 +342,7 @@ public class Seed : MonoBehaviour
         }
 
         collected = false;
+        Collected = false;
         // The reset event carries no player.
         CollectionReset.Broadcast(new ConfettiCollectedEventArguments(null, index));
     }
