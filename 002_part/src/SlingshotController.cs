@@ -272,8 +272,8 @@ public class SlingshotController
         if(CurrentSettings.Direction == SlingshotPodiumSettings.ShootDirection.Right)
         {
             // Forces at least 0.2 of horizontal aim in the shoot direction and never aims
-            // downward. The vector is not renormalized after clamping. Example: a stick at (-1,0)
-            // on a right-shooting podium becomes (0.2,0), which scales the launch to a fifth.
+            // downward. The vector is renormalized after clamping. Example: a stick at (-1,0)
+            // on a right-shooting podium becomes (0.2,0), then (1,0) at full launch strength.
             movementDirection.x = Mathf.Max(MIN_AIM_X, movementDirection.x);
         }
         else
@@ -282,7 +282,7 @@ public class SlingshotController
         }
         movementDirection.y = Mathf.Max(movementDirection.y, 0);
 
-        return movementDirection;
+        return movementDirection.normalized;
     }
 
     private void SetSlingshotPrimed()
