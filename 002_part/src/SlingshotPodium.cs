@@ -163,7 +163,10 @@ public class SlingshotPodium : MonoBehaviour
         if (HoldingPlayer == null && !lockDisabled)
         {
             CheckPlayerLock(PlayerInfo.Instance.PlayerOneData);
-            CheckPlayerLock(PlayerInfo.Instance.PlayerTwoData);
+            if (HoldingPlayer == null)
+            {
+                CheckPlayerLock(PlayerInfo.Instance.PlayerTwoData);
+            }
         }
     }
 
