@@ -123,6 +123,7 @@ public class SwingingVine : MonoBehaviour
             ApplyPlayerBoost(false, true);
 
             lockedPlayer = null;
+            secondLockedPlayer = null;
 
             if (vibrationEvent != null)
             {
