@@ -98,7 +98,7 @@ public class SwitchButtonPrompts : MonoBehaviour
         {
             buttonDouble.SetActive(false);
             buttonSingle.SetActive(true);
-            SpriteRenderer switchRenderer = buttonSingle.transform.GetChild(0).GetComponent<SpriteRenderer>();
+            SpriteRenderer switchRenderer = buttonSingle.GetComponentInChildren<SpriteRenderer>();
             switchRenderer.sprite = action.SinglePlayer;
             // Start gives each existing Single renderer its own material, so these sharedMaterial
             // writes reach only this prompt.
@@ -150,7 +150,7 @@ public class SwitchButtonPrompts : MonoBehaviour
                 buttonSingle.SetActive(true);
                 buttonDouble.SetActive(false);
 
-                SpriteRenderer switchRenderer = buttonSingle.transform.GetChild(0).GetComponent<SpriteRenderer>();
+                SpriteRenderer switchRenderer = buttonSingle.GetComponentInChildren<SpriteRenderer>();
                 switchRenderer.sprite = playerOneSprite;
                 // White on both player colours, since one button serves both players here.
                 switchRenderer.sharedMaterial.SetColor("_Player1Color", Color.white);
