@@ -104,10 +104,9 @@ public class SwitchControlDisplay : MonoBehaviour
 
     private void InitSinglePlayerSpriteRenderers()
     {
-        //share the material between all sprite renderers and update the unique colours.
+        //give every sprite renderer and image its own copy of the material, which holds its sprite's size.
         Material baseMaterial = new Material(Shader.Find("Custom/SwitchControllerPrompt"));
-        // Both colours are set before the material is handed out, so every child that receives it
-        // gets them.
+        // Both colours are set before the material is copied, so every child's copy gets them.
         baseMaterial.SetColor("_Player1Color", PlayerInfo.Instance.PlayerOneData.GraphicsData.CharacterData.Colour);
         baseMaterial.SetColor("_Player2Color", PlayerInfo.Instance.PlayerTwoData.GraphicsData.CharacterData.Colour);
 
@@ -117,7 +116,7 @@ public class SwitchControlDisplay : MonoBehaviour
         {
             if (renderer.gameObject.name != "Controller")
             {
-                renderer.material = baseMaterial;
+                renderer.material = new Material(baseMaterial);
                 // _Width and _Height are the sprite's rect size in pixels, read for each child.
                 renderer.material.SetFloat("_Width", renderer.sprite.rect.width);
                 renderer.material.SetFloat("_Height", renderer.sprite.rect.height);
@@ -128,7 +127,7 @@ public class SwitchControlDisplay : MonoBehaviour
         {
             if (image.gameObject.name != "Controller")
             {
-                image.material = baseMaterial;
+                image.material = new Material(baseMaterial);
                 image.material.SetFloat("_Width", image.sprite.rect.width);
                 image.material.SetFloat("_Height", image.sprite.rect.height);
             }
