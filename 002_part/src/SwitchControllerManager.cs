@@ -317,9 +317,9 @@ public class SwitchControllerManager
                 }
             }
 
-            // XOR drops activation buttons held since activation. For example, if A was held, only
+            // Masking drops activation buttons held since activation. For example, if A was held, only
             // B, X, Y and the D-pad count until A is released.
-            nn.hid.NpadButton realPressedButtons = listenActivationButton ^ listenModePrePressedButtons[i];
+            nn.hid.NpadButton realPressedButtons = listenActivationButton & ~listenModePrePressedButtons[i];
             if ((npadStates[i].buttons & realPressedButtons) != 0)
             {
                 nn.hid.NpadId id = GetIdFromIndex(i);
@@ -357,6 +357,7 @@ public class SwitchControllerManager
                     if (bumperListeningModeCallback(currentId, null, style))
                     {
                         DeactivateListeningMode();
+                        return;
                     }
                 }
             }
@@ -378,6 +379,7 @@ public class SwitchControllerManager
                     if (bumperListeningModeCallback(currentId, null, style))
                     {
                         DeactivateListeningMode();
+                        return;
                     }
                 }
             }
