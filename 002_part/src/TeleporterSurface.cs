@@ -51,6 +51,10 @@ public class TeleporterSurface : MonoBehaviour
 
 	public TeleporterSurface()
 	{
+	}
+
+	private void Reset()
+	{
 		teleportLocation = new Vector2(base.transform.position.x, base.transform.position.y - 1f);
 		teleportTarget = new Vector2(base.transform.position.x, base.transform.position.y - 2f);
 	}
