@@ -58,6 +58,7 @@ public class ThumbsUpArm : MonoBehaviour
         if (!(armGameobject == null))
         {
             this.thumbsUp = thumbsUp;
+            fullControl = false;
             if (extendRoutine != null)
             {
                 StopCoroutine(extendRoutine);
