@@ -81,15 +81,15 @@ public class TimeIntervalObjectToggler : ToggledObject
 
         if (toggleObject != null)
         {
-            // The wait is the current state's time plus randomVariance as is. For example, onTime
-            // 1 and randomVariance 0.5 keep it on for 1.5 s.
-            transitionRoutine = StartCoroutine(TransitionObject(toggleObject.IsActive ? onTime + randomVariance : offTime + randomVariance, !toggleObject.IsActive, StartNewTransition));
+            // The wait is the current state's time plus a random value within +/- randomVariance.
+            // For example, onTime 1 and randomVariance 0.5 keep it on for between 0.5 s and 1.5 s.
+            transitionRoutine = StartCoroutine(TransitionObject(toggleObject.IsActive ? onTime + randomVarianceVal : offTime + randomVarianceVal, !toggleObject.IsActive, StartNewTransition));
         }
         else
         {
             // With no toggleObject, the cycle just waits onTime repeatedly and fires
             // IntervalTriggered each time.
-            transitionRoutine = StartCoroutine(TransitionObject(onTime + randomVariance, false, StartNewTransition));
+            transitionRoutine = StartCoroutine(TransitionObject(onTime + randomVarianceVal, false, StartNewTransition));
         }
     }
 
