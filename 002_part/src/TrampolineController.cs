@@ -82,7 +82,7 @@ public class TrampolineController
 		{
 			PlayerData playerData = collision.PlayerData;
 			// Both the bouncer's and this trampoline's last bounce must be at least 0.2 s old.
-			if (Time.time - playerData.MovementData.TrampolineController.trampolineBounceTime < 0.2f)
+			if (playerData != null && Time.time - playerData.MovementData.TrampolineController.trampolineBounceTime < 0.2f)
 			{
 				return;
 			}
