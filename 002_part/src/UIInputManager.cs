@@ -233,20 +233,20 @@ public class UIInputManager : MonoBehaviour
 		var pressLeftP1 = new ControlAction( "Left P1", InputMethodType.Button );
 		controlMapping.AddAction( pressLeftP1 );
 		controlMapping.AddInputAssignment( pressLeftP1, new DirectInputAssignment( keyboardInputSource, left ) );
-		controlMapping.AddInputAssignment( pressLeftP1, new DirectInputAssignment( gamepadP1InputSource, dPadRightP1 ) );
+		controlMapping.AddInputAssignment( pressLeftP1, new DirectInputAssignment( gamepadP1InputSource, dPadLeftP1 ) );
 
 		var pressLeftP2 = new ControlAction( "Left P2", InputMethodType.Button );
 		controlMapping.AddAction( pressLeftP2 );
-		controlMapping.AddInputAssignment( pressLeftP2, new DirectInputAssignment( gamepadP2InputSource, dPadRightP2 ) );
+		controlMapping.AddInputAssignment( pressLeftP2, new DirectInputAssignment( gamepadP2InputSource, dPadLeftP2 ) );
 
 		var pressRightP1 = new ControlAction( "Right P1", InputMethodType.Button );
 		controlMapping.AddAction( pressRightP1 );
 		controlMapping.AddInputAssignment( pressRightP1, new DirectInputAssignment( keyboardInputSource, right ) );
-		controlMapping.AddInputAssignment( pressRightP1, new DirectInputAssignment( gamepadP1InputSource, dPadLeftP1 ) );
+		controlMapping.AddInputAssignment( pressRightP1, new DirectInputAssignment( gamepadP1InputSource, dPadRightP1 ) );
 
 		var pressRightP2 = new ControlAction( "Right P2", InputMethodType.Button );
 		controlMapping.AddAction( pressRightP2 );
-		controlMapping.AddInputAssignment( pressRightP2, new DirectInputAssignment( gamepadP2InputSource, dPadLeftP2 ) );
+		controlMapping.AddInputAssignment( pressRightP2, new DirectInputAssignment( gamepadP2InputSource, dPadRightP2 ) );
 
 		var pressBackP1 = new ControlAction( "Back P1", InputMethodType.Button );
 		controlMapping.AddAction( pressBackP1 );
@@ -560,14 +560,14 @@ public class UIInputManager : MonoBehaviour
 						dropdown.Show();
 
 						// This depends on the hierarchy of the spawned list: list, then viewport,
-						// then content. Option objects are matched by whether their name contains
-						// the current value index.
+						// then content. Option objects are matched by whether they are active and
+						// their toggle is on, which marks the current value.
 						Transform scrollRectContent = dropdown.transform.Find( "Dropdown List" ).GetChild( 0 ).GetChild( 0 );
 
 						for (int i = 0; i < scrollRectContent.childCount; i++)
 						{
 							GameObject option = scrollRectContent.GetChild( i ).gameObject;
-							if (option.name.Contains( dropdown.value.ToString() ))
+							if (option.activeSelf && option.GetComponent<Toggle>() != null && option.GetComponent<Toggle>().isOn)
 							{
 								eventSystem.SetSelectedGameObject( option );
 							}
