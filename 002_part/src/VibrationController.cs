@@ -131,7 +131,7 @@ public class VibrationController
             float timeComplete = Mathf.InverseLerp(startTime, startTime + currentEvent.Time, currentTime);
             // Clamp01 keeps strengths above 1 within the motor range.
             gamepad.Vibrate(Mathf.Clamp01(GetStrength(currentEvent.LeftMotor, timeComplete, currentEvent.Dropoff)), Mathf.Clamp01(GetStrength(currentEvent.RightMotor, timeComplete, currentEvent.Dropoff)));
-            yield return new WaitForSeconds(1.0f / 60.0f);
+            yield return new WaitForSecondsRealtime(1.0f / 60.0f);
             currentTime = Time.realtimeSinceStartup;
         }
         gamepad.Vibrate(0.0f);

@@ -39,6 +39,22 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Waits in unscaled time, so it ends while timeScale is 0.</summary>
+    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        private readonly float waitUntil;
+
+        public WaitForSecondsRealtime(float seconds)
+        {
+            waitUntil = Time.realtimeSinceStartup + seconds;
+        }
+
+        public override bool keepWaiting
+        {
+            get { return Time.realtimeSinceStartup < waitUntil; }
+        }
+    }
+
     public sealed class WaitForFixedUpdate : YieldInstruction
     {
     }
