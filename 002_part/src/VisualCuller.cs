@@ -42,12 +42,14 @@ public class VisualCuller : MonoBehaviour
     /// </summary>
     private void OnBecameVisible()
     {
-        monobehaviour.enabled = true;
+        if (monobehaviour != null)
+            monobehaviour.enabled = true;
     }
 	
     private void OnBecameInvisible()
     {
-        monobehaviour.enabled = false;
+        if (monobehaviour != null)
+            monobehaviour.enabled = false;
     }
 
     private IEnumerator CheckVisible()
@@ -56,6 +58,7 @@ public class VisualCuller : MonoBehaviour
         // visibility changes.
         yield return new WaitForSeconds(1);
 
-        monobehaviour.enabled = renderer.isVisible;
+        if (monobehaviour != null)
+            monobehaviour.enabled = renderer.isVisible;
     }
 }
