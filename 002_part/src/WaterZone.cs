@@ -140,10 +140,12 @@ public class WaterZone : MonoBehaviour
         if (newRequiredHeight > CurrentHeight)
         {
             WaterRising = true;
+            WaterFalling = false;
         }
         else if (newRequiredHeight < CurrentHeight)
         {
             WaterFalling = true;
+            WaterRising = false;
         }
     }
 
@@ -192,7 +194,7 @@ public class WaterZone : MonoBehaviour
     {
         zone = GetComponent<Zone>();
         boxCollider = GetComponent<BoxCollider2D>();
-        Bounds = boxCollider.bounds;
+        Bounds = boxCollider != null ? boxCollider.bounds : GetComponent<Collider2D>().bounds;
         effects = GetComponent<WaterEffects>();
 
         // Water without a BoxCollider2D counts as polygon water and refuses height changes.
