@@ -174,8 +174,8 @@ public class OverworldLevelSelector : MonoBehaviour
         this.levelName = levelName;
         this.world = world;
 
-		// These three levels never show collectables or a time trial. They show a trophy instead.
-		bool timetrialsDisabled = (levelName == "1.10" || levelName == "2.8" || levelName == "3.10");
+		// These three levels, the last of each world, never show collectables. They show a trophy instead.
+		bool isWorldFinale = (levelName == "1.10" || levelName == "2.8" || levelName == "3.10");
         Next = next;
         Previous = prev;
 
@@ -205,7 +205,7 @@ public class OverworldLevelSelector : MonoBehaviour
         }
 
         //Handle collectables
-        if (!hasCollectables || timetrialsDisabled)
+        if (!hasCollectables || isWorldFinale)
         {
             Destroy(transform.Find("collectables").gameObject);
         }
@@ -237,7 +237,7 @@ public class OverworldLevelSelector : MonoBehaviour
         GameObject trophies = transform.Find("Trophy").gameObject;
         // The trophy survives only on these three levels, and only once at least one secret is
         // collected.
-        if (hasCollectables && timetrialsDisabled)
+        if (hasCollectables && isWorldFinale)
         {
             bool hasSecrets = SaveSystem.Instance.GetLevelSecretsCollected(SaveSystem.Instance.GetLevelIndex(levelName)) >= 1;
             if (hasSecrets)
