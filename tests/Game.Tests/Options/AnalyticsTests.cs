@@ -62,7 +62,7 @@ namespace Game.Tests.Options
             }
         }
 
-        // Issue 5: the level-complete progression event carries the level and the score.
+        // The level-complete progression event carries the level and the score.
         [Fact]
         public void TheLevelCompleteEventCarriesTheLevelAndTheSeedsCollected()
         {
