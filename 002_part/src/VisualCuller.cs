@@ -33,8 +33,6 @@ public class VisualCuller : MonoBehaviour
         cameraController = DuelPlayerCameraManager.Instance.DuelCameraController;
 
         StartCoroutine(CheckVisible());
-
-        var something = new Animator();
     }
 
     /// <summary>
