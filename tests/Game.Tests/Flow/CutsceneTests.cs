@@ -8,7 +8,7 @@ using static Game.Tests.Flow.MenuFlow;
 
 namespace Game.Tests.Flow
 {
-    // G4 Intro cinematic, skip, text pages; G5 World cutscenes and credits
+    // Intro cinematic, skip, text pages; World cutscenes and credits
     public class CutsceneTests
     {
         private static int Frames(float seconds)

@@ -7,7 +7,7 @@ using static Game.Tests.Flow.MenuFlow;
 
 namespace Game.Tests.Flow
 {
-    // G8 Island select; G9 Level select; G10 Mini-level map
+    // Island select; Level select; Mini-level map
     public class OverworldTests
     {
         /// <summary>The save as given, then the overworld entered from a scene that is no level.</summary>

@@ -7,7 +7,7 @@ using static Game.Tests.Flow.MenuFlow;
 
 namespace Game.Tests.Flow
 {
-    // G3 Save slots
+    // Save slots
     public class SaveSlotTests
     {
         /// <summary>A save file whose second slot has finished world one with level 1.1's three seeds.</summary>

@@ -8,7 +8,7 @@ using static Game.Tests.Flow.MenuFlow;
 
 namespace Game.Tests.Flow
 {
-    // G6 Quit; G7 Loading screen; G45 event responders the menus rest on (load scene, transition then load)
+    // Quit; Loading screen; event responders the menus rest on (load scene, transition then load)
     public class SceneFlowTests : LevelTest
     {
         private static void Quitting(System.Action run)

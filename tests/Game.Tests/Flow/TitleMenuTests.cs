@@ -7,7 +7,7 @@ using static Game.Tests.Flow.MenuFlow;
 
 namespace Game.Tests.Flow
 {
-    // G1 Title: any key; G2 Menu navigation
+    // Title: any key; Menu navigation
     public class TitleMenuTests
     {
         [Fact]

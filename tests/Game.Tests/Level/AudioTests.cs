@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // G48 Audio
+    // Audio
     public class AudioTests : LevelWorld
     {
         private static readonly AudioClip Cave = AudioClip.Create("Cave Theme", 44100 * 60, 2, 44100, false);

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // G43 Camera, G44 Screen shake
+    // Camera, Screen shake
     public class CameraTests : LevelWorld
     {
         private static Camera Main

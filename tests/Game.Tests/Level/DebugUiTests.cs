@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // G50 Debug UI
+    // Debug UI
     public class DebugUiTests : LevelWorld
     {
         private static DebugUIManager DebugUi()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // G45 Event triggers and responders
+    // Event triggers and responders
     public class EventTests : LevelWorld
     {
         /// <summary>An EventResponseManager on go answering eventName of target with the responders.</summary>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // G25 Gadgets
+    // Gadgets
     public class GadgetTests : LevelWorld
     {
         private static PressurePlateComponent Plate(string name, float x, float width)

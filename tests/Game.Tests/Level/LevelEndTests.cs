@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // G31 Level end and save, G32 Time trials and medals
+    // Level end and save, Time trials and medals
     public class LevelEndTests : LevelWorld
     {
         private static EndLevelSlingshotCup Cup

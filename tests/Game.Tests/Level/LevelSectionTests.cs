@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // G29 Level sections and HUD
+    // Level sections and HUD
     public class LevelSectionTests : LevelWorld
     {
         private const string NodePrefab = "Tests/Progress Node";

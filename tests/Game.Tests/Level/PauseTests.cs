@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // G34 Pause
+    // Pause
     public class PauseTests : LevelWorld
     {
         private static Transform Collectables

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // G42 Button prompts, help boxes, tutorials
+    // Button prompts, help boxes, tutorials
     public class PromptTests : LevelWorld
     {
         private static GameObject HelpBox(float x)

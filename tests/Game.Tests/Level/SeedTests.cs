@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // G26 Secret seeds, G27 Time-trial seed, G28 Confetti seeds, score, creatable objects
+    // Secret seeds, Time-trial seed, Confetti seeds, score, creatable objects
     public class SeedTests : LevelWorld
     {
         private const string FilledSeedPrefab = "Tests/Filled Seed";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // G41 Switch controllers and remap
+    // Switch controllers and remap
     public class SwitchPadTests : LevelWorld
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // G49 Visuals and culling
+    // Visuals and culling
     public class VisualsTests : LevelWorld
     {
         [Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L7 CommandLineArgs
+    // CommandLineArgs
     public class CommandLineArgsTests
     {
         [Fact]

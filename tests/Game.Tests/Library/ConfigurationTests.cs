@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L8 Configuration
+    // Configuration
     public class ConfigurationTests
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L13 Documentation attributes
+    // Documentation attributes
     public class DocumentationTests
     {
         [Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L9 DropdownMessage
+    // DropdownMessage
     public class DropdownMessageTests
     {
         [Fact]

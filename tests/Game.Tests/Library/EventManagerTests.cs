@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L3 EventManager and its responders
+    // EventManager and its responders
     public class EventManagerTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L5 Excel
+    // Excel
     public class ExcelTests
     {
         [Theory]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L12 GlobalCollection
+    // GlobalCollection
     public class GlobalCollectionTests
     {
         [Fact]

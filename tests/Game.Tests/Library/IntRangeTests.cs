@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L15 IntRange
+    // IntRange
     public class IntRangeTests
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L6 Integrated tests
+    // Integrated tests
     public class IntegratedTestTests
     {
         static int failureCallbacks;

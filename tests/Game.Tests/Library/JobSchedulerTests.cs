@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L4 JobScheduler and BackgroundJob
+    // JobScheduler and BackgroundJob
     public class JobSchedulerTests
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L2 Pools
+    // Pools
     public class RecyclingTests
     {
         [Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L11 Singleton
+    // Singleton
     public class SingletonTests
     {
         [Fact]

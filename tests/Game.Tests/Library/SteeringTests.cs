@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L1 Steering
+    // Steering
     public class SteeringTests
     {
         [Fact]

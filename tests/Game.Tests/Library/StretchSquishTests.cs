@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L14 StretchSquishDynamicScale
+    // StretchSquishDynamicScale
     public class StretchSquishTests
     {
         [Fact]

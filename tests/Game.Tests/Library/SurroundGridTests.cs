@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests.Library
 {
-    // L10 SurroundGrid
+    // SurroundGrid
     public class SurroundGridTests
     {
         [Fact]

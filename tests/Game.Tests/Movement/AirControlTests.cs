@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Movement
 {
-    // G13 Air control, float, air emitters
+    // Air control, float, air emitters
     public class AirControlTests : MovementWorld
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Movement
 {
-    // G17 Fling
+    // Fling
     public class FlingTests : MovementWorld
     {
         [Fact]

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Movement
 {
-    // G11 Ground move
+    // Ground move
     public class GroundMoveTests : MovementWorld
     {
         [Fact]

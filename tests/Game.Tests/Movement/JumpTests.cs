@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Movement
 {
-    // G12 Jump
+    // Jump
     public class JumpTests : MovementWorld
     {
         [Fact]

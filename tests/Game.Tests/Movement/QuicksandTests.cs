@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Movement
 {
-    // G15 Quicksand
+    // Quicksand
     public class QuicksandTests : MovementWorld
     {
         [Fact]

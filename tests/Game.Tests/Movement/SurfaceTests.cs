@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Movement
 {
-    // G16 Surfaces
+    // Surfaces
     public class SurfaceTests : MovementWorld
     {
         [Fact]

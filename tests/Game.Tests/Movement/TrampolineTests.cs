@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Movement
 {
-    // G18 Trampoline
+    // Trampoline
     public class TrampolineTests : MovementWorld
     {
         [Fact]

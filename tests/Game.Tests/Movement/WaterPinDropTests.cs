@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Movement
 {
-    // G19 Water pin drop
+    // Water pin drop
     public class WaterPinDropTests : MovementWorld
     {
         [Fact]

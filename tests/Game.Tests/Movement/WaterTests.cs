@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Movement
 {
-    // G14 Water
+    // Water
     public class WaterTests : MovementWorld
     {
         [Fact]

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Options
 {
-    // G52 Achievements
+    // Achievements
     public class AchievementTests : OptionsWorld
     {
         [Fact]

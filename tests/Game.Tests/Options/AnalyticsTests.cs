@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests.Options
 {
-    // G51 Analytics and logging
+    // Analytics and logging
     public class AnalyticsTests : OptionsWorld
     {
         // Mend 12: GameManager starts the gameplay log (InitLogging) as the level starts.

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Options
 {
-    // G36 Colour-blind modes
+    // Colour-blind modes
     public class ColourBlindTests : OptionsWorld
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Options
 {
-    // G40 Gamepad assignment
+    // Gamepad assignment
     public class ControllerSelectorTests : OptionsWorld
     {
         [Fact]

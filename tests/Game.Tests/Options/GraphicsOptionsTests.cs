@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests.Options
 {
-    // G35 Graphics options
+    // Graphics options
     public class GraphicsOptionsTests : OptionsWorld
     {
         /// <summary>The options panel's resolution selector and, beside it, its fullscreen checkbox.</summary>

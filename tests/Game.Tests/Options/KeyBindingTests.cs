@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests.Options
 {
-    // G39 Key binding (and the keyboard bindings that G12 Jump and G18 Trampoline read)
+    // Key binding (and the keyboard bindings that Jump and Trampoline read)
     public class KeyBindingTests : OptionsWorld
     {
         [Fact]

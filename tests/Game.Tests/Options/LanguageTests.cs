@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests.Options
 {
-    // G37 Language
+    // Language
     public class LanguageTests : OptionsWorld
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Options
 {
-    // G33 Save data
+    // Save data
     public class SaveDataTests : OptionsWorld
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Options
 {
-    // G41 Switch controllers and remap
+    // Switch controllers and remap
     public class SwitchControllerTests : OptionsWorld
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests.Options
 {
-    // G38 Volumes
+    // Volumes
     public class VolumeTests : OptionsWorld
     {
         [Fact]

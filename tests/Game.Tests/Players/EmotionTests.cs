@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Players
 {
-    // G46 Emotions and faces
+    // Emotions and faces
     public class EmotionTests
     {
         private static PlayerData One

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Players
 {
-    // G20 Merge arm and merging
+    // Merge arm and merging
     public class MergeTests
     {
         private static PlayerData One

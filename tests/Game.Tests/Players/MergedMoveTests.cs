@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Players
 {
-    // G21 Merged moves
+    // Merged moves
     public class MergedMoveTests
     {
         private static PlayerData One

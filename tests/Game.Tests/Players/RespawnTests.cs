@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests.Players
 {
-    // G30 Checkpoints, death, respawn
+    // Checkpoints, death, respawn
     public class RespawnTests
     {
         private static PlayerData One

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Players
 {
-    // G23 Slingshot podium
+    // Slingshot podium
     public class SlingshotTests
     {
         private static readonly Vector2 PodiumPosition = new Vector2(3f, 0f);

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Players
 {
-    // G24 Thumbs up/down, high five
+    // Thumbs up/down, high five
     public class ThumbsUpTests
     {
         private static PlayerData One

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests.Players
 {
-    // G47 Vibration
+    // Vibration
     public class VibrationTests
     {
         private static PlayerData One

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Players
 {
-    // G22 Vines
+    // Vines
     public class VineTests
     {
         private static PlayerData One
