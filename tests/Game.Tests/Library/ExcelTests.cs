@@ -52,6 +52,25 @@ namespace Game.Tests.Library
             Assert.Equal(new object[] { "hit points", null, 5.0, 7.0 }, Column(sheet, 1));
         }
 
+        [Fact]
+        public void ColumnTypesAreWorkedOutFromTheFirstRowAndAHeaderOnlyColumnStaysObject()
+        {
+            UnityEngine.EngineLoop.Reset();
+            var cells = new object[,]
+            {
+                { "name", "Putty", "Gloop" },
+                { "hit points", 3.0, 5.0 },
+                { "notes", DBNull.Value, DBNull.Value },
+            };
+            var table = new TableData(new SpreadSheetData(new[] { new SpreadSheetData.Sheet(cells) }));
+
+            table.CalculateColumnTypes();
+
+            Assert.Equal(ColumnType.String, table.Columns[0].Type);
+            Assert.Equal(5f, table.GetValue<float>("HitPoints", 1));
+            Assert.Equal(ColumnType.Object, table.Columns[2].Type);
+        }
+
         static object[] Column(SpreadSheetData.Sheet sheet, int column)
         {
             var values = new object[sheet.Cells.GetLength(1)];

@@ -21,6 +21,16 @@ namespace Game.Tests.Library
                 .FinalAssert(data => data.GetGameobject("Box").transform.position.x == 1, 1f, "Box was pushed");
         }
 
+        [IntegratedTest("Box is pushed back before it is pushed", "Library")]
+        static void BoxIsPushedBackBeforeItIsPushed(IntegratedTestBuilder builder)
+        {
+            builder.TrackGameobject(ObjectBuilder.CreateNew("Box", Vector3.zero, Quaternion.identity, null))
+                .TimedCommand(data => data.GetGameobject("Box").transform.position = new Vector3(-1, 0, 0), 0.25f)
+                .TimedCommand(data => data.GetGameobject("Box").transform.position = new Vector3(1, 0, 0), 0.5f)
+                .FrameAssert(data => data.GetGameobject("Box").transform.position.x >= 0, "Box never moves back")
+                .FinalAssert(data => data.GetGameobject("Box").transform.position.x == 1, 1f, "Box was pushed");
+        }
+
         [IntegratedTest("Box is never pushed", "Library")]
         static void BoxIsNeverPushed(IntegratedTestBuilder builder)
         {
@@ -39,6 +49,10 @@ namespace Game.Tests.Library
             var failed = Run("Box is never pushed", out _);
             Assert.Equal(IntegratedTestState.Failed, failed.CurrentState);
             Assert.Equal("Assert 'Box was pushed' failed", failed.LastTestError);
+
+            var movedBack = Run("Box is pushed back before it is pushed", out _);
+            Assert.Equal(IntegratedTestState.Failed, movedBack.CurrentState);
+            Assert.Equal("Assert 'Box never moves back' failed", movedBack.LastTestError);
         }
 
         [Fact]
