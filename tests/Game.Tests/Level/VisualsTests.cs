@@ -59,6 +59,9 @@ namespace Game.Tests.Level
                 go.AddComponent<MeshRenderer>();
                 animation = go.AddComponent<Animator>();
                 go.AddComponent<VisualCuller>().CulledBehaviour = animation;
+                GameObject still = Place("Still Waterfall", 15f, 4f);
+                still.AddComponent<MeshRenderer>();
+                still.AddComponent<VisualCuller>();
             });
             EngineLoop.Step(70);
             Assert.False(animation.enabled);

@@ -112,6 +112,50 @@ namespace Game.Tests.Movement
         }
 
         [Fact]
+        public void LinearWaterToldToFallWhileRisingSinksAtItsOwnSpeed()
+        {
+            TestWorld.Fresh();
+            WaterZone pool = null;
+            Load("1.1", () =>
+            {
+                pool = Water(new Vector2(15f, 0.5f), new Vector2(10f, 1f));
+                Serialized.Set(pool, "easeHeightChange", false);
+                Serialized.Set(pool, "changeHeightSpeed", 2f);
+            });
+            pool.ChangeWaterHeight(4f);
+            EngineLoop.Step(30);
+            pool.ChangeWaterHeight(1f);
+            EngineLoop.Step();
+            Assert.InRange(pool.CurrentHeight, 1.5f, 2.1f);
+            Assert.True(StepUntil(() => !pool.WaterFalling, 60));
+            Assert.InRange(pool.CurrentHeight, 0.9f, 1.1f);
+            AssertNoExceptions();
+        }
+
+        [Fact]
+        public void APolygonPoolTakesThePlayersInAsABoxPoolDoes()
+        {
+            TestWorld.Fresh();
+            WaterZone pool = null;
+            Load("1.1", () =>
+            {
+                GameObject go = new GameObject("Polygon Water");
+                go.layer = LayerMask.NameToLayer("Water");
+                go.transform.position = new Vector2(0f, 2f);
+                go.AddComponent<PolygonCollider2D>().points = new[]
+                {
+                    new Vector2(-5f, -2f), new Vector2(5f, -2f), new Vector2(6f, 2f), new Vector2(-6f, 2f),
+                };
+                Serialized.Set(go.AddComponent<Zone>(), "zoneGroup", "water");
+                pool = go.AddComponent<WaterZone>();
+            });
+            Assert.True(One.State.InWater);
+            Assert.Same(pool, One.MovementData.WaterzoneState.LastWaterZone);
+            Assert.Equal(4f, pool.WaterSurfaceY, 3);
+            AssertNoExceptions();
+        }
+
+        [Fact]
         public void ABuoyantCrateFloatsUpAndSettlesBelowTheSurface()
         {
             TestWorld.Fresh();

@@ -113,6 +113,44 @@ namespace Game.Tests.Players
         }
 
         [Fact]
+        public void AimingBackAgainstThePodiumStillFlingsThePlayersStraightAheadAtFullSpeed()
+        {
+            TestWorld.Fresh();
+            using PlayerLevel level = PlayerLevel.Load(() => CreatePodium());
+            Vector2 launch = Vector2.zero;
+            Slingshot.PlayersSlingshot.AddListener(() => launch = One.PhysicsData.Velocity);
+            WalkInAndMerge();
+
+            EngineLoop.SetKey(KeyCode.A, true);
+            Assert.True(PlayerLevel.StepUntil(() => Slingshot.FullyCharged && PlayerInfo.Instance.PlayerDistance > 6.2f, 150));
+            EngineLoop.SetKey(KeyCode.LeftArrow, true);
+            EngineLoop.SetKey(KeyCode.A, false);
+            Assert.True(PlayerLevel.StepUntil(() => launch != Vector2.zero, 300));
+            EngineLoop.SetKey(KeyCode.LeftArrow, false);
+
+            Assert.Equal(JumpVelocity.magnitude, launch.x, 1);
+            Assert.Equal(0f, launch.y, 3);
+            level.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void WhenBothPlayersReachThePodiumTogetherItHoldsPlayerOneAndLeavesPlayerTwoFree()
+        {
+            TestWorld.Fresh();
+            SlingshotPodium podium = null;
+            using PlayerLevel level = PlayerLevel.Load(() =>
+            {
+                podium = CreatePodium();
+                podium.transform.position = new Vector2(-1.25f, 0f);
+                Serialized.Set(podium, "lockDistance", 1.5f);
+            });
+
+            Assert.Same(One, podium.HoldingPlayer);
+            Assert.False(Two.PhysicsData.PositionLocked);
+            level.AssertNoExceptions();
+        }
+
+        [Fact]
         public void LettingGoBeforeTheChargeIsFullOrSplittingStopsTheCharge()
         {
             TestWorld.Fresh();

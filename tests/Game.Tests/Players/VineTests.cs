@@ -125,6 +125,12 @@ namespace Game.Tests.Players
             EngineLoop.Step(60);
             Assert.False(chain.ColliderChain.ChainParent.activeSelf);
             Assert.True(end.transform.position.y < 2f);
+
+            chain.ColliderChain.ChainLinkCount = 5;
+            chain.IsActive = true;
+            EngineLoop.Step();
+            Assert.Equal(5, chain.ColliderChain.ChainParent.transform.childCount);
+            chain.ColliderChain.GetPoints(new Vector3[7]);
             level.AssertNoExceptions();
         }
     }
