@@ -107,6 +107,25 @@ namespace Game.Tests.Flow
         }
 
         [Fact]
+        public void SubmitOnADropdownOpensItsListWithTheCurrentOptionSelected()
+        {
+            TestWorld.Fresh();
+            new GameObject("Input Handler").AddComponent<InputHandlerComponent>();
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            GameObject events = new GameObject("EventSystem");
+            events.AddComponent<EventSystem>();
+            UIInputManager input = events.AddComponent<UIInputManager>();
+            Dropdown dropdown = new GameObject("Level").AddComponent<Dropdown>();
+            dropdown.options = Enumerable.Range(1, 12).Select(n => new Dropdown.OptionData("Level " + n)).ToList();
+            dropdown.value = 1;
+            Host.Serialized.Set(input, "firstSelection", dropdown);
+            EngineLoop.Step();
+
+            Press(KeyCode.Return);
+            Assert.Equal("Item 1: Level 2", Selected());
+        }
+
+        [Fact]
         public void APlayerOneStickPushMovesOnceUntilTheStickIsBackNearTheCentre()
         {
             TestWorld.Fresh();

@@ -34,6 +34,11 @@ namespace Game.Tests.Options
                 Assert.Same(padB, one.InputDevice);
                 Assert.Same(padA, two.InputDevice);
                 Assert.Equal("Pad B", label.text);
+
+                padB.Controls[(int)InputControlType.DPadRight].SetValue(1f);
+                EngineLoop.Step();
+                Assert.Equal(1f, one.GetInputValue(InputHandler.FindInputMethod("Gamepad 0", "DPadRight")));
+                Assert.Equal(0f, one.GetInputValue(InputHandler.FindInputMethod("Gamepad 0", "DPadLeft")));
             }
             finally
             {

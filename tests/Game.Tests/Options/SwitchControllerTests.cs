@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Host;
 using Newtonsoft.Json.Linq;
 using nn.hid;
@@ -9,6 +10,20 @@ namespace Game.Tests.Options
     // Switch controllers and remap
     public class SwitchControllerTests : OptionsWorld
     {
+        [Fact]
+        public void WhenTwoPadsHoldLAndRInTheSameFrameOnlyTheFirstJoinsAndListeningStops()
+        {
+            TestWorld.Fresh();
+            using SwitchPads pads = new SwitchPads();
+            List<NpadId> joined = new List<NpadId>();
+            SwitchControllerManager.ActivateBumperListeningMode((id, id2, style) => { joined.Add(id); return true; });
+            Npad.SetInput(NpadId.No1, NpadButton.L | NpadButton.R);
+            Npad.SetInput(NpadId.No2, NpadButton.L | NpadButton.R);
+            SwitchControllerManager.HandleControllerInput();
+            SwitchControllerManager.HandleControllerInput();
+            Assert.Equal(new[] { NpadId.No1 }, joined);
+        }
+
         [Fact]
         public void AJoyConPlayerRemappedToAltReadsItsButtonFromTheNewPlaceAlsoAfterTheNextStart()
         {
