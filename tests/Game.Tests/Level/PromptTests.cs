@@ -47,6 +47,20 @@ namespace Game.Tests.Level
         }
 
         [Fact]
+        public void AHelpBoxTouchedBeforeItPromptsShowsOnlyItsHelp()
+        {
+            TestWorld.Fresh();
+            GameObject box = null;
+            Load(extras: () => box = HelpBox(4f));
+            Hold(KeyCode.RightArrow, 60, () => Shown(box, "HelpText"));
+            Assert.True(Shown(box, "HelpText"));
+            EngineLoop.Step(200);
+            Assert.True(Shown(box, "HelpText"));
+            Assert.False(Shown(box, "PromptText"));
+            AssertNoExceptions();
+        }
+
+        [Fact]
         public void ButtonPromptsShowTheKeyboardForKeyboardPlayers()
         {
             TestWorld.Fresh();

@@ -62,11 +62,18 @@ namespace Game.Tests.Options
                 Assert.Equal("<Press any key>", playerOneKey.text);
                 EngineLoop.Step(10);
                 EngineLoop.Press(KeyCode.L);
+                EngineLoop.Step(1);
+                EngineLoop.Press(KeyCode.K);
                 EngineLoop.Step(3);
 
                 Assert.Equal("L", playerOneKey.text);
                 JObject saved = JObject.Parse(File.ReadAllText(DataFile("quality.json")));
                 Assert.Contains(saved["keyBindings"]["PlayerOneBindings"], b => (int)b["Command"] == (int)KeyBindingValues.Right && (int)b["Key"] == (int)KeyCode.L);
+
+                // A key released just after the bound one is not taken by the next capture.
+                MenuFlow.Press(KeyCode.Return);
+                EngineLoop.Step(10);
+                Assert.Equal("<Press any key>", playerOneKey.text);
 
                 // The next run reads quality.json: its lists replace the defaults.
                 typeof(CustomQuality).GetMethod("Load", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
