@@ -49,10 +49,6 @@ public class TeleporterSurface : MonoBehaviour
 		}
 	}
 
-	public TeleporterSurface()
-	{
-	}
-
 	private void Reset()
 	{
 		teleportLocation = new Vector2(base.transform.position.x, base.transform.position.y - 1f);
