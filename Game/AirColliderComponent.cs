@@ -67,8 +67,9 @@ public class AirColliderComponent : ToggledObject
                 {
                     Vector2 antigravity = GetAntiGravityForce(player, distance);
                     // Inverse-square falloff on vertical distance: at distance 2 the push is a
-                    // quarter of windForce, at 0.5 it is four times windForce.
-                    Vector2 pushForce = (windForce * direction) / (distance * distance);
+                    // quarter of windForce, at 0.5 it is four times windForce, and
+                    // closer than 0.5 (a player's radius) it stays at that.
+                    Vector2 pushForce = (windForce * direction) / Mathf.Max(distance * distance, 0.25f);
                     pushForce += antigravity;
                     player.PhysicsData.AddForce(pushForce);
                 }

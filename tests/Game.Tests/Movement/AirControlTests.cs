@@ -79,6 +79,22 @@ namespace Game.Tests.Movement
             AssertNoExceptions();
         }
 
+        [Fact]
+        public void AnAirColliderAtThePlayersHeightPushesThemWithoutLaunchingThem()
+        {
+            TestWorld.Fresh();
+            Load("1.1", () =>
+            {
+                Zone zone = NewZone("Air Collider", "AirCollider", LevelScene.PlayerOneStart, new Vector2(2f, 4f));
+                Serialized.Set(zone.gameObject.AddComponent<AirColliderComponent>(), "activated", true);
+            });
+            EngineLoop.Step(30);
+            // A push of four times windForce (1) does not lift the player off the ground.
+            Assert.InRange(One.Transform.position.y, LevelScene.GroundTop + 0.4f, LevelScene.GroundTop + 0.6f);
+            Assert.InRange(One.PhysicsData.Velocity.magnitude, 0f, 1f);
+            AssertNoExceptions();
+        }
+
         /// <summary>An air emitter: a zone of group "AirEmitter" with a ForcePushZone pushing from its centre.</summary>
         private static ForcePushZone AirEmitter(Vector2 center, Vector2 size, Vector2 force, float maxSpeed)
         {
