@@ -121,14 +121,14 @@ public class BezierUtilities
         float distance = 0;
         Vector2? last = null;
         foreach(Vector2 point in shapePoints) {
-            // Gives 0 when the first point matches and -1 when no point matches.
-            if(point == pathPoint) return distance;
             if(last == null) 
                 last = point;
             else {
                 distance += Vector2.Distance(point, last.Value);
                 last = point;
             }
+            // Gives 0 when the first point matches and -1 when no point matches.
+            if(point == pathPoint) return distance;
         }
 
         return -1;

@@ -40,12 +40,15 @@ public class LightingZone {
 
 	public bool ZoneActivated { get; private set; }
 
+	public bool PlayerInZone { get; private set; }
+
 	public void Update() {
 
+		PlayerInZone = ZoneManager.Instance.ZoneAtPoint(PlayerInfo.Instance.PlayerCenterPoint, ZoneGroupName);
 		// Activates only on entry and stays active until DeactivateZone. Staying in the zone does
 		// not restart the fade.
 		if (!ZoneActivated) {
-			if (ZoneManager.Instance.ZoneAtPoint(PlayerInfo.Instance.PlayerCenterPoint, ZoneGroupName)) {
+			if (PlayerInZone) {
 				ZoneActivated = true;
 				transitioning = true;
 				transitionStartTime = Time.time;

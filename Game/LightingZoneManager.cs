@@ -11,9 +11,14 @@ public class LightingZoneManager : MonoBehaviour {
 	private void Update() {
 
 		// Reads the state before Update, so only a zone that just activated turns the others off.
-		// If two zones activate in the same frame, the later one in the list wins.
+		// A zone waits while an active zone still holds the player, so where two zones overlap the
+		// one that was active keeps the lighting, and on a start there the earlier one in the list.
 		foreach (var lightingZone in lightingZones) {
 			bool alreadyActivated = lightingZone.ZoneActivated;
+
+			if (!alreadyActivated && lightingZones.Exists(zone => zone.ZoneActivated && zone.PlayerInZone)) {
+				continue;
+			}
 
 			lightingZone.Update();
 

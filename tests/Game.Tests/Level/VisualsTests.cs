@@ -77,6 +77,31 @@ namespace Game.Tests.Level
         }
 
         [Fact]
+        public void WhereTwoLightingZonesOverlapTheActiveOneKeepsTheLightingUntilThePlayersLeaveIt()
+        {
+            TestWorld.Fresh();
+            Load(extras: () =>
+            {
+                Serialized.Set(NewZone(Box(Place("Cave", -1f, 1f), 4f, 4f, true).gameObject), "zoneGroup", "Cave");
+                Serialized.Set(NewZone(Box(Place("Deep Cave", 0f, 1f), 4f, 4f, true).gameObject), "zoneGroup", "Deep Cave");
+                LightingZone cave = Serialized.Set(new LightingZone(), "ZoneGroupName", "Cave");
+                Serialized.Set(cave, "AmbientLightIntensity", 0.2f);
+                LightingZone deepCave = Serialized.Set(new LightingZone(), "ZoneGroupName", "Deep Cave");
+                Serialized.Set(deepCave, "AmbientLightIntensity", 0.8f);
+                Serialized.Set(Place("Lighting", 0f, 0f).AddComponent<LightingZoneManager>(), "lightingZones", new List<LightingZone> { cave, deepCave });
+            });
+            // The players' centre starts in both zones: the first in the list fades in.
+            EngineLoop.Step(70);
+            Assert.Equal(0.2f, RenderSettings.ambientIntensity, 3);
+
+            Teleport(One, 2.5f, 0.5f);
+            Teleport(Two, 0.5f, 0.5f);
+            EngineLoop.Step(70);
+            Assert.Equal(0.8f, RenderSettings.ambientIntensity, 3);
+            AssertNoExceptions();
+        }
+
+        [Fact]
         public void BezierShapesSampleCurvedEdgesAndPathsWalkTheirLength()
         {
             TestWorld.Fresh();
@@ -87,6 +112,8 @@ namespace Game.Tests.Level
             corner.Closed = true;
             Assert.Equal(4f + Mathf.Sqrt(8f), corner.Perimeter(), 4);
             corner.Closed = false;
+            Assert.Equal(2f, BezierUtilities.GetPointPathDistance(corner.GetShapePoints(), new Vector2(2f, 0f)), 4);
+            Assert.Equal(4f, BezierUtilities.GetPointPathDistance(corner.GetShapePoints(), new Vector2(2f, 2f)), 4);
             MovementPath path = new GameObject("Path").AddComponent<MovementPath>();
             path.Path = corner;
             AssertNear(new Vector2(2f, 1f), path.GetPosition(0.75f));
