@@ -28,12 +28,9 @@ public class ChangeWaterHeight : EventResponder {
     }
 
     public override void HandleEvent (object sender, GenericEventArguments args) {
-        // Index 0 means no height record. newHeight is then added to the current height as an
-        // offset, e.g. current 2 and newHeight 1.5 give 3.5.
+        // Index 0 means no height record, and the water goes to newHeight.
         if (heightRecordIndex == 0) {
-            var finalHeight = newHeight;
-            finalHeight += waterZone.CurrentHeight;
-            waterZone.ChangeWaterHeight (finalHeight);
+            waterZone.ChangeWaterHeight (newHeight);
         } else {
             // Any non-zero index picks a height record, and newHeight is ignored.
             waterZone.ChangeWaterHeight (heightRecordIndex);

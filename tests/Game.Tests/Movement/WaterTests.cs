@@ -108,6 +108,14 @@ namespace Game.Tests.Movement
             EngineLoop.Step();
             Assert.True(One.State.InWater);
             Assert.True(Two.State.InWater);
+
+            // With no height record the water goes to the new height the responder holds.
+            ChangeWaterHeight lower = ScriptableObject.CreateInstance<ChangeWaterHeight>();
+            Serialized.Set(lower, "waterZone", pool);
+            Serialized.Set(lower, "newHeight", 1f);
+            lower.HandleEvent(null, null);
+            Assert.True(StepUntil(() => !pool.WaterFalling, 150));
+            Assert.InRange(pool.CurrentHeight, 0.9f, 1.1f);
             AssertNoExceptions();
         }
 
