@@ -828,9 +828,9 @@ public class SaveSystem
         {
             return null;
         }
-        SaveData deserializedData = JsonConvert.DeserializeObject<SaveData>(Encoding.UTF8.GetString(saveData));
         try
         {
+            SaveData deserializedData = JsonConvert.DeserializeObject<SaveData>(Encoding.UTF8.GetString(saveData));
             ValidateSaveData(deserializedData);
             return deserializedData;
         }
