@@ -190,8 +190,8 @@ public class ColliderChainRenderer : MonoBehaviour {
 			line.continuousTexture = true;
 
 			if(ChainParticleSystem != null){
-				// Update positions these systems from linePoints[0] to [4], which needs a
-				// ChainLinkCount of 3 or more.
+				// Update positions these systems from linePoints[0] to [4]; on a chain of fewer
+				// than 3 links the ones past its end sit on its last point.
 				int amountOfParticleSystems = 7;
 
 				particleSystems = new ParticleSystem[amountOfParticleSystems];
@@ -235,14 +235,15 @@ public class ColliderChainRenderer : MonoBehaviour {
 
 			if(particleSystems != null){
 				// Systems alternate between span midpoints and chain points along the first four
-				// spans.
+				// spans, or as many as the chain has.
+				int last = linePoints.Length - 1;
 				particleSystems[0].transform.position = (linePoints[0] + linePoints[1]) / 2; 
 				particleSystems[1].transform.position = linePoints[1];
 				particleSystems[2].transform.position = (linePoints[1] + linePoints[2]) / 2;
 				particleSystems[3].transform.position = linePoints[2];
-				particleSystems[4].transform.position = (linePoints[2] + linePoints[3]) / 2;
-				particleSystems[5].transform.position = linePoints[3];
-				particleSystems[6].transform.position = (linePoints[3] + linePoints[4]) / 2;
+				particleSystems[4].transform.position = (linePoints[2] + linePoints[Mathf.Min(3, last)]) / 2;
+				particleSystems[5].transform.position = linePoints[Mathf.Min(3, last)];
+				particleSystems[6].transform.position = (linePoints[Mathf.Min(3, last)] + linePoints[Mathf.Min(4, last)]) / 2;
 			}
 		}else{
 			line.active = false;

@@ -74,6 +74,19 @@ namespace Game.Tests.Players
         }
 
         [Fact]
+        public void AChainOfTwoLinksCarriesItsChargingParticlesToItsEnd()
+        {
+            TestWorld.Fresh();
+            using PlayerLevel level = PlayerLevel.Load();
+            One.MovementData.MovementParameters.merge.MergeChain.LinkCount = 2;
+            EngineLoop.Press(KeyCode.Space);
+            Assert.True(PlayerLevel.StepUntil(() => PlayerInfo.Instance.PlayersMerged, 30));
+            EngineLoop.Step(2);
+            Assert.Equal(2, PlayerInfo.Instance.MergeData.ActiveChain.ChainParent.transform.childCount);
+            level.AssertNoExceptions();
+        }
+
+        [Fact]
         public void PressesTooSoonAfterAMergeOrASplitAreIgnored()
         {
             TestWorld.Fresh();
