@@ -191,8 +191,9 @@ namespace DaltaFen.Utilities.Excel
                 for (int x = 0; x < Values.Length; x++)
                 {
                     object value = Values[x];
-                    // A missing value becomes an empty string before conversion. Bool then gives
-                    // false and String gives "", while Int and Float throw FormatException.
+                    // A missing value becomes an empty string before conversion, so Bool gives
+                    // false and String gives "". Int and Float convert the missing value itself,
+                    // which gives 0.
                     if (value == null)
                         value = string.Empty;
 
@@ -204,12 +205,12 @@ namespace DaltaFen.Utilities.Excel
                             Values[x] = boolVal == "TRUE" || boolVal == "1" || boolVal == "YES" || boolVal == "Y";
                             break;
                         case ColumnType.Float:
-                            Values[x] = Convert.ToSingle(value);
+                            Values[x] = Convert.ToSingle(Values[x]);
                             break;
                         case ColumnType.Int:
                             // Convert.ToInt32 rounds a double to the nearest even number: 2.5
                             // gives 2 and 3.5 gives 4.
-                            Values[x] = Convert.ToInt32(value);
+                            Values[x] = Convert.ToInt32(Values[x]);
                             break;
                         case ColumnType.String:
                             Values[x] = value.ToString();

@@ -58,9 +58,9 @@ namespace Game.Tests.Library
             UnityEngine.EngineLoop.Reset();
             var cells = new object[,]
             {
-                { "name", "Putty", "Gloop" },
-                { "hit points", 3.0, 5.0 },
-                { "notes", DBNull.Value, DBNull.Value },
+                { "name", "Putty", "Gloop", "Blob" },
+                { "hit points", 3.0, 5.0, DBNull.Value },
+                { "notes", DBNull.Value, DBNull.Value, DBNull.Value },
             };
             var table = new TableData(new SpreadSheetData(new[] { new SpreadSheetData.Sheet(cells) }));
 
@@ -68,6 +68,7 @@ namespace Game.Tests.Library
 
             Assert.Equal(ColumnType.String, table.Columns[0].Type);
             Assert.Equal(5f, table.GetValue<float>("HitPoints", 1));
+            Assert.Equal(0f, table.GetValue<float>("HitPoints", 2));
             Assert.Equal(ColumnType.Object, table.Columns[2].Type);
         }
 
